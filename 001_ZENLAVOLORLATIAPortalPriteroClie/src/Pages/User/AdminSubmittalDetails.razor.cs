@@ -1,0 +1,78 @@
+using Blazored.LocalStorage;
+using FlexCel.Report;
+using Microsoft.AspNetCore.Components;
+using Telerik.Blazor.Components;
+using ZENLAVO.LORLATIA.Portal.XMLConversion.eQuest;
+using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services.APIs;
+using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services.AuthService;
+using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services.FileUploadDownload;
+using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services.PageHelper;
+using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services.PartnerConfiguration;
+using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs;
+using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Helpers;
+using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
+using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.ModelEvaluation;
+using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
+using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project.Qualifiers;
+using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.WeatherData;
+using Microsoft.AspNetCore.Components.Authorization;
+using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services.ModelEvaluationService;
+using Newtonsoft.Json;
+using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services.SignatureStore;
+using Microsoft.AspNetCore.Components.Forms;
+using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services.IntegratedData;
+
+namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
+{
+    public partial class UserAdminSubmittalDetails : ComponentBase
+    {
+        /// <summary>
+        /// Renders one history entry as a card with four equal Bootstrap columns: property name,
+        /// value, author and timestamp. A null SubmittalPropertyValue leaves the first two columns
+        /// empty instead of throwing.
+        /// </summary>
+        private RenderFragment<SubmittalPropertyValueHistoryDto> PropertyHistoryCard => history => builder =>
+        {
+            // Sequence numbers must be fixed literals rather than computed ones, so the
+            // render-tree diff can match frames between renders.
+            builder.OpenComponent<CardBody>(0);
+            // The card's body goes in through the ChildContent parameter, so it has to be passed
+            // as a RenderFragment delegate, not as plain markup.
+            builder.AddAttribute(1, "ChildContent", (RenderFragment)(content =>
+            {
+                var propertyValue = history.SubmittalPropertyValue;
+
+                content.OpenElement(2, "div");
+                content.AddAttribute(3, "class", "row");
+
+                content.OpenElement(4, "div");
+                content.AddAttribute(5, "class", "col-sm-3");
+                // Falls back to the raw property id when no friendly name is set, so the column is
+                // never blank for a known property.
+                content.AddContent(6, !string.IsNullOrEmpty(propertyValue?.FriendlyName)
+                    ? propertyValue?.FriendlyName
+                    : propertyValue?.SubmittalPropertyId);
+                content.CloseElement();
+
+                content.OpenElement(7, "div");
+                content.AddAttribute(8, "class", "col-sm-3");
+                content.AddContent(9, propertyValue?.Value?.ToString());
+                content.CloseElement();
+
+                content.OpenElement(10, "div");
+                content.AddAttribute(11, "class", "col-sm-3");
+                content.AddContent(12, history.CreatedByFriendlyName);
+                content.CloseElement();
+
+                content.OpenElement(13, "div");
+                content.AddAttribute(14, "class", "col-sm-3");
+                // The timestamp is rendered with the current culture's default formatting.
+                content.AddContent(15, history.Timestamp);
+                content.CloseElement();
+
+                content.CloseElement();
+            }));
+            builder.CloseComponent();
+        };
+    }
+}

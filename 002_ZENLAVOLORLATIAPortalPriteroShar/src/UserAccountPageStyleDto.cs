@@ -1,0 +1,9 @@
+namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model
+{
+    /// <summary>
+    /// Holds no properties.
+    /// </summary>
+    public class UserAccountPageStyleDto
+    {
+    }
+}
