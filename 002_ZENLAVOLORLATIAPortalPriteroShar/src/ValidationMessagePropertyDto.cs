@@ -1,4 +1,3 @@
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Application;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model
 {

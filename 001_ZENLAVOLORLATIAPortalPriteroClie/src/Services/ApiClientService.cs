@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
-using FlexCel.Core;
 using Microsoft.AspNetCore.Components;
 
 using Microsoft.AspNetCore.Components.Authorization;
@@ -17,6 +16,7 @@ using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Services
 {
+    using Shared = ZENLAVO.LORLATIA.Portal.Pritero.Shared;
     /// <summary>
     /// Wraps ApiClient so that each call first makes sure a current bearer token is attached.
     /// Methods that skip TryRefreshToken send whatever token was attached last.

@@ -31,10 +31,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
         using Telerik.Blazor.Components.Chat;
         using ZENLAVO.LORLATIA.Portal.Pritero.Client;
         using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services;
-        using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Constants;
-        using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Enums;
         using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
-        using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Requests;
 
 #line default
 #line hidden

@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Telerik.Blazor.Components;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Interfaces;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Workflow;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Utilities;
@@ -10,16 +9,12 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
 {
     public partial class Form : ComponentBase
     {
-        [Parameter] public FormDto BaseForm { get; set; }
         [Parameter] public string DisplayTitle { get; set; }
         [Parameter] public EventCallback<bool> OnSaveForm { get; set; }
-        [Parameter] public bool IsBatchTypeProperties { get; set; }
 
         private List<FormComponentDto> ParentComponents { get; set; } = new();
-        private FormComponentDto SelectedFormComponent { get; set; }
         private bool IsAddEditFormComponentModalVisible { get; set; }
         private bool IsThirdNestedGroup { get; set; }
-        private object SaveTarget { get; set; }
         private FormComponentTypeDto SelectedComponentType { get; set; }
         private FormComponentTypeDto SelectedInputComponentType { get; set; }
         private ExpressionOptionSubsetDto ExpressionOptionSubsetToEdit { get; set; }
@@ -32,15 +27,10 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
         private List<IntellisenseItem> FormComponentIntellisenseItems { get; set; } = new();
         private bool IsRowDropErrorVisible { get; set; }
         private string ComponentEditorErrorMessage { get; set; }
-        private string SelectedEnumInputOption { get; set; }
-        private string SelectedMultiSelectInputOption { get; set; }
-        private string SelectedDocInputFileExtension { get; set; }
         private string RemoveComponentMessage { get; set; }
-        private bool IsStringInputRegExEditorVisible { get; set; }
         private bool IsEditingBaseFormTitle { get; set; }
         private bool IsEditingBaseFormSubtitle { get; set; }
         private bool IsRemoveComponentVisible { get; set; }
-        private string SelectedStringInputRegEx { get; set; }
         private EvaluationInputValidatorDto SelectedValidator { get; set; }
         private bool HasCustomValidation { get; set; }
 

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.AspNetCore.Components;
 using Telerik.Blazor.Components;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Client_Interfaces;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.HttpRepository;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Workflow;

@@ -6,16 +6,10 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Handler;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Service;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Core;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Generic;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Library;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Workflow;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Workflow.Type;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
 {

@@ -1,11 +1,9 @@
 using System.Collections;
-using FlexCel.Render;
 using Microsoft.AspNetCore.Components;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Enums;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Workflow;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Utilities;

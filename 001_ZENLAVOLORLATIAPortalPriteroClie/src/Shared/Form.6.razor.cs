@@ -4,17 +4,7 @@ using Telerik.Blazor.Components.Common.DropDownList.Models;
 using Telerik.Blazor.Components.EditorInternal;
 using Telerik.DataSource;
 using Telerik.DataSource.Extensions;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.AMSAgent;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Contract;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Entity;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.General;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Mapping;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Partner;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Report;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Web.Components.PlantEngineering;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Web.Components.Project;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Web.Components.QualityManagement;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Workflow;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared

@@ -21,9 +21,6 @@ public partial class Form
     /// </summary>
     private const string DateFormat = "MM/dd/yyyy";
 
-    [Parameter]
-    public FormDto BaseForm { get; set; }
-
     [CascadingParameter]
     public Action<FormComponentDto, FormComponentDto, object> OnAddNewComponentToContainer { get; set; }
 
@@ -42,129 +39,14 @@ public partial class Form
     [CascadingParameter]
     public Action<bool> SaveComponentEditor { get; set; }
     
-    public string ComponentEditorErrorMessage { get; set; }
-
     private string InputTypeLabel => (IsBatchTypeProperties ? "Property" : "Input") + " Type";
-
-    /// <summary>
-    /// Handles both Save (save == true) and Cancel (save == false). Type-specific checks run only
-    /// for a component not yet in the form or in the target group; a failed check sets
-    /// ComponentEditorErrorMessage and returns early, so the editor stays open and the message
-    /// renders below the fields.
-    /// </summary>
-    void SaveComponent(bool save)
-    {
-        // On Cancel nothing is validated or added; it falls straight through to clearing unsaved
-        // changes and closing the editor.
-        if (save)
-        {
-            // If we're editing an existing component, we don't need to do anything here
-            // because it's already part of the form which means its properties changes have
-            // already been applied to the form's corresponding values.
-            if (string.IsNullOrEmpty(SelectedFormComponent?.Id)
-                || !BaseForm.Components.Any(x => x.Id == SelectedFormComponent.Id)
-                       && !(SaveTarget is GroupFormComponentDto groupFormComponent && groupFormComponent.Components.Any(x => x.Id == SelectedFormComponent.Id)))
-            {
-                // Only the input types listed here are checked. Group, Message, NumberInput and
-                // any other input type are added without validation.
-                switch (SelectedComponentType)
-                {
-                    case FormComponentTypeDto.Input:
-                        switch (SelectedInputComponentType)
-                        {
-                            case FormComponentTypeDto.StringInput:
-                                // Stops at the first invalid regular expression, so only one
-                                // message is shown at a time.
-                                foreach (var expression in ((StringInputFormComponentDto)SelectedFormComponent).StringInputRegularExpressions)
-                                {
-                                    if (!expression.ValidateExpression(out string errorMessage))
-                                    {
-                                        ComponentEditorErrorMessage = errorMessage;
-                                        return;
-                                    }
-                                }
-
-                                break;
-                            case FormComponentTypeDto.NumberInput:
-                                break;
-                            case FormComponentTypeDto.EnumInput:
-                                // Validate expression options
-                                foreach (var subset in ((EnumInputFormComponentDto)SelectedFormComponent).ExpressionOptionSubsets)
-                                {
-                                    if (!subset.ValidateExpression(out string errorMessage))
-                                    {
-                                        ComponentEditorErrorMessage = errorMessage;
-                                        return;
-                                    }
-                                }
-
-                                break;
-                            case FormComponentTypeDto.DocumentInput:
-                                // A multi-document upload needs room for at least two files. For
-                                // example, AllowMultidocUpload with MaxNumberOfDocuments = 1 is
-                                // rejected.
-                                if (((DocumentInputFormComponentDto)SelectedFormComponent).AllowMultidocUpload
-                                    && ((DocumentInputFormComponentDto)SelectedFormComponent).MaxNumberOfDocuments < 2)
-                                {
-                                    ComponentEditorErrorMessage =
-                                        "If allow multiple document upload is selected, max number of documents must be at least 2.";
-                                    return;
-                                }
-
-                                break;
-                            case FormComponentTypeDto.MultiSelectInput:
-                                foreach (var subset in ((MultiSelectInputFormComponentDto)SelectedFormComponent).ExpressionOptionSubsets)
-                                {
-                                    if (!subset.ValidateExpression(out string errorMessage))
-                                    {
-                                        ComponentEditorErrorMessage = errorMessage;
-                                        return;
-                                    }
-                                }
-
-                                break;
-                            case FormComponentTypeDto.DateInput:
-                                var dateInput = (DateTimeInputFormComponentDto)SelectedFormComponent;
-                                if (!dateInput.ValidateInputs(out string dateErrorMessage))
-                                {
-                                    ComponentEditorErrorMessage = dateErrorMessage;
-                                    return;
-                                }
-
-                                break;
-                        }
-
-                        break;
-                    case FormComponentTypeDto.Group:
-                        break;
-                    case FormComponentTypeDto.Message:
-                        break;
-                }
-
-                // Passes the selected types along with the component, so the receiver can act on
-                // the chosen type and not only the object's runtime type.
-                var propertyObjects = new object[] { SelectedComponentType, SelectedInputComponentType, SelectedFormComponent };
-                // anchor when it is Add component, companionComponent is elementToAdd and component is where it needs to add
-                OnAddNewComponentToContainer?.Invoke(SelectedFormComponent, SaveTarget, propertyObjects);
-                // The returned task is not awaited, so the form-changed notification can still be
-                // running when the editor closes below.
-                BaseFormChanged.InvokeAsync(BaseForm);
-            }
-        }
-
-        // If unsaved changes is not cleared it would prompt when switching tabs.
-        FormDataAccessService.ClearUnsavedChangesAsync();
-        // This runs last, after any add and form-changed notification, so the container is updated
-        // before the editor is dismissed.
-        SaveComponentEditor?.Invoke(save);
-    }
 
     /// <summary>
     /// Sequence numbers must stay constant for each position, so the diff can match elements
     /// between renders. Branches that render instead of one another still get distinct numbers: 0/2
     /// for Component Type and 1/3 for input type.
     /// </summary>
-    private void RenderComponentEditor(RenderTreeBuilder builder)
+    private void BuildComponentsWindowContent(RenderTreeBuilder builder)
     {
         // An existing component is already part of the form or of the group it is saved to,
         // so its types can no longer be changed.

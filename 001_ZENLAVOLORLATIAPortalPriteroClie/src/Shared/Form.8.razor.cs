@@ -123,7 +123,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
         /// edit button, the option picker, an error line, then Cancel and Save. The item must be
         /// set before this renders.
         /// </summary>
-        private void RenderEditExpressionOptionSubsetDialogContent(RenderTreeBuilder builder)
+        private void BuildOptionSubsetWindowContent(RenderTreeBuilder builder)
         {
             builder.OpenElement(0, "div");
             builder.AddAttribute(1, "class", "form-group row");

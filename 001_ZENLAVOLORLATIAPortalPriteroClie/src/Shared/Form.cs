@@ -8,11 +8,8 @@ using Microsoft.AspNetCore.Components.Web;
 using Telerik.Blazor.Components;
 using Telerik.FontIcons;
 using System.Net.Http.Json;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Common;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Organization;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Security;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Workflow;
 using Microsoft.Extensions.Primitives;
 
@@ -26,7 +23,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
         /// nothing. groupFC1 is the group that holds this item, and edit and remove act on it,
         /// while add acts on the item itself.
         /// </summary>
-        private void BuildSecondLevelComponent(RenderTreeBuilder __builder11, object context2, GroupFormComponentDto groupFC1)
+        private void BuildGroupChildComponent(RenderTreeBuilder __builder11, object context2, GroupFormComponentDto groupFC1)
         {
             // The group check runs first and returns, so a group item never also goes through the
             // input or message branches.

@@ -7,10 +7,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Telerik.Blazor.Components;
 using Telerik.FontIcons;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Clients.Interfaces;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Base;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Equipment;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Locations;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Workflow;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Utilities;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Dialogs;
@@ -20,10 +16,6 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
 {
   public partial class Form : ComponentBase
   {
-    bool IsEditingBaseFormSubtitle { get; set; }
-    bool IsEditingBaseFormTitle { get; set; }
-    bool IsRemoveComponentVisible { get; set; }
-
     const string FormStyles = @"<style>
   .clean-grid .k-grid-header {
       display:none;

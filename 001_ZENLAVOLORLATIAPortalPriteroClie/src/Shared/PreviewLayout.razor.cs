@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Telerik.Blazor.Components;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin.Preview;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ControlComponents;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Authorization;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User;

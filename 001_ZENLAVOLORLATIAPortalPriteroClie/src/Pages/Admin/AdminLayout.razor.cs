@@ -6,6 +6,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
+using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin;

@@ -6,16 +6,11 @@ using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
 using Telerik.Blazor.Components;
 using System.ComponentModel.DataAnnotations;
 using System.Web;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services.Interfaces;
 using Microsoft.AspNetCore.Components.Forms;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared;
 using Telerik.SvgIcons;
 using Telerik.Blazor.Components.Grid.Commands;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.MailRelay;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
-using Blazored.Modal.Services;
-using Blazored.Modal;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin.ChannelConfigurationModals;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Workflow;
 using Telerik.Blazor;
 

@@ -7,13 +7,9 @@ using Telerik.Blazor;
 using Telerik.Blazor.Components;
 using Telerik.DataSource;
 using Telerik.DataSource.Extensions;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Queries;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User;
-using Blazor.SignaturePad;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Layouts;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Shared;
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin;
 
 [Layout(typeof(AdminLayout))]

@@ -4,8 +4,6 @@ using Telerik.Blazor.Components;
 using Telerik.SvgIcons;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Dialogs;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Host;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Portal;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User;
 
@@ -21,6 +19,10 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
         /// </summary>
         private List<IncentiveTemplateDto> AvailableIncentiveTemplates { get; set; }
 
+        /// <summary>
+        /// The mapping tabs render only while this is non-null, and each mapping list is skipped
+        /// when null or empty.
+        /// </summary>
         private OpportunityDto? SelectedOpportunity { get; set; }
 
         private string? IncentiveSelectionErrorMessage { get; set; }

@@ -4,8 +4,6 @@ using Microsoft.AspNetCore.Components.Forms;
 using Telerik.Blazor.Components;
 using Telerik.Blazor;
 using Telerik.FontIcons;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Extensions;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.ChannelConfiguration;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin

@@ -14,15 +14,8 @@ using Telerik.FontIcons;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Service;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Channel;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Application;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Extensions;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.FormBuilder;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.File;
 using System.Net.Http.Headers;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Rolodex;
 using Blazored.LocalStorage;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin

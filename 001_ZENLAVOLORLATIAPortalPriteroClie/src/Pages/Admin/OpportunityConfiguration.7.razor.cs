@@ -8,24 +8,16 @@ using Microsoft.AspNetCore.Components.Web;
 using Telerik.Blazor.Components;
 using Telerik.FontIcons;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Views;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Dto;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Application.Forms;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Measure.Forms;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Opportunity;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Utilities;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
 {
-    [Layout(typeof(AdminLayout))]
-    [Route("/admin/opportunityConfiguration/{channelId}/{applicationId}/{opportunityId}")]
     public partial class OpportunityConfiguration : ComponentBase
     {
 
         #region Private Properties
-        private List<IncentiveTemplateDto> AvailableIncentiveTemplates { get; set; }
-        private bool IsWidthSmall { get; set; }
         // To map fake table options to real intentive options (e.g Opportunity Option->Incentive Template Option)
         private VirtualInputOptionDto SelectedVirtualOption { get; set; }
         private string AddOrEditMappedOptionErrorMessage { get; set; }

@@ -5,16 +5,12 @@ using Telerik.Blazor.Components;
 using Telerik.Blazor.Components.Grid;
 using Telerik.Blazor.Components.TabStrip;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services.Project;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Dialogs;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.LookupData;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Utilities;
-using ZENLAVO.LORLATIA.Shared;
-using ZENLAVO.LORLATIA.Shared.Views;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
 {

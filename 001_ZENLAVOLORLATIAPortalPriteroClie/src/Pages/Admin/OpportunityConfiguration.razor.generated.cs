@@ -172,14 +172,12 @@ using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Utilities;
 #nullable disable
 #nullable restore
 #line 16 "..\..\..\Pages\Admin\OpportunityConfiguration.razor"
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Admin.OpportunityConfiguration;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line 17 "..\..\..\Pages\Admin\OpportunityConfiguration.razor"
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.UserData;
 
 #line default
 #line hidden
@@ -193,13 +191,10 @@ using System.ComponentModel;
 #nullable disable
 #nullable restore
 #line 19 "..\..\..\Pages\Admin\OpportunityConfiguration.razor"
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Models;
 
 #line default
 #line hidden
 #nullable disable
-    [Microsoft.AspNetCore.Components.RouteAttribute("/admin/opportunityConfiguration/{channelId}/{applicationId}/{opportunityId}")]
-    [Microsoft.AspNetCore.Components.LayoutAttribute(typeof(AdminLayout))]
     public partial class OpportunityConfiguration : Microsoft.AspNetCore.Components.ComponentBase
     {
         #pragma warning disable 1998
@@ -210,7 +205,7 @@ using ZENLAVO.LORLATIA.Portal.Pritero.Client.Models;
             // render, so it always shows alphabetical order and edits made to the grid's data do
             // not reorder or change AdditionalOpportunityOutputs itself; handlers must update that
             // collection and trigger a re-render.
-            global::__Blazor.ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin.OpportunityConfiguration.TypeInference.CreateTelerikGrid_15<OpportunityOutputDto>(__builder, 494,
+            global::__Blazor.ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin.OpportunityConfiguration.TypeInferenceLegacy.CreateTelerikGrid_15<OpportunityOutputDto>(__builder, 494,
                 495, AdditionalOpportunityOutputs.OrderBy(x => x.Description).ToList(),
                 496, (__builder2) =>
                 {
@@ -301,7 +296,7 @@ using ZENLAVO.LORLATIA.Portal.Pritero.Client.Models;
             // against. The grid's own sorting and filtering change only the view, so
             // OnRowDropHandler must rely on the dragged item and its drop target from the event
             // args, never on the row's position in the sorted view.
-            global::__Blazor.ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin.OpportunityConfiguration.TypeInference.CreateTelerikGrid_16<DisplayInputDto>(__builder, 543,
+            global::__Blazor.ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin.OpportunityConfiguration.TypeInferenceLegacy.CreateTelerikGrid_16<DisplayInputDto>(__builder, 543,
                 544, DisplayInputs.OrderBy(x => x.Index),
                 545, "100%",
                 546, true,
@@ -389,7 +384,7 @@ namespace __Blazor.ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin.Opportunit
     /// Helper class that sets grid parameters by name at run time, which lets TItem be inferred
     /// from the data passed in.
     /// </summary>
-    internal static class TypeInference
+    internal static class TypeInferenceLegacy
     {
         /// <summary>
         /// Parameter names as strings must match TelerikGrid's parameters exactly; a misspelt name

@@ -1,26 +1,13 @@
 using Blazored.LocalStorage;
-using FlexCel.Report;
 using Microsoft.AspNetCore.Components;
 using Telerik.Blazor.Components;
-using ZENLAVO.LORLATIA.Portal.XMLConversion.eQuest;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services.APIs;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services.AuthService;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services.FileUploadDownload;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services.PageHelper;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services.PartnerConfiguration;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Helpers;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.ModelEvaluation;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project.Qualifiers;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.WeatherData;
 using Microsoft.AspNetCore.Components.Authorization;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services.ModelEvaluationService;
 using Newtonsoft.Json;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services.SignatureStore;
 using Microsoft.AspNetCore.Components.Forms;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services.IntegratedData;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
 {
@@ -31,7 +18,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
         /// value, author and timestamp. A null SubmittalPropertyValue leaves the first two columns
         /// empty instead of throwing.
         /// </summary>
-        private RenderFragment<SubmittalPropertyValueHistoryDto> PropertyHistoryCard => history => builder =>
+        private RenderFragment<SubmittalPropertyValueHistoryDto> PropertyHistoryCardContent => history => builder =>
         {
             // Sequence numbers must be fixed literals rather than computed ones, so the
             // render-tree diff can match frames between renders.

@@ -10,24 +10,17 @@ using Telerik.Blazor;
 using Telerik.Blazor.Components;
 using Telerik.DataSource;
 using Telerik.DataSource.Extensions;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Firm;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Dialogs;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Models;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Api;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Authorization;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Extensions;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User;
 using Qualifiers = ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project.Qualifiers;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project.Qualifiers.Base;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Workflow;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Workflow.Base;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Workflow.User_Form_Types;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ViewModels;
 using Telerik.FontIcons;
 using System.Web;
 using Telerik.DataSource.Extensions;
@@ -36,7 +29,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
 {
     [Layout(typeof(UserLayout))]
     [Route("/{ChannelID}/batches/{BatchID}")]
-    public partial class BatchDetails
+    public partial class BatchDetails : ComponentBase
     {
         #region Dependency Injections
 
@@ -1520,6 +1513,14 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
             builder.AddAttribute(347, "class", "mt-2");
             builder.AddContent(348, NewSubmittalPropertyErrorMessage);
             builder.CloseElement();
+        }
+
+        /// <summary>
+        /// The date and number editors keep their value as text, like the other editors.
+        /// </summary>
+        private void UpdateProperty(object value)
+        {
+            NewSubmittalPropertyValue = value?.ToString() ?? string.Empty;
         }
 
         private void BuildAddSubmittalsContent(RenderTreeBuilder builder)

@@ -14,7 +14,6 @@ using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs;
 using Telerik.Blazor.Components;
 using Telerik.FontIcons;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Models;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User

@@ -9,14 +9,10 @@ using System.Text.Json.Serialization;
 using System.Threading.Tasks;
 using System.Web;
 using Telerik.Blazor.Components;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Enums;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User.Login;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Firms;
 using System.Security.Claims;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User.Permit;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
 {

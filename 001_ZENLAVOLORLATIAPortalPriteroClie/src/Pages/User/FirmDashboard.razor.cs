@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
-using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 using Microsoft.AspNetCore.WebUtilities;
 using Microsoft.JSInterop;
 using Telerik.Blazor;
@@ -17,7 +16,6 @@ using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Authorization;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User;
-using ZENLAVO.LORLATIA.Shared.Model.Project;
 using static ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User.FirmDashboard;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User

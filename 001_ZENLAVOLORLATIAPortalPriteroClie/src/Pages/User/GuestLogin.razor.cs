@@ -11,7 +11,6 @@ using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Authorization;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
 using Microsoft.AspNetCore.Authorization;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Interfaces;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
 {

@@ -2,10 +2,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
 {
     using System;
     using System.Threading.Tasks;
-    using ZENLAVO.LORLATIA.Portal.Pritero.Client.Layout;
     using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services;
     using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
-    using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Firm;
     using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User;
     using Microsoft.AspNetCore.Authorization;
     using Microsoft.AspNetCore.Components;

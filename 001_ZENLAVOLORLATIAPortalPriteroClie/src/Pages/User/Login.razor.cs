@@ -7,6 +7,7 @@ using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
 {
+  using Shared = ZENLAVO.LORLATIA.Portal.Pritero.Shared;
   [AllowAnonymous]
   [Layout(typeof(ChannelLayout))]
   public partial class Login

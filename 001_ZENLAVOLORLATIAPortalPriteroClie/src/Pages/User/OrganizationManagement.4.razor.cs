@@ -4,49 +4,18 @@ using Microsoft.AspNetCore.Components;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Components;
 using Telerik.Blazor.Components;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User.Layout;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.User;
 using System.Collections.ObjectModel;
 using Newtonsoft.Json;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared;
 using System.Text.RegularExpressions;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Analytics;
-using FlexCel.Core;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Analytics;
 
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
 {
-    [Layout(typeof(UserLayout))]
-    [Route("/{ChannelID}/organizationmanagement")]
     public partial class OrganizationManagement
     {
-        public UserChannelDto Channel { get; set; }
-        
-        private CancellationTokenSource TokenSource = new();
-
-
-        private List<FirmDto> _firmDtosInChannel { get; set; }
-        private List<ChannelFirmDto> _channelFirms { get; set; }
-
-        private ChannelFirmDto SelectedChannelFirm { get; set; }
-        private FirmViewModel SelectedFirmVM { get; set; }
-
-        private bool IsManageFirmDialogVisible { get; set; } = false;
-
-        private string PrimaryContactToEdit { get; set; }
-
-        private List<FirmAttributeDto> AllAttributesAvailableToFirm { get; set; }
-
-        private bool IsLoadingChannelFirms { get; set; } = false;
-        private bool CurrentFirmUsersLoading { get; set; } = false;
-
-        [Inject]
-        private ApiClientService APIClient { get; set; }
-
         private async Task ShowManageFirmDialog(ListViewCommandEventArgs args)
         {
             var item = args.Item;

@@ -18,10 +18,6 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User;
 /// </summary>
 public partial class OrganizationManagement : ComponentBase
 {
-    private const string _addToFirm = "add";
-    private const string _removeFromFirm = "remove";
-    private const string _changeAdminStatus = "changeAdmins";
-
     /// <summary>
     /// Gets user details.
     /// </summary>

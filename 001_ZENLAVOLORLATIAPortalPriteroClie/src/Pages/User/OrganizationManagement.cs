@@ -17,12 +17,8 @@ using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User;
 using Microsoft.JSInterop;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Api;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Shared.InformationDisplayDialog;
-using FlexCel.Core;
 using BlazorInputFile;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Document.ElectronicSeal;
 using System.Security.Cryptography.X509Certificates;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.CinFiles.GuardOne;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User;
 

@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
+using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Authorization;

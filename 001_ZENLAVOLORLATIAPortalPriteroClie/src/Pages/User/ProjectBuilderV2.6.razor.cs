@@ -1,19 +1,14 @@
 using Microsoft.AspNetCore.Components;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared;
 using Telerik.Blazor.Components;
-using ZENLAVO.Shared.Util;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Util;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Workflow;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow;
 using System.Security.Claims;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Common;
 using Telerik.Blazor;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Common.Dto;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User;
 using System.Linq;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Common.Enums;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -25,17 +20,8 @@ using Microsoft.JSInterop;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
 {
-    [Route("/{ChannelID}/projectbuilderv2")]
-    [Route("/{ChannelID}/projectbuilderv2/{SubmittalId}")]
-    [Layout(typeof(UserLayout))]
     public partial class ProjectBuilderV2 : ComponentBase
     {
-        /// <summary>
-        /// This tracks the wizard position, and it is compared with each step's ExecutionOrder to
-        /// find the current step.
-        /// </summary>
-        private int WizardIndex { get; set; }
-        
         private WorkflowProcessDto CurrentWorkflowProcess { get; set; } = new WorkflowProcessDto();
         private ObservableCollection<ProcessStepViewModel> ProcessStepVMs { get; set; } = new ObservableCollection<ProcessStepViewModel>();
         private SubmittalDto SubmittalDto { get; set; } = new SubmittalDto();
@@ -75,7 +61,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
 
         #region set up StepWizard
 
-        private void RenderWizardButtons(RenderTreeBuilder builder)
+        private void BuildWizardButtons(RenderTreeBuilder builder)
         {
             // The review step is checked before any other step so that, once it has focus, only
             // Previous and Submit are rendered and no other branch runs.

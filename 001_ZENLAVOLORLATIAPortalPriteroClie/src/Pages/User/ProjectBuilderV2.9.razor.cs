@@ -10,9 +10,6 @@ using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User;
 
-[Layout(typeof(UserLayout))]
-[Route($"/{{ChannelID}}/projectbuilderv2")]
-[Route($"/{{ChannelID}}/projectbuilderv2/{{SubmittalId}}")]
 public partial class ProjectBuilderV2: ComponentBase
 {
     /// <summary>

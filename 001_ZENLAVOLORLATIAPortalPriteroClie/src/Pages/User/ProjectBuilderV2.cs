@@ -4,15 +4,11 @@ using System.Threading.Tasks;
 using global::Blazored.LocalStorage;
 using global::System.Net.Http;
 using global::Telerik.Blazor.Components;
-using global::ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VM;
 using global::ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow;
 using global::ZENLAVO.LORLATIA.Portal.Pritero.Shared.Authorization;
 using global::ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
 using global::ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
-using global::ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Upload;
 using global::ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User;
-using global::ZENLAVO.LORLATIA.Portal.Pritero.Shared.Requests.Project;
-using global::ZENLAVO.LORLATIA.Portal.Pritero.Shared.Responses.Project;
 using Microsoft.AspNetCore.Components;
 using Telerik.DataSource;
 using Telerik.DataSource.Extensions;
@@ -64,6 +60,10 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
 
         private bool IsConfirmTestModeDialogVisible { get; set; }
 
+        /// <summary>
+        /// This tracks the wizard position, and it is compared with each step's ExecutionOrder to
+        /// find the current step.
+        /// </summary>
         private int WizardIndex { get; set; }
 		#endregion
 

@@ -8,7 +8,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User;
 [AllowAnonymous]
 [Route("/{ChannelID}")]
 [Layout(typeof(ChannelLayout))]
-public partial class Redirect
+public partial class Redirect : ComponentBase
 {
     [Inject] NavigationManager NavigationManager { get; set; } = default!;
 

@@ -8,7 +8,6 @@ using System.Linq.Expressions;
 using System.Threading.Tasks;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
-using ZENLAVO.LORLATIA.Client.Library.Common;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;

@@ -9,7 +9,6 @@ using Telerik.Blazor.Components;
 using Telerik.FontIcons;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Models;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Api;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Authorization;

@@ -6,12 +6,9 @@ using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Telerik.Blazor.Components;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Services;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Constants;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project.Qualifiers;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Utility;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
 {
@@ -22,7 +19,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
         /// and Confirm buttons. Sequence numbers must stay fixed for each source position, because
         /// Blazor uses them to match nodes between renders.
         /// </summary>
-        private void RenderDocumentRemovalDialogContent(RenderTreeBuilder builder)
+        private void RenderApplicationDocumentRemovalContent(RenderTreeBuilder builder)
         {
             builder.OpenElement(1792, "div");
             builder.AddAttribute(1793, "class", "row form-group");
@@ -82,7 +79,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
         /// <summary>
         /// Adds the title-bar Close action, which hides the removal dialog just like Cancel does.
         /// </summary>
-        private void RenderDocumentRemovalDialogActions(RenderTreeBuilder builder)
+        private void RenderApplicationDocumentRemovalActions(RenderTreeBuilder builder)
         {
             builder.OpenComponent<WindowAction>(1817);
             builder.AddAttribute(1818, "Name", "Close");
@@ -230,7 +227,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
         /// Shows the applicant's signed terms in an embed that fills the dialog width, with a Close
         /// button that hides the dialog.
         /// </summary>
-        private void RenderTermsAndConditionsSignatureContent(RenderTreeBuilder builder)
+        private void RenderTermsAndConditionsContent(RenderTreeBuilder builder)
         {
             builder.OpenElement(1910, "div");
             builder.AddAttribute(1911, "class", "container p-0");

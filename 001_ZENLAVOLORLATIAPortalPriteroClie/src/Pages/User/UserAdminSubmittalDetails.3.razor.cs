@@ -8,31 +8,9 @@ using System.Text.Json;
 using Telerik.Blazor.Components.Editor;
 using Telerik.DataSource;
 using Telerik.DataSource.Extensions;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Extensions;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.HttpLib;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Dialog;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Modal;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Validation;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Validation.Model;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Enum;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Extensions;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Incentive;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project.Calculation;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Response;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Utils;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.ModelWorkaround;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Transform;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Extensions.Exceptions;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.HttpLib.Dialog;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Modal.SignatureModal;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Modal.WrittenFeedbackModal;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Modal.WrittenFeedbackModal.Model;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Modal.DocumentModal;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Modal.DocumentModal.Model;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Modal.GridModal.Customization;
 using Telerik.FontIcons;
 using System.Web;
 
@@ -45,7 +23,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
         /// fields, additional criteria, paged result cards and a cancel button. The other template
         /// types get only a one-line placeholder.
         /// </summary>
-        private void RenderPostEquipmentDetailsIncentive3(RenderTreeBuilder __builder3)
+        private void RenderPostEquipmentContent(RenderTreeBuilder __builder3)
         {
             if (PostEquipmentIncentiveTemplateType == IncentiveTemplateTypeDto.BottomUpSystemLighting)
             {

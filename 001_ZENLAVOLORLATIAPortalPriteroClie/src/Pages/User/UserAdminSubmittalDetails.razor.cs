@@ -7,23 +7,11 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Primitives;
 using Telerik.Blazor.Components;
 using Telerik.Blazor.Components.FileSelect;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Application;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Dialogs;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Exceptions.Project;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Equipment;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.GreenActMeasures;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.GreenActMeasures.Lighting;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.GreenActMeasures.Motor;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.GreenActMeasures.VSD;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project.PostEquipment;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.ProjectOpportunity;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Utility;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Document;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Equipment;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User;
 

@@ -4,14 +4,9 @@ using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Rendering;
 using Telerik.Blazor.Components;
 using Telerik.FontIcons;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services.Authorization;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services.Common;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Authorization;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.CustomerOrder;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.DynamicQuote;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Location;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User

@@ -4,7 +4,6 @@ using Microsoft.JSInterop;
 using System.Collections.ObjectModel;
 using System.Net;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Docs;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared;
@@ -13,8 +12,6 @@ using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project.Qualifiers;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Workflow;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Objects;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Utils;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow;
 

@@ -8,7 +8,6 @@ using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs;
 using BlazorInputFile;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project.Qualifiers;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Pages.FormEditor;
 using System.Linq;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
@@ -21,7 +20,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
         /// </summary>
         private const string SpinnerMarkup = "<div class=\"spinner-border\" role=\"status\" style=\"height: 1rem; width: 1rem; vertical-align: middle;\"></div>\r\n            ";
 
-        private void RenderApplicationDocumentUploadContent(RenderTreeBuilder builder)
+        private void ApplicationDocumentUploadContent(RenderTreeBuilder builder)
         {
             builder.OpenElement(565, "div");
             builder.AddAttribute(566, "class", "col-12 p-0");
@@ -111,7 +110,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
         /// The title-bar Close action is not gated on IsUpdatingDocument, unlike the Done button.
         /// It can hide the dialog while an upload is still running.
         /// </summary>
-        private void RenderApplicationDocumentUploadActions(RenderTreeBuilder builder)
+        private void ApplicationDocumentUploadActions(RenderTreeBuilder builder)
         {
             builder.OpenComponent<WindowAction>(597);
             builder.AddAttribute(598, "Name", "Close");
@@ -119,7 +118,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
             builder.CloseComponent();
         }
 
-        private void RenderApplicationDocumentRemovalContent(RenderTreeBuilder builder)
+        private void ApplicationDocumentRemovalContent(RenderTreeBuilder builder)
         {
             builder.OpenElement(609, "div");
             builder.AddAttribute(610, "class", "row form-group");
@@ -178,7 +177,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
             builder.CloseElement();
         }
 
-        private void RenderApplicationDocumentRemovalActions(RenderTreeBuilder builder)
+        private void ApplicationDocumentRemovalActions(RenderTreeBuilder builder)
         {
             builder.OpenComponent<WindowAction>(634);
             builder.AddAttribute(635, "Name", "Close");
@@ -186,7 +185,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
             builder.CloseComponent();
         }
 
-        private void RenderRemoveFormDocumentContent(RenderTreeBuilder builder)
+        private void RemoveFormDocumentContent(RenderTreeBuilder builder)
         {
             builder.OpenElement(646, "div");
             builder.AddAttribute(647, "class", "row form-group");
@@ -231,7 +230,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
             builder.CloseElement();
         }
 
-        private void RenderRemoveFormDocumentActions(RenderTreeBuilder builder)
+        private void RemoveFormDocumentActions(RenderTreeBuilder builder)
         {
             builder.OpenComponent<WindowAction>(670);
             builder.AddAttribute(671, "Name", "Close");
@@ -239,7 +238,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
             builder.CloseComponent();
         }
 
-        private void RenderDocumentUploadContent(RenderTreeBuilder builder)
+        private void DocumentUploadContent(RenderTreeBuilder builder)
         {
             builder.OpenElement(682, "div");
             builder.AddAttribute(683, "class", "col-12 p-0");
@@ -292,7 +291,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
             builder.CloseElement();
         }
 
-        private void RenderDocumentUploadActions(RenderTreeBuilder builder)
+        private void DocumentUploadActions(RenderTreeBuilder builder)
         {
             builder.OpenComponent<WindowAction>(709);
             builder.AddAttribute(710, "Name", "Close");
@@ -300,7 +299,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
             builder.CloseComponent();
         }
 
-        private void RenderMeasureDocumentUploadContent(RenderTreeBuilder builder)
+        private void MeasureDocumentUploadContent(RenderTreeBuilder builder)
         {
             builder.OpenElement(721, "div");
             builder.AddAttribute(722, "class", "col-12 p-0");

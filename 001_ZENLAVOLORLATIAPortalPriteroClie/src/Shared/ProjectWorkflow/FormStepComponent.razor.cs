@@ -1,6 +1,11 @@
 using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Rendering;
+using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services;
+using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow;
+using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
+using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow;
 

@@ -13,7 +13,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
 {
     public partial class MeasureBuilderStepComponent : Telerik.Blazor.Components.Common.BaseComponent
     {
-        private void czo(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __directive_builder)
+        private void AddNewMeasureWindowContent(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __directive_builder)
         {
             // All of the measure-selection UI renders only while the measure is on its default
             // step. The wizard below renders independently of this.

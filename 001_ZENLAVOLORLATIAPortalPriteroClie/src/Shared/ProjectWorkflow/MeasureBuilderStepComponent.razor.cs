@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
-using System.Net.Http.Formatting;
 using System.Net.Http.Json;
 using System.Net.Mime;
 using BlazorInputFile;
@@ -23,18 +22,10 @@ using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project.Qualifiers;
-using static ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Wizard;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Dialogs;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Models;
 using ExcelResponseDto = ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project.ExcelResponseDto;
 using System.Data;
-using ExcelDataReader;
 using Telerik.Blazor.Components.Notification;
-using static ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Step;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.ProjectBuildStyle;
-using Document = ZENLAVO.LORLATIA.Portal.Pritero.Client.Models.Document;
-using MultiDocumentRecord = ZENLAVO.LORLATIA.Portal.Pritero.Client.Models.MultiDocumentRecord;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.SearchCriterion;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
 {

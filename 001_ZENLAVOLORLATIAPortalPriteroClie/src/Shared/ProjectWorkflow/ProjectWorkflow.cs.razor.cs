@@ -16,19 +16,9 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
     using Telerik.Blazor;
     using Telerik.FontIcons;
     using ZENLAVO.LORLATIA.Portal.Pritero.Client;
-    using ZENLAVO.LORLATIA.Portal.Pritero.Client.Service.Finance;
-    using ZENLAVO.LORLATIA.Portal.Pritero.Client.Service.Master;
-    using ZENLAVO.LORLATIA.Portal.Pritero.Client.Service.Org;
-    using ZENLAVO.LORLATIA.Portal.Pritero.Client.Service.Project;
-    using ZENLAVO.LORLATIA.Portal.Pritero.Client.Service.Reporting;
-    using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Modal;
     using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
     using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
-    using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Qualification;
-    using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Report;
     using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Workflow;
-    using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Service.Http;
-    using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Service.Http.Workflow;
     public partial class ProjectWorkflow : Microsoft.AspNetCore.Components.ComponentBase
     {
         private void RenderManagedInputModalContent(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2)

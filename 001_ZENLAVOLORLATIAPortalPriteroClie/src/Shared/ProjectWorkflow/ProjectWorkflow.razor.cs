@@ -11,8 +11,6 @@ using System.Text.Json;
 using Telerik.Blazor.Components;
 using Telerik.DataSource.Extensions;
 using Telerik.FontIcons;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Flowchart;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Extensions;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Workflow;
 

@@ -1,13 +1,8 @@
 using System;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Account;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
 using Telerik.Blazor.Components;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Utility;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.APIResult;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Department;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Localization;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs
 {

@@ -1,14 +1,9 @@
 using System;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Account;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
 using Telerik.Blazor.Components;
 using System.Collections.Generic;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Utility;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.APIResult;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Department;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Localization;
 using System.Linq;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs

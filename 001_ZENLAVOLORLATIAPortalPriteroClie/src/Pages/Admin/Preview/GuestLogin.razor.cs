@@ -10,7 +10,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ControlComponents;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services;

@@ -11,10 +11,7 @@ using Telerik.Blazor.Components;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared;
-using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ControlComponents;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Authorization;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Domain;
-using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Exceptions;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User;
 

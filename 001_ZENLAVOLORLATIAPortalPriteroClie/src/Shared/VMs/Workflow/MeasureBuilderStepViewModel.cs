@@ -589,7 +589,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
                                 {
                                     Name = x.Name,
                                     FriendlyName = x.FriendlyName,
-                                    Type = x.Type,
+                                    Type = (EvaluationInputTypeDto)x.Type,
                                     Options = x.Options,
                                     ParentInputs = x.ParentInputs,
                                     VisibilityExpression = x.VisibilityExpression,
@@ -666,7 +666,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
                                                                     {
                                                                         Name = x.Name,
                                                                         FriendlyName = x.FriendlyName,
-                                                                        Type = x.Type,
+                                                                        Type = (EvaluationInputTypeDto)x.Type,
                                                                         Options = x.Options,
                                                                         ParentInputs = x.ParentInputs,
                                                                         VisibilityExpression = x.VisibilityExpression,

@@ -1,0 +1,14 @@
+using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Workflow;
+
+namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs
+{
+    /// <summary>
+    /// A form component kind that the document checklist counts when it wraps a document input.
+    /// </summary>
+    public class FormComponentDoubleViewModel : FormComponentViewModel
+    {
+        public FormComponentDoubleViewModel(FormComponentDto model) : base(model)
+        {
+        }
+    }
+}

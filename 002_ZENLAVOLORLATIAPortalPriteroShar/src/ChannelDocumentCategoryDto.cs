@@ -1,0 +1,7 @@
+namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model
+{
+    public enum ChannelDocumentCategoryDto
+    {
+        Templates
+    }
+}

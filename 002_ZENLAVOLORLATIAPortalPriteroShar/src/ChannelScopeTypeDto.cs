@@ -1,0 +1,9 @@
+namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model
+{
+    public enum ChannelScopeTypeDto
+    {
+        Channel,
+        Application,
+        Opportunity
+    }
+}

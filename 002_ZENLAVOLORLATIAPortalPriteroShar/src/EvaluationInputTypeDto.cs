@@ -1,0 +1,15 @@
+namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model
+{
+    public enum EvaluationInputTypeDto
+    {
+        Date,
+        Enumeration,
+        Boolean,
+        Number,
+        Enum,
+        String,
+        Document,
+        MultiSelect,
+        Enumerated
+    }
+}

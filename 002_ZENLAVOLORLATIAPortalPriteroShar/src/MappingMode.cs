@@ -1,0 +1,8 @@
+namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model
+{
+    public enum MappingMode
+    {
+        Direct,
+        Table
+    }
+}

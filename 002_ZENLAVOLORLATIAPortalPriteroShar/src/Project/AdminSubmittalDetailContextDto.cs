@@ -1,0 +1,6 @@
+namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project
+{
+    public class AdminSubmittalDetailContextDto
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project
+{
+    public enum ApplicationInputValueTypeDto
+    {
+        Enum
+    }
+}

@@ -1,0 +1,8 @@
+namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project
+{
+    public class ApplicationSummaryDto
+    {
+        public string Id { get; set; }
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project
+{
+    public enum ProductTypePropertyScopeType
+    {
+        Datatable,
+        Product,
+        Equipment
+    }
+}

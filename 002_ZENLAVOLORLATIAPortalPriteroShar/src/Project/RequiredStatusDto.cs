@@ -1,0 +1,8 @@
+namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project
+{
+    public enum RequiredStatusDto
+    {
+        Hidden,
+        Required
+    }
+}

@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Workflow;
+
+namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project
+{
+    public class SubmittalDetailsAdminDto
+    {
+        public string Id { get; set; }
+        public bool Deleted { get; set; }
+        public string ChannelId { get; set; }
+        public string ChannelFirmId { get; set; }
+        public string ChannelUserId { get; set; }
+        public string FileUploadGroupNumber { get; set; }
+        public string Name { get; set; }
+        public string Number { get; set; }
+        public string ChannelFirmName { get; set; }
+        public string ChannelUserName { get; set; }
+        public string GuestId { get; set; }
+        public string ApplicationId { get; set; }
+        public string ApplicationDescription { get; set; }
+        public int ApplicationVersion { get; set; }
+        public string ZipCode { get; set; }
+        public List<UtilityTypeDto> UtilityTypes { get; set; }
+        public DateTime CreatedDate { get; set; }
+        public DateTime SubmittedDate { get; set; }
+        public List<MeasureDto> Measures { get; set; }
+        public decimal TotalValue { get; set; }
+        public string AccountNumber { get; set; }
+        public string Status { get; set; }
+        public List<SubmittalPropertyValueDto> CurrentSubmittalPropertyValues { get; set; }
+        public List<SubmittalPropertyValueHistoryDto> SubmittalPropertyValueHistory { get; set; }
+        public List<QualifierDto> ApplicationQualifiers { get; set; }
+        public List<QualifierDto> ChannelQualifiers { get; set; }
+        public EvaluationResultDto EvaluationResult { get; set; }
+        public List<ChecklistActionItemDto> ApprovalChecklist { get; set; }
+        public List<ConversationNoteDto> AdminNotes { get; set; }
+        public List<string> Documents { get; set; } = new List<string>();
+        public List<AdditionalAccountPropertyDto> AdditionalAccountProperties { get; set; }
+        public string ApplicantSignature { get; set; }
+        public string UtilityAccountTypeDescription { get; set; }
+        public string CurrentWorkflowProcess { get; set; }
+        public List<FormResultDto> FormResults { get; set; } = new List<FormResultDto>();
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project
+{
+    public class SubmittalFileUploadProcessedResultsDto
+    {
+        public SubmittalFileUploadChannelEventDto EventResult { get; set; }
+    }
+}

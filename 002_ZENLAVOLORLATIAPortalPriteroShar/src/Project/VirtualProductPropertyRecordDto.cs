@@ -1,0 +1,8 @@
+namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project
+{
+    public class VirtualProductPropertyRecordDto
+    {
+        public string PropertyName { get; set; }
+        public string Name { get; set; }
+    }
+}

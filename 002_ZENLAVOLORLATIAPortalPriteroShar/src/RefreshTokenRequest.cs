@@ -1,0 +1,7 @@
+namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model
+{
+    public class RefreshTokenRequest
+    {
+        public string ChannelId { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model
+{
+    public class SelectAccountRequest
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User
+{
+    public enum FirmAttributeDataTypeDto
+    {
+        String,
+        Number,
+        Date
+    }
+}

@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+
+namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User
+{
+    public class FirmDto
+    {
+        public string Id { get; set; }
+        public string Name { get; set; }
+        public string Address { get; set; }
+        public string City { get; set; }
+        public string PhoneNumber { get; set; }
+        public string State { get; set; }
+        public string ZipCode { get; set; }
+        public List<FirmAttributeValueDto> Attributes { get; set; } = new List<FirmAttributeValueDto>();
+        public string Website { get; set; }
+        public string FaxNumber { get; set; }
+        public List<ContactInformationDto> Contacts { get; set; }
+        public List<PortalUserSummaryDto> Members { get; set; }
+        public string ChannelFirmId { get; set; }
+    }
+}

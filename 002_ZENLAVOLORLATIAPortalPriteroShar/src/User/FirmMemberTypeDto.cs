@@ -1,0 +1,10 @@
+namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User
+{
+    public enum FirmMemberTypeDto
+    {
+        Member,
+        Administrator,
+        Manager,
+        FirmAdmin
+    }
+}

@@ -1,0 +1,8 @@
+namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User
+{
+    public enum InviteUserResponse
+    {
+        OK,
+        FirmAdministratorAdded
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Workflow
+{
+    public enum MultiSelectControlStyleDto
+    {
+        CheckBoxList
+    }
+}

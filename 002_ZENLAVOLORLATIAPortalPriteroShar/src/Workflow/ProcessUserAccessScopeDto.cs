@@ -1,0 +1,8 @@
+namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Workflow
+{
+    public enum ProcessUserAccessScopeDto
+    {
+        ProgramTeamMembers,
+        AnyProgramUser
+    }
+}

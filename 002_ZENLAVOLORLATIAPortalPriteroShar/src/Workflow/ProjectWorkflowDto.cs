@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Workflow
+{
+    public class ProjectWorkflowDto
+    {
+        public List<WorkflowProcessDto> Processes { get; set; }
+    }
+}

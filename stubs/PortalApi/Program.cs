@@ -1,0 +1,23 @@
+// Stand-in for the portal's backend API server, written from the client's callers.
+// It keeps the data of seed.json in memory, changes it on every write while it runs, signs its own
+// HS256 tokens, and serves the built Blazor client. It has no mail server: a link it would mail is
+// written to its console log.
+using PortalApi;
+
+var builder = WebApplication.CreateBuilder(args);
+builder.WebHost.UseStaticWebAssets();
+builder.Services.AddSingleton(services => Store.Load(Path.Combine(AppContext.BaseDirectory, builder.Configuration["SeedFile"])));
+builder.Services.AddSingleton<Tokens>();
+
+var app = builder.Build();
+app.UseBlazorFrameworkFiles();
+app.UseStaticFiles();
+
+var api = app.MapGroup("api");
+AuthEndpoints.Map(api.MapGroup("v1/Login"));
+ChannelEndpoints.Map(api);
+
+app.MapFallbackToFile("index.html");
+app.Run();
+
+public partial class Program { }

@@ -1,0 +1,62 @@
+using System.Net;
+using Bunit;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.JSInterop;
+using PortalApi;
+using ZENLAVO.LORLATIA.Portal.Pritero.Client;
+
+namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
+{
+    /// <summary>
+    /// Each test gets its own stand-in backend (a fresh copy of the seed) on a loopback port, and a
+    /// bunit context with the services the client's Program registers, pointed at that backend.
+    /// </summary>
+    public abstract class PortalTest : BunitContext
+    {
+        public const string Password = "Demo-2026!";
+        public const string ChannelId = "64a1f0c2b3d4e5f601234567";
+
+        protected WebApplicationFactory<global::Program> Backend { get; }
+        protected FakeBrowser Browser { get; } = new FakeBrowser();
+        protected string BaseAddress { get; }
+
+        protected PortalTest()
+        {
+            Backend = new WebApplicationFactory<global::Program>();
+            Backend.UseKestrel(0);
+            Backend.StartServer();
+            BaseAddress = Backend.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First().TrimEnd('/') + "/";
+
+            ZENLAVO.LORLATIA.Portal.Pritero.Client.Program.ConfigureServices(Services, BaseAddress);
+            // As in a browser: the refresh-token cookie goes with each request to the backend.
+            var handler = new HttpClientHandler { CookieContainer = new CookieContainer() };
+            Services.AddScoped(sp => new HttpClient(handler, false) { BaseAddress = new Uri(BaseAddress) });
+            Services.AddSingleton<IJSRuntime>(Browser);
+        }
+
+        protected Store Store => Backend.Services.GetRequiredService<Store>();
+
+        /// <summary>
+        /// Renders the client's App at the given address, as the browser would on opening it.
+        /// </summary>
+        protected IRenderedComponent<App> Open(string relativeUri)
+        {
+            Services.GetRequiredService<Microsoft.AspNetCore.Components.NavigationManager>().NavigateTo(relativeUri);
+            return Render<App>();
+        }
+
+        protected string CurrentUri => Services.GetRequiredService<Microsoft.AspNetCore.Components.NavigationManager>().Uri;
+
+        protected override void Dispose(bool disposing)
+        {
+            base.Dispose(disposing);
+            if (disposing)
+            {
+                Backend.Dispose();
+            }
+        }
+    }
+}
