@@ -1,12 +1,15 @@
 using System;
+using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Blazored.LocalStorage;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.WebAssembly.Hosting;
 using Microsoft.Extensions.DependencyInjection;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Services;
+using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Authorization;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client
 {
@@ -40,16 +43,23 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client
             // Scoped, not transient: layouts set ChannelContextId on the instance the pages use.
             services.AddScoped<ApiClientService>();
 
-            // For now each policy only needs a signed-in user; a later task makes them decide by Shared.Authorization.ChannelAuthorization.
+            // The policies follow the menu of UserLayoutBase: the resource is the page's
+            // AuthorizationResourceContext (the channel and the selected firm).
             services.AddAuthorizationCore(options =>
             {
-                options.AddPolicy("IsSiteAdministrator", policy => policy.RequireAuthenticatedUser());
-                options.AddPolicy("CanBuildProject", policy => policy.RequireAuthenticatedUser());
-                options.AddPolicy("IsFirmMember", policy => policy.RequireAuthenticatedUser());
-                options.AddPolicy("CanManageSubmittals", policy => policy.RequireAuthenticatedUser());
-                options.AddPolicy("CanManageBatches", policy => policy.RequireAuthenticatedUser());
-                options.AddPolicy("CanManageChannel", policy => policy.RequireAuthenticatedUser());
+                options.AddPolicy("IsSiteAdministrator", policy => policy.RequireAssertion(context => ChannelAuthorization.IsSiteAdministrator(context.User)));
+                options.AddPolicy("CanBuildProject", policy => policy.RequireAssertion(context => ChannelAuthorization.IsGuest(context.User) || HasChannelRole(context, ChannelUserRoleType.Builder, ChannelUserRoleType.Owner)));
+                options.AddPolicy("IsFirmMember", policy => policy.RequireAssertion(context => context.Resource is AuthorizationResourceContext resource && ChannelAuthorization.IsFirmMember(context.User, resource.ChannelId, resource.FirmId)));
+                options.AddPolicy("CanManageSubmittals", policy => policy.RequireAssertion(context => HasChannelRole(context, ChannelUserRoleType.Checker, ChannelUserRoleType.Owner)));
+                options.AddPolicy("CanManageBatches", policy => policy.RequireAssertion(context => HasChannelRole(context, ChannelUserRoleType.Monitor, ChannelUserRoleType.Owner)));
+                options.AddPolicy("CanManageChannel", policy => policy.RequireAssertion(context => HasChannelRole(context, ChannelUserRoleType.Owner)));
             });
+        }
+
+        private static bool HasChannelRole(AuthorizationHandlerContext context, params ChannelUserRoleType[] roles)
+        {
+            return context.Resource is AuthorizationResourceContext resource
+                && ChannelAuthorization.IsChannelMemberWithRole(context.User, resource.ChannelId, roles.Select(x => x.ToString()).ToList());
         }
     }
 }

@@ -7,7 +7,7 @@ using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User;
 
 namespace PortalApi
 {
-    public class Store
+    public partial class Store
     {
         public List<ChannelRecord> Channels { get; set; } = new List<ChannelRecord>();
         public List<FirmRecord> Firms { get; set; } = new List<FirmRecord>();

@@ -1,5 +1,6 @@
 using System.Net;
 using Bunit;
+using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Mvc.Testing;
@@ -30,6 +31,11 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             Backend.StartServer();
             BaseAddress = Backend.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First().TrimEnd('/') + "/";
 
+            // bunit's placeholders for authorization give way to what the program registers.
+            foreach (var placeholder in Services.Where(d => d.ImplementationType?.Name.StartsWith("Placeholder") == true).ToList())
+            {
+                Services.Remove(placeholder);
+            }
             ZENLAVO.LORLATIA.Portal.Pritero.Client.Program.ConfigureServices(Services, BaseAddress);
             // As in a browser: the refresh-token cookie goes with each request to the backend.
             var handler = new HttpClientHandler { CookieContainer = new CookieContainer() };
@@ -44,11 +50,13 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
         /// </summary>
         protected IRenderedComponent<App> Open(string relativeUri)
         {
-            Services.GetRequiredService<Microsoft.AspNetCore.Components.NavigationManager>().NavigateTo(relativeUri);
+            Navigation.NavigateTo(relativeUri);
             return Render<App>();
         }
 
-        protected string CurrentUri => Services.GetRequiredService<Microsoft.AspNetCore.Components.NavigationManager>().Uri;
+        protected NavigationManager Navigation => Services.GetRequiredService<NavigationManager>();
+
+        protected string CurrentUri => Navigation.Uri;
 
         protected override void Dispose(bool disposing)
         {
