@@ -16,6 +16,9 @@ app.UseStaticFiles();
 var api = app.MapGroup("api");
 AuthEndpoints.Map(api.MapGroup("v1/Login"));
 ChannelEndpoints.Map(api);
+WorkspaceEndpoints.Map(api);
+AccountEndpoints.Map(api);
+FirmEndpoints.Map(api);
 
 app.MapFallbackToFile("index.html");
 app.Run();
