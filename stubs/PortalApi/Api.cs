@@ -19,6 +19,11 @@ namespace PortalApi
         /// </summary>
         public ClaimsPrincipal Principal { get; set; }
         public UserRecord User { get; set; }
+        /// <summary>
+        /// Scheme, host and path base of the request, e.g. http://127.0.0.1:5080, for links the
+        /// server would mail.
+        /// </summary>
+        public string Origin { get; set; }
 
         public T Arg<T>(string name)
         {
@@ -54,7 +59,8 @@ namespace PortalApi
                 {
                     Body = string.IsNullOrWhiteSpace(text) ? new JObject() : JObject.Parse(text),
                     Store = store,
-                    Principal = principal
+                    Principal = principal,
+                    Origin = $"{http.Request.Scheme}://{http.Request.Host}{http.Request.PathBase}"
                 };
                 try
                 {

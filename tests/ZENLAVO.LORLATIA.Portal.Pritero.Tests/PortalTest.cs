@@ -1,6 +1,7 @@
 using System.Net;
 using Bunit;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Mvc.Testing;
@@ -26,8 +27,12 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
 
         protected PortalTest()
         {
-            Backend = new WebApplicationFactory<global::Program>();
-            Backend.UseKestrel(0);
+            // Several backends answer at once while the suite runs; the pages get time to load.
+            DefaultWaitTimeout = TimeSpan.FromSeconds(10);
+            // Kestrel on a free loopback port, named in the settings: the program's own Run() may
+            // start the server before the factory could change its addresses.
+            Backend = new WebApplicationFactory<global::Program>().WithWebHostBuilder(host => host.UseSetting("urls", "http://127.0.0.1:0"));
+            Backend.UseKestrel();
             Backend.StartServer();
             BaseAddress = Backend.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First().TrimEnd('/') + "/";
 

@@ -18,11 +18,13 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<AuthorizeView>(0);
-            builder.AddAttribute(1, "Authorized", (RenderFragment<AuthenticationState>)(context => BuildAuthorizedContent));
-            builder.AddAttribute(2, "NotAuthorized", (RenderFragment<AuthenticationState>)(context => content => content.AddContent(0, "You are not authorized to access this resource.")));
+            // Only a site administrator's preview loads; anyone else gets the not-authorized text.
+            builder.AddAttribute(1, "Policy", "IsSiteAdministrator");
+            builder.AddAttribute(2, "Authorized", (RenderFragment<AuthenticationState>)(context => BuildAuthorizedContent));
+            builder.AddAttribute(3, "NotAuthorized", (RenderFragment<AuthenticationState>)(context => content => content.AddContent(0, "You are not authorized to access this resource.")));
             builder.CloseComponent();
 
-            builder.AddMarkupContent(3, "<style>\r\n  .headerContactInfo {\r\n    pointer-events: none;\r\n  }  \r\n</style>");
+            builder.AddMarkupContent(4, "<style>\r\n  .headerContactInfo {\r\n    pointer-events: none;\r\n  }  \r\n</style>");
         }
 
         private void BuildAuthorizedContent(RenderTreeBuilder builder)

@@ -212,7 +212,6 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                             LinkedFirmName = responseLinking.FirmName;
                             FirmId = responseLinking.FirmId;
                             IsLinkingFirm = false;
-                            return;
                         }
             }
             catch (APIResponseException ex)

@@ -20,6 +20,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs
         [Compare(nameof(Password), ErrorMessage = "The passwords do not match.")]
         public string ConfirmPassword { get; set; }
 
+        [Required]
         public string Name
         {
             get => _model.Name;
