@@ -1,5 +1,6 @@
 // Stand-in for the portal's backend API server: the sign-in endpoints under api/v1/Login.
 // Each answers with a JSON AuthenticateResponse, on failure too.
+using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Authorization;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
 
 namespace PortalApi
@@ -45,14 +46,7 @@ namespace PortalApi
                         guest = new UserRecord { Id = Store.NewId(), Email = request.Email.Trim(), IsGuest = true };
                         store.Users.Add(guest);
                     }
-                    if (!guest.Channels.Any(c => c.ChannelId == channel.Style.Id))
-                    {
-                        guest.Channels.Add(new ZENLAVO.LORLATIA.Portal.Pritero.Shared.Authorization.ChannelAuthorizationRecord
-                        {
-                            ChannelId = channel.Style.Id,
-                            Roles = new List<string> { nameof(ZENLAVO.LORLATIA.Portal.Pritero.Shared.Authorization.ChannelUserRoleType.Guest) }
-                        });
-                    }
+                    guest.JoinChannel(channel.Style.Id, nameof(ChannelUserRoleType.Guest));
                     return SignedIn(guest, channel.Style.Id, store, tokens, http);
                 }
             });

@@ -61,16 +61,7 @@ namespace PortalApi
                 {
                     throw new ApiError(StatusCodes.Status403Forbidden, "Forbidden");
                 }
-                var channel = user.Channels.FirstOrDefault(c => c.ChannelId == request.ChannelId);
-                if (channel == null)
-                {
-                    channel = new ChannelAuthorizationRecord { ChannelId = request.ChannelId, Roles = new List<string>() };
-                    user.Channels.Add(channel);
-                }
-                if (!channel.Roles.Contains(nameof(ChannelUserRoleType.Firm)))
-                {
-                    channel.Roles.Add(nameof(ChannelUserRoleType.Firm));
-                }
+                var channel = user.JoinChannel(request.ChannelId, nameof(ChannelUserRoleType.Firm));
                 // Linking again changes nothing and says so.
                 var previouslyLinked = true;
                 foreach (var firm in firms.Where(f => !channel.Firms.Any(x => x.ChannelFirmId == f.ChannelFirmId)))

@@ -80,5 +80,23 @@ namespace PortalApi
         /// Channel id to the EULA version the user accepted there.
         /// </summary>
         public Dictionary<string, int> AcceptedEULAVersions { get; set; } = new Dictionary<string, int>();
+
+        /// <summary>
+        /// The user's record of that channel, made if missing, with the role added if missing.
+        /// </summary>
+        public ChannelAuthorizationRecord JoinChannel(string channelId, string role)
+        {
+            var channel = Channels.FirstOrDefault(c => c.ChannelId == channelId);
+            if (channel == null)
+            {
+                channel = new ChannelAuthorizationRecord { ChannelId = channelId };
+                Channels.Add(channel);
+            }
+            if (!channel.Roles.Contains(role))
+            {
+                channel.Roles.Add(role);
+            }
+            return channel;
+        }
     }
 }
