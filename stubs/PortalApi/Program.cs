@@ -19,6 +19,7 @@ ChannelEndpoints.Map(api);
 WorkspaceEndpoints.Map(api);
 AccountEndpoints.Map(api);
 FirmEndpoints.Map(api);
+DocumentEndpoints.Map(api);
 
 app.MapFallbackToFile("index.html");
 app.Run();
