@@ -2,6 +2,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model
 {
     public enum ChannelDocumentCategoryDto
     {
-        Templates
+        Templates,
+        Guides
     }
 }

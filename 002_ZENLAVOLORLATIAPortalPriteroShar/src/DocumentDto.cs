@@ -4,5 +4,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model
     {
         public string Id { get; set; }
         public string Name { get; set; }
+        public string FileExtension { get; set; }
+        public string Notes { get; set; }
     }
 }

@@ -8,6 +8,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model
         public bool SearchOnlyQualifiedEquipment { get; set; }
         public ProjectBuilderStaticStyleDto StaticStyle { get; set; }
         public bool AutoSearchEquipmentOnChange { get; set; }
+        public bool ShowFilterOnOpportunitySelectionDropDown { get; set; }
         public bool ShowTestModePrompt { get; set; }
         public bool ShowTermsAndConditions { get; set; }
         public bool ShowSignaturePad { get; set; }

@@ -2,9 +2,9 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model
 {
     public enum QueryAggregationDto
     {
-        ByMonth,
         Unknown,
         ByWeek,
+        ByMonth,
         ByYear
     }
 }

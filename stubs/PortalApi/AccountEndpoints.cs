@@ -25,16 +25,7 @@ namespace PortalApi
                     Console.WriteLine($"Password reset asked for '{request.Username}' in {channel.Style.ChannelAlias}: no such account, nothing mailed.");
                     return true;
                 }
-                var token = new UserActionTokenDto
-                {
-                    Id = Store.NewId(),
-                    Username = user.Email,
-                    TokenType = UserActionTokenTypeDto.PasswordReset,
-                    CreatedOn = DateTime.UtcNow,
-                    ValidUntil = DateTime.UtcNow.Add(ResetLinkLifetime)
-                };
-                call.Store.UserActionTokens.Add(new UserActionTokenRecord { ChannelId = channel.Style.Id, Token = token });
-                Console.WriteLine($"Password reset link for {user.Email}: {call.Origin}/{channel.Style.ChannelAlias ?? channel.Style.Id}/resetpassword/{token.Id}");
+                SendResetLink(call, channel, user);
                 return true;
             }, anonymous: true);
             api.MapApi("GetPasswordResetToken", call =>
@@ -113,6 +104,23 @@ namespace PortalApi
         }
 
         /// <summary>
+        /// Stores a reset link for the user and writes it to the console log in place of mailing it.
+        /// </summary>
+        internal static void SendResetLink(ApiCall call, ChannelRecord channel, UserRecord user)
+        {
+            var token = new UserActionTokenDto
+            {
+                Id = Store.NewId(),
+                Username = user.Email,
+                TokenType = UserActionTokenTypeDto.PasswordReset,
+                CreatedOn = DateTime.UtcNow,
+                ValidUntil = DateTime.UtcNow.Add(ResetLinkLifetime)
+            };
+            call.Store.UserActionTokens.Add(new UserActionTokenRecord { ChannelId = channel.Style.Id, Token = token });
+            Console.WriteLine($"Password reset link for {user.Email}: {call.Origin}/{channel.Style.ChannelAlias ?? channel.Style.Id}/resetpassword/{token.Id}");
+        }
+
+        /// <summary>
         /// Password-reset and firm-link tokens have pages of their own; organisation management lists
         /// its invitations under the other types.
         /// </summary>
@@ -146,7 +154,7 @@ namespace PortalApi
         private static List<(FirmRecord Firm, FirmMemberTypeDto Role)> InvitedFirms(Store store, UserActionTokenRecord record)
         {
             FirmRecord Find(string id) => store.Firms.FirstOrDefault(f => f.ChannelId == record.ChannelId && (f.ChannelFirmId == id || f.FirmId == id)) ?? throw Api.NotFound("Firm");
-            return (record.Token.FirmsAsAdministrator ?? new List<string>()).Select(id => (Find(id), FirmMemberTypeDto.Administrator))
+            return (record.Token.FirmsAsAdministrator ?? new List<string>()).Select(id => (Find(id), FirmMemberTypeDto.Manager))
                 .Concat((record.Token.FirmsAsMember ?? new List<string>()).Select(id => (Find(id), FirmMemberTypeDto.Member)))
                 .ToList();
         }

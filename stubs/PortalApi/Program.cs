@@ -19,7 +19,18 @@ ChannelEndpoints.Map(api);
 WorkspaceEndpoints.Map(api);
 AccountEndpoints.Map(api);
 FirmEndpoints.Map(api);
+OrganizationEndpoints.Map(api);
 DocumentEndpoints.Map(api);
+WorkflowEndpoints.Map(api);
+WorkflowMeasures.Map(api);
+BatchEndpoints.Map(api);
+AdminEndpoints.Map(api);
+ChannelConfigurationEndpoints.Map(api);
+ApplicationConfigurationEndpoints.Map(api);
+DashboardEndpoints.Map(api);
+SubmittalEndpoints.Map(api);
+SubmittalAdminEndpoints.Map(api);
+FileUploadEndpoints.Map(api);
 
 app.MapFallbackToFile("index.html");
 app.Run();

@@ -1,4 +1,5 @@
 // Stand-in for the portal's backend API server: submittals, written from the client's callers.
+using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
 
 namespace PortalApi
@@ -14,6 +15,11 @@ namespace PortalApi
     /// </summary>
     public class SubmittalRecord
     {
+        /// <summary>
+        /// The submittal property that the channel's editable and deletable expressions read.
+        /// </summary>
+        public const string StatusProperty = "SubmittalProperty.SubmittalStatus";
+
         public string ChannelId { get; set; }
         public string ChannelFirmId { get; set; }
         public string ChannelUserId { get; set; }
@@ -23,5 +29,38 @@ namespace PortalApi
         public string Status { get; set; }
         public DateTime CreatedDate { get; set; }
         public SubmittalDto Submittal { get; set; }
+
+        /// <summary>
+        /// The stored submittal with its status written in as the submittal property value.
+        /// </summary>
+        public SubmittalDto Current()
+        {
+            Submittal.CurrentSubmittalPropertyValues = (Submittal.CurrentSubmittalPropertyValues ?? new List<SubmittalPropertyValueDto>())
+                .Where(x => x.SubmittalPropertyId != StatusProperty)
+                .Append(new SubmittalPropertyValueDto { SubmittalPropertyId = StatusProperty, FriendlyName = "Submittal Status", DataType = EvaluationInputTypeDto.String, Value = Status }).ToList();
+            return Submittal;
+        }
+
+        /// <summary>
+        /// The read-only view: the submittal, its firm's and maker's names, its total value and
+        /// each output's total over its measures.
+        /// </summary>
+        public SubmittalDetailsDto Details(Store store)
+        {
+            var d = Current();
+            return new SubmittalDetailsDto
+            {
+                Id = d.Id, ChannelId = ChannelId, ChannelFirmId = ChannelFirmId, ChannelUserId = ChannelUserId, Name = d.Name, Number = d.Number,
+                ChannelFirmName = store.Firms.FirstOrDefault(f => f.ChannelFirmId == ChannelFirmId)?.Name, ChannelUserName = store.User(ChannelUserId)?.Email,
+                ApplicationId = d.ApplicationId, ApplicationDescription = d.ApplicationDescription, ZipCode = d.ZipCode, AccountNumber = d.AccountNumber,
+                CreatedDate = CreatedDate, SubmittedDate = d.SubmittedDate, Status = Status, TestMode = d.TestMode, Measures = d.Measures,
+                TotalValue = d.Measures.Sum(m => m.ProcessedTotalIncentiveValue),
+                RequiredOutputValues = d.Measures.SelectMany(m => m.OpportunityOutputs).GroupBy(o => o.Name)
+                    .Select(g => new RequiredOutputValueDto { Name = g.Key, Value = g.Sum(o => o.ProcessedIncentiveValue) }).ToList(),
+                CurrentSubmittalPropertyValues = d.CurrentSubmittalPropertyValues, ApplicationQualifiers = d.ApplicationQualifiers, ChannelQualifiers = d.ChannelQualifiers,
+                TermsAndConditionsAgreement = d.TermsAndConditionsAgreement, ApplicantSignature = d.ApplicantSignature,
+                CurrentWorkflowProcess = d.CurrentWorkflowProcess, FormResults = d.FormResults
+            };
+        }
     }
 }

@@ -58,9 +58,18 @@ namespace PortalApi
         /// What a signed-in user's pages read.
         /// </summary>
         public UserChannelDto Workspace { get; set; }
+        /// <summary>
+        /// The channel's API id and key, given when the site administrator creates it.
+        /// </summary>
+        public string ApiId { get; set; }
+        public string ApiKey { get; set; }
+        /// <summary>
+        /// False once the site administrator deletes the channel's workspace.
+        /// </summary>
+        public bool WorkspaceExists { get; set; } = true;
     }
 
-    public class FirmRecord
+    public partial class FirmRecord
     {
         public string ChannelFirmId { get; set; }
         public string FirmId { get; set; }

@@ -5,7 +5,7 @@ namespace Telerik.Blazor
 
     public enum AvatarType { Text }
 
-    public enum ButtonType { Button, Submit }
+    public enum ButtonType { Submit, Button }
 
     public enum CardActionsLayout { Center }
 

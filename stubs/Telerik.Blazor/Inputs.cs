@@ -540,13 +540,13 @@ namespace Telerik.Blazor.Components
 
     /// <summary>
     /// Reads item text and values for the list inputs. Without a field name, an item that has a
-    /// Text (Value) property uses it and any other item stands for itself.
+    /// Text (Value) property uses it and any other item stands for itself; a text item always does.
     /// </summary>
     internal static class ListFields
     {
         public static object Read(object item, string field, string defaultField)
         {
-            if (field == null && item?.GetType().GetProperty(defaultField) == null)
+            if (item is string || field == null && item?.GetType().GetProperty(defaultField) == null)
             {
                 return item;
             }

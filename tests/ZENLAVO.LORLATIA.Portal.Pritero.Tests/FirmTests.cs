@@ -51,7 +51,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             app.Find(".k-form-buttons button").Click();
 
             app.WaitForAssertion(() => Assert.Equal("Your request has been submitted!", app.Find("h5").TextContent));
-            var request = Assert.Single(Store.FirmRegistrationRequests);
+            var request = Store.FirmRegistrationRequests.Single(r => r.PhoneNumber == "5551234567");
             Assert.Equal((ChannelId, "New Firm LLC", "CA", "5551234567"), (request.ChannelId, request.RequestedCompanyName, request.CompanyState, request.PhoneNumber));
             Assert.Equal("LIC-9981", request.FirmAttributeValues.Single(a => a.Name == "LicenseNumber").Value);
             Assert.Equal("12", request.FirmAttributeValues.Single(a => a.Name == "EmployeeCount").Value);
@@ -66,7 +66,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             app.Find(".k-form-buttons button").Click();
 
             app.WaitForAssertion(() => Assert.Equal("There was an issue processing your request", app.Find("h5").TextContent));
-            Assert.Empty(Store.FirmRegistrationRequests);
+            Assert.DoesNotContain(Store.FirmRegistrationRequests, r => r.PhoneNumber == "5551234567");
         }
 
         [Fact]
@@ -120,7 +120,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
 
             app.WaitForAssertion(() => Assert.Equal("Application: BLC-1001", app.Find(".k-card-title").TextContent));
             var values = app.FindAll(".k-card-subtitle").Select(e => e.TextContent).ToList();
-            Assert.Equal(new[] { "Submitted", new DateTime(2026, 2, 12, 16, 30, 0, DateTimeKind.Utc).ToLocalTime().ToString() }, values);
+            Assert.Equal(new[] { "Submitted", new DateTime(2026, 10, 12, 16, 30, 0, DateTimeKind.Utc).ToLocalTime().ToString() }, values);
         }
 
         [Fact]

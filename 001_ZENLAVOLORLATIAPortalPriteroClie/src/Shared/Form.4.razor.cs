@@ -322,7 +322,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
             else
             {
                 // The same removal path as a confirmed dialog, with the prompt skipped.
-                OnRemoveExpressionOptionSubsetConfirm(isRemove: true);
+                OnRemoveExpressionOptionSubsetConfirm(true);
             }
         }
         #endregion

@@ -46,6 +46,8 @@ public partial class Form
     /// between renders. Branches that render instead of one another still get distinct numbers: 0/2
     /// for Component Type and 1/3 for input type.
     /// </summary>
+    private void BuildComponentsWindowTitle(RenderTreeBuilder builder) => builder.AddContent(0, IsBatchTypeProperties ? "Property" : "Form Component");
+
     private void BuildComponentsWindowContent(RenderTreeBuilder builder)
     {
         // An existing component is already part of the form or of the group it is saved to,

@@ -14,7 +14,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
         /// The context is typed as object so this template fits where an untyped item is passed.
         /// The actual type is resolved in BuildFormComponent.
         /// </summary>
-        private RenderFragment FormComponentCardTemplate(object context1) => __builder =>
+        private void BuildFormComponentRow(RenderTreeBuilder __builder, object context1)
         {
             // Sequence numbers are fixed literals so the renderer's diff can match each call site
             // across renders. Keep each one constant and unique within its builder, and never
@@ -27,7 +27,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
                 cardBuilder.CloseComponent();
             }));
             __builder.CloseComponent();
-        };
+        }
 
         /// <summary>
         /// Dispatch is by runtime type. A context that matches none of the three types leaves the

@@ -61,7 +61,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
     /// drag state. When adding a frame, take an unused number rather than renumbering the ones
     /// after it.
     /// </summary>
-    protected override void BuildRenderTree(RenderTreeBuilder builder)
+    private void BuildForm(RenderTreeBuilder builder)
     {
       // The stylesheet is emitted inline on every render so that the clean-grid and max-height-90
       // classes used further down exist wherever this component is placed.

@@ -8,6 +8,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project
         public string ApplicationId { get; set; }
         public List<UtilityAccountTypeConfigurationDto> UtilityAccountTypes { get; set; } = new List<UtilityAccountTypeConfigurationDto>();
         public bool AccountValidationEnabled { get; set; }
+        public bool UtilityAccountZipCodeValidationEnabled { get; set; }
         public string Name { get; set; }
         public List<LinkedCoreApplicationFormDto> LinkedCoreApplicationForms { get; set; }
         public int Version { get; set; }

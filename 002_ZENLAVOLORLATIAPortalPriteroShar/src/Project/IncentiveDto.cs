@@ -11,5 +11,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project
         public string IncentiveQuantityResourceTypeId { get; set; }
         public List<IncentiveToOpportunityOutputMappingDto> AdditionalOutputs { get; set; }
         public List<EquipmentSearchResultStyleDto> EquipmentSearchResultStyles { get; set; }
+        public bool UseIncentiveQuantityOutputMultiplier { get; set; }
+        public string IncentiveValueOutputAdditionalCalculation { get; set; }
+        public List<EvaluationInputDto> AdditionalIncentiveInputs { get; set; }
     }
 }

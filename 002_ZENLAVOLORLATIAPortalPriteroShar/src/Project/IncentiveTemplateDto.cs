@@ -12,5 +12,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project
         public string SystemTypeId { get; set; }
         public string TopDownScope { get; set; }
         public List<ConstraintBaseDto> Constraints { get; set; }
+        public string Description { get; set; }
+        public List<IncentiveResourceGroupDTO> ResourceGroups { get; set; }
     }
 }

@@ -16,6 +16,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project
         public List<OpportunityOutputValueDto> OpportunityOutputs { get; set; }
         public string Guid { get; set; }
         public List<DocumentQualifierRequirementDto> RequiredDocuments { get; set; }
+        public List<DocumentQualifierRequirementDto> MTORequiredDocuments { get; set; }
         public string IncentiveTemplateId { get; set; }
         public string ProductOpportunityCode { get; set; }
         public string ProductOpportunityDescription { get; set; }

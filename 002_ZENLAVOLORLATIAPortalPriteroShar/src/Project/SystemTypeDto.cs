@@ -6,5 +6,6 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project
     {
         public string Id { get; set; }
         public List<SystemTypeScopeDto> SystemTypeScopes { get; set; }
+        public List<SystemTypePropertyDto> Properties { get; set; }
     }
 }

@@ -6,5 +6,6 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project
         public string Description { get; set; }
         public bool UseAddressValidation { get; set; }
         public AddressSearchSettingsDto AddressSearchSettings { get; set; }
+        public string UtilityAccountZipCodeProperty { get; set; }
     }
 }

@@ -6,5 +6,6 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project
     {
         public List<VirtualProductPropertyRecordDto> PropertyMap { get; set; }
         public string Name { get; set; }
+        public string Id { get; set; }
     }
 }

@@ -4,5 +4,6 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project
     {
         public string PropertyName { get; set; }
         public string Name { get; set; }
+        public string IncentiveTemplateName { get; set; }
     }
 }

@@ -7,6 +7,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Workflow
     {
         public List<FormComponentDto> Components { get; set; } = new List<FormComponentDto>();
         public string Title { get; set; }
+        public string DisplayTitle { get; set; }
         public string Id { get; set; }
         public string Subtitle { get; set; }
 

@@ -440,7 +440,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
                     };
 
                     // These full paths are added regardless of updateExportDocument.
-                    ExportProperties(coreForm);
+                    coreForm.Components.ForEach(ExportProperties);
                 }
             }
         }

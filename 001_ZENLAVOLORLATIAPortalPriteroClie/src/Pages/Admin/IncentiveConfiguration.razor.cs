@@ -9,6 +9,7 @@ using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Dialogs;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
+using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Utilities;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
@@ -142,16 +143,65 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
         // The currently selected incentive
         private IncentiveTemplateDto SelectedIncentive { get; set; }
 
+        private ChannelWorkspaceDto ChannelWorkspace { get; set; }
+
+        /// <summary>
+        /// The application's opportunity incentives of this id: they share the incentive's settings.
+        /// </summary>
+        private List<IncentiveDto> Incentives => ChannelWorkspace.Application.ProjectOpportunities.SelectMany(x => x.Incentives ?? new List<IncentiveDto>()).Where(x => x.Id == IncentiveId).ToList();
+
+        protected override async Task OnInitializedAsync()
+        {
+            ChannelWorkspace = (await APIClient.Admin_GetChannelWorkspaces()).First(x => x.ChannelId == ChannelId);
+            ChannelVM = new ChannelViewModel(ChannelWorkspace.Channel);
+            ChannelWorkspace.Application = ChannelWorkspace.Channel.Applications.First(x => x.ApplicationId == ApplicationId);
+            ApplicationName = ChannelWorkspace.Application.Name;
+            var incentive = Incentives.First();
+            SelectedIncentive = (await APIClient.Admin_GetApplicationDetails(ChannelId, ApplicationId, ChannelWorkspace.Application.Version)).IncentiveTemplates.FirstOrDefault(x => x.Id == incentive.IncentiveId);
+            IncentiveName = SelectedIncentive?.Description ?? incentive.IncentiveId;
+            AdditionalIncentiveInputs = (incentive.AdditionalIncentiveInputs ?? new List<EvaluationInputDto>()).Select(x => new EvaluationInputViewModel(x)).ToList();
+            UpdateTimer.Elapsed += (sender, e) => InvokeAsync(SaveIncentive);
+            IncentiveLoaded = true;
+        }
+
+        /// <summary>
+        /// Saves once no change has come for a timer interval.
+        /// </summary>
+        private async Task SaveIncentive()
+        {
+            if ((DateTime.Now - LastChangeTimestamp).TotalMilliseconds < _timerTime)
+            {
+                return;
+            }
+            UpdateTimer.Stop();
+            UpdateTimerRunning = false;
+            Incentives.ForEach(x => x.AdditionalIncentiveInputs = AdditionalIncentiveInputs.Select(i => i._model).ToList());
+            var errors = await APIClient.Admin_UpdateApplication(ChannelWorkspace, ApplicationId, ChannelWorkspace.Application.Version);
+            IncentiveChanged = false;
+            SavingLabel = errors.Any() ? string.Join(" ", errors) : "Saved";
+            StateHasChanged();
+        }
+
         private void TextChanged(object theUserInput)
         {
+            IncentiveUpdated();
         }
 
         private void ResourceOutputTypeChanged()
         {
+            IncentiveUpdated();
         }
 
         private void IncentiveUpdated()
         {
+            IncentiveChanged = true;
+            SavingLabel = "Saving...";
+            LastChangeTimestamp = DateTime.Now;
+            if (!UpdateTimerRunning)
+            {
+                UpdateTimerRunning = true;
+                UpdateTimer.Start();
+            }
         }
 
         /// <summary>
@@ -159,6 +209,11 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
         /// </summary>
         private void AddAdditionalIncentiveInput()
         {
+            SelectedAdditionalIncentiveInput = new EvaluationInputViewModel(new EvaluationInputDto { Type = EvaluationInputTypeDto.Number, ParentInputs = new List<string>(), DisplayOrder = AdditionalIncentiveInputs.Count });
+            EditingAdditionalIncentiveInputName = string.Empty;
+            OtherInputNames = AdditionalIncentiveInputs.Select(x => x.Name).ToList();
+            AddAdditionalIncentiveInputTitle = "Add Incentive Input";
+            IsAddAdditionalIncentiveInputVisible = true;
         }
 
         /// <summary>
@@ -166,6 +221,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
         /// </summary>
         private void CancelIncentiveInput(bool isCanceled)
         {
+            IsAddAdditionalIncentiveInputVisible = false;
         }
 
         /// <summary>
@@ -173,6 +229,12 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
         /// </summary>
         private void SaveAdditionalIncentiveInput(EvaluationInputViewModel input)
         {
+            if (string.IsNullOrEmpty(EditingAdditionalIncentiveInputName))
+            {
+                AdditionalIncentiveInputs.Add(input);
+            }
+            IsAddAdditionalIncentiveInputVisible = false;
+            IncentiveUpdated();
         }
 
         /// <summary>
@@ -180,6 +242,11 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
         /// </summary>
         private void EditAdditionalIncentiveInput(GridCommandEventArgs args)
         {
+            SelectedAdditionalIncentiveInput = args.Item as EvaluationInputViewModel;
+            EditingAdditionalIncentiveInputName = SelectedAdditionalIncentiveInput.Name;
+            OtherInputNames = AdditionalIncentiveInputs.Where(x => x != SelectedAdditionalIncentiveInput).Select(x => x.Name).ToList();
+            AddAdditionalIncentiveInputTitle = "Edit Incentive Input";
+            IsAddAdditionalIncentiveInputVisible = true;
         }
 
         /// <summary>
@@ -187,6 +254,9 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
         /// </summary>
         private void RemoveAdditionalIncentiveInput(GridCommandEventArgs args)
         {
+            SelectedAdditionalIncentiveInput = args.Item as EvaluationInputViewModel;
+            RemoveAdditionalIncentiveInputMessage = $"Remove the input {SelectedAdditionalIncentiveInput.Name}?";
+            IsRemoveAdditionalIncentiveInputVisible = true;
         }
 
         /// <summary>
@@ -194,6 +264,12 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
         /// </summary>
         private void RemoveAdditionalIncentiveInputConfirmed(bool shouldRemove)
         {
+            if (shouldRemove)
+            {
+                AdditionalIncentiveInputs.Remove(SelectedAdditionalIncentiveInput);
+                IncentiveUpdated();
+            }
+            IsRemoveAdditionalIncentiveInputVisible = false;
         }
     }
 }

@@ -17,7 +17,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
         /// positions in the render tree, so the diffing between renders depends on them staying
         /// unique and stable within this method.
         /// </summary>
-        private void goe(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4)
+        private void RenderIncentiveDetails(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4)
         {
             // Both null and an empty list show the same prompt and stop here, so nothing below
             // ever reads CurrentIncentiveTemplates as null or empty.

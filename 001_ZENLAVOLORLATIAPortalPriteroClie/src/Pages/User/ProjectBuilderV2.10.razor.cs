@@ -25,6 +25,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                     var authState = await ((CustomAuthStateProvider)AuthenticationStateProvider).GetAuthenticationStateAsync();
                     IsGuest = ChannelAuthorization.IsGuest(authState.User);
                     IsFirmMember = ChannelAuthorization.IsFirmMember(authState.User, Channel.Id, Firm?.ChannelFirmId);
+                    IsChannelAdmin = ChannelAuthorization.IsChannelMemberWithRole(authState.User, Channel.Id, new List<string>() { ChannelUserRoleType.Admin.ToString() });
                     if (!IsGuest)
                     {
                         // Non-guests must hold at least the Read role on this channel; guests skip

@@ -382,9 +382,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
 
                                         List<QualifierViewModel> qualifiers = new List<QualifierViewModel>();
 
-                                        measure._model.Qualifiers.ForEach(q => qualifiers.Add(new QualifierViewModel(q, q.Inputs.OrderBy(i => i.QualifierInput.Order).Select(i => new InputOptionViewModel(i, SelectedInputOptionSubsets)).ToList())));
-
-                                        measure.IncentiveQualifier?.Qualifiers.ForEach(iq => qualifiers.Add(new QualifierViewModel(iq, iq.Inputs.OrderBy(i => i.QualifierInput.Order).Select(i => new InputOptionViewModel(i, SelectedInputOptionSubsets)).ToList())));
+                                        measure._model.Qualifiers.Where(q => opportunity?.ProjectOpportunityInputs.Any(i => i.Name == q.Name) == true).ToList().ForEach(q => qualifiers.Add(new QualifierViewModel(q, opportunity.ProjectOpportunityInputs.First(i => i.Name == q.Name))));
 
                                         measure.Qualifiers = qualifiers;
                                         measure.IsComplete = await measure.IsMeasureCompleted(measureBuilderStepVM, applicationStep, SubmittalDto, Channel, SelectedInputOptionSubsets, APIClient, true);
@@ -784,7 +782,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                                         }
                                         else if (ChannelAuthorization.IsFirmMember(authState.User, Channel.Id, Firm.ChannelFirmId))
                                         {
-                                            NavigationManager.NavigateTo("/" + Channel.Id + "/dashboard");
+                                            NavigationManager.NavigateTo("/" + Channel.Id + "/firmdashboard");
                                         }
                                     });
 
@@ -830,8 +828,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
             }
 
             // Advances to the first visible step after this one in ExecutionOrder, skipping hidden
-            // steps; WizardIndex moves by one no matter how many hidden steps were skipped. If no
-            // later step is visible, focus stays on the current step.
+            // steps; WizardIndex becomes its place among the visible steps. If no later step is
+            // visible, focus stays on the current step.
             foreach (var step in ProcessStepVMs.OrderBy(x => x.ExecutionOrder).Where(x => x.ExecutionOrder > currentStep.ExecutionOrder))
             {
                 if (step.IsVisible)
@@ -845,7 +843,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                     step.ValidationErrorMessage = string.Empty;
                     step.FocusedStep = true;
                     step.IsStepDisabled = false;
-                    WizardIndex++;
+                    WizardIndex = ProcessStepVMs.Where(x => x.IsVisible).OrderBy(x => x.ExecutionOrder).ToList().IndexOf(step);
                     currentStep.FocusedStep = false;
                     CurrentProcessStepId = step.Id;
 

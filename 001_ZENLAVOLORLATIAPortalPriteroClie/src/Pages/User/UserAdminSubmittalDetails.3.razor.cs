@@ -362,7 +362,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
         /// Renders only the search-criteria label text in bold, using the same replacement-text key
         /// as the add-criteria button.
         /// </summary>
-        private void RenderPostEquipmentDetailsIncentive(RenderTreeBuilder __builder3)
+        private void RenderAddSearchCriterionTitle(RenderTreeBuilder __builder3)
         {
             __builder3.OpenElement(2135, "strong");
             __builder3.AddContent(2136, DynamicText.GetReplacementText(Channel.ProjectBuildStyle, "postEquipmentSearchCriteriaLabel"));

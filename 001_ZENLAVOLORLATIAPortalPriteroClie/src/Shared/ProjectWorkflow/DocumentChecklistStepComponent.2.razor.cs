@@ -357,8 +357,6 @@ public partial class DocumentChecklistStepComponent : ComponentBase
                     });
                 });
 
-                // The new records go onto the model behind qualifierVM, while the request sends
-                // qualifierVM.Qualifier.
                 qualifierToUpdate.Documents.AddRange(documents);
 
                 //update workflow step
@@ -367,7 +365,7 @@ public partial class DocumentChecklistStepComponent : ComponentBase
                     ChannelId = Channel.Id,
                     SubmittalId = SubmittalDto.Id,
                     MeasureGuid = measureGuid,
-                    Qualifier = qualifierVM.Qualifier
+                    Qualifier = qualifierVM._model
                 });
             }
         }
@@ -555,7 +553,7 @@ public partial class DocumentChecklistStepComponent : ComponentBase
                 multiDocumentQualifier.Documents.AddRange(documents);
 
                 //update workflow step
-                await ApiClient.UpdateApplicationDocuments(new DocumentUpdateRequest()
+                await ApiClient.UpdateApplicationDocument(new DocumentUpdateRequest()
                 {
                     ChannelId = Channel.Id,
                     SubmittalId = SubmittalDto.Id,

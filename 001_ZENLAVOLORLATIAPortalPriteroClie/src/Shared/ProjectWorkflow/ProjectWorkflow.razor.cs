@@ -62,7 +62,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                 __builder2.OpenElement(320, "div");
                 __builder2.AddAttribute(321, "class", "form-group");
                 __builder2.AddMarkupContent(322, "<label>Qualifier Form</label>\r\n        ");
-                __builder2.OpenComponent<global::ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow.Form>(323);
+                __builder2.OpenComponent<global::ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Form>(323);
                 // The "as" cast cannot yield null here because the exact type check above has
                 // already passed.
                 __builder2.AddAttribute(324, "BaseForm", (SelectedProcessStep as SelectApplicationStepDto).QualifierForm);
@@ -414,7 +414,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                                 __builder3.AddMarkupContent(550, "\r\n                        ");
                                 __builder3.OpenElement(551, "div");
                                 __builder3.AddAttribute(552, "class", "col-lg-6 col-sm-12");
-                                __builder3.OpenComponent<global::Telerik.Blazor.Components.TelerikDropDownList<ApplicationVersionDto, Form>>(553);
+                                __builder3.OpenComponent<global::Telerik.Blazor.Components.TelerikDropDownList<ApplicationVersionDto, ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Workflow.Form>>(553);
                                 // Each row's dropdown is built from that row's application alone.
                                 __builder3.AddAttribute(554, "Data", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Collections.Generic.IEnumerable<ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project.ApplicationVersionDto>>(new [] { context }));
                                 __builder3.AddAttribute(555, "ValueField", "FormId");
@@ -448,7 +448,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                 __builder2.AddMarkupContent(562, "\r\n      ");
                 __builder2.OpenElement(563, "div");
                 __builder2.AddAttribute(564, "class", "form-group");
-                __builder2.OpenComponent<global::ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow.Form>(565);
+                __builder2.OpenComponent<global::ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Form>(565);
                 // The step's main form is rendered for every form step, whether or not core forms
                 // are linked.
                 __builder2.AddAttribute(566, "BaseForm", (SelectedProcessStep as FormStepDto).Form);

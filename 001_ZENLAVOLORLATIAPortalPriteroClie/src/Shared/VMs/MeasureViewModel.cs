@@ -198,6 +198,16 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs
 
         public string ShortCircuitDescription { get; set; }
 
+        public IncentiveTemplateEvaluationResultDto SelectedIncentiveTemplateEvaluationResult { get; set; }
+
+        public string Status { get; set; }
+
+        public string EvaluationId { get; set; }
+
+        public string EventProgramManager { get; set; }
+
+        public List<string> MtoReviewApplicant2MCFs { get; set; }
+
         /// <summary>
         /// A null or empty card title leaves CardTitle unset rather than overwriting it.
         /// </summary>

@@ -35,6 +35,10 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs
 
 				public EvaluationInputDto EvaluationInput { get; set; }
 
+				public DocumentQualifierRequirementDto QualifierRequirement { get; set; }
+
+				public string InputControlId => _model.InputMappingId;
+
 				/// <summary>
 				/// Clears ErrorMessage, then checks that a value is present and within limits. An
 				/// empty value fails with no message; only regex and range failures write text.

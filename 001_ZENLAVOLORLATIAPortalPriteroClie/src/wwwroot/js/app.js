@@ -11,6 +11,11 @@ window.DownloadDocument = async function (token, url, fileName) {
 
 // Saves base64 data as fileName with the given MIME type.
 window.jsOpenFileNewTab = function (fileName, mimeType, base64Data) {
+    // Downloads passes the file's bytes, which arrive as a Uint8Array; Reports passes base64 text.
+    if (base64Data instanceof Uint8Array) {
+        saveBlob(new Blob([base64Data], { type: mimeType }), fileName);
+        return;
+    }
     var bytes = atob(base64Data || "");
     var buffer = new Uint8Array(bytes.length);
     for (var i = 0; i < bytes.length; i++) {

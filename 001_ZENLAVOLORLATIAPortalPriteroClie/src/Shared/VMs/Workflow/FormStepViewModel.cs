@@ -29,6 +29,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
             BuildVM();
         }
 
+        public void AddLinkedCoreApplicationForms(LinkedCoreApplicationFormDto linkedForm) => LinkedCoreApplicationForms.Add(linkedForm);
+
         public void BuildVM()
         {
             Id = _model.Id;

@@ -23,6 +23,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
         public string Hash { get; set; } = string.Empty;
         public MeasureBuilderStepDto _model;
         public List<QualifierViewModel> DocumentUploadVMs { get; set; } = new();
+        public string MeasureDataStorageMetaDataConfigurations { get; set; }
+        public Lazy<List<MeasureDto>> _measures => new(() => Measures.Select(x => x._model).ToList());
 
         public MeasureBuilderStepViewModel(MeasureBuilderStepDto model)
         {
@@ -1030,6 +1032,17 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
         }
 
         /// <summary>
+        /// Puts a measure returned by the server in place of the selected measure with its Guid, or
+        /// appends it when none has it.
+        /// </summary>
+        public void AssignUpdateMeasure(MeasureViewModel measure)
+        {
+            var index = SelectedMeasures.FindIndex(x => x.Guid == measure.Guid);
+            if (index < 0) SelectedMeasures.Add(measure);
+            else SelectedMeasures[index] = measure;
+        }
+
+        /// <summary>
         /// A leading placeholder with an empty Guid is replaced by the new measure; otherwise the
         /// measure is appended.
         /// </summary>
@@ -1124,6 +1137,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
             }
             else if (AvailableSteps(measure) == 3)
             {
+                measure.CanShowWizard = true;
+                measure.IsOnDefaultStep = false;
                 measure.DisableSelectEquipment = !measure.AreAllIncentiveLogicInputsComplete;
                 // Disable plus tax should be set to true if our post equipment isn't set.
                 measure.DisableAdditionalInfo = !measure.AreAllIncentiveLogicInputsComplete || (measure.IncentiveQualifier is null || string.IsNullOrEmpty(measure.IncentiveQualifier.PostEquipment));

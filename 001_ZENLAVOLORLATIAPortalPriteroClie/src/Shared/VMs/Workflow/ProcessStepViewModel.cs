@@ -18,6 +18,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
         public bool FocusedStep { get; set; } = false;
         public string ValidationErrorMessage { get; set; } = string.Empty;
         public string ChannelId { get; set; } = string.Empty;
+        public bool SkipInProcessing { get; set; }
         public ProcessStepDto? _model;
 
         public abstract bool Enabled();

@@ -24,6 +24,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
         public SelectApplicationStepDto _model;
         public List<FormComponentViewModel> FormComponents { get; set; } = new List<FormComponentViewModel>();
         public string FormId => _model.QualifierForm.Id;
+        public FormDto InputForm => _model.QualifierForm;
+        public List<UtilityAccountTypeConfigurationDto> UtilityAccountTypes { get; set; } = new List<UtilityAccountTypeConfigurationDto>();
         public List<QualifierMappingDto> QualifierMappings { get => _model.QualifierMappings; set => _model.QualifierMappings = value; }
         public List<ApplicationVersionDto> Applications { get; set; } = new List<ApplicationVersionDto>();
         public List<AvailableApplicationViewModel> QualifiedApplicationRecords { get; set; } = new List<AvailableApplicationViewModel>();

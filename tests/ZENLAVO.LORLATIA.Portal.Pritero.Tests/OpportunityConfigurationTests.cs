@@ -1,0 +1,95 @@
+using AngleSharp.Dom;
+using Bunit;
+using Xunit;
+using ZENLAVO.LORLATIA.Portal.Pritero.Client;
+
+namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
+{
+    /// <summary>
+    /// The site administrator's opportunity, incentive and application configuration: saved into the channel's
+    /// workspace and published with it.
+    /// </summary>
+    public class OpportunityConfigurationTests : PortalTest
+    {
+        private const string Application = "64a1f0c2b3d4e5f6000b0001";
+
+        private IRenderedComponent<App> OpenAsAdmin(string page, string item, string loaded)
+        {
+            var app = Open("admin/login");
+            app.WaitForElement("#email");
+            app.Find("#email").Change("admin@demo.test");
+            app.Find("#password").Change(Password);
+            app.Find("form").Submit();
+            app.WaitForAssertion(() => Assert.DoesNotContain("/login", CurrentUri, StringComparison.OrdinalIgnoreCase));
+            Navigation.NavigateTo($"admin/{page}/{ChannelId}/{Application}{item}");
+            app.WaitForAssertion(() => Assert.Contains(loaded, app.Markup));
+            return app;
+        }
+
+        private static void Click(IElement scope, string text)
+        {
+            scope.QuerySelectorAll("button").Last(b => b.TextContent.Trim() == text).Click();
+        }
+
+        private static void AddInput(IRenderedComponent<App> app, string tab, string name)
+        {
+            Click(app.Find(".k-tabstrip-items"), tab);
+            Click(app.Find(".k-tabstrip"), "Add Input");
+            app.WaitForElement("#NewApplicationInputName").Change(name);
+            Click(app.FindAll(".k-window").Last(), "Save");
+        }
+
+        [Fact]
+        public void OpportunityInputAndIncentiveMappingArePublishedToTheWizard()
+        {
+            var app = OpenAsAdmin("opportunityConfiguration", "/64a1f0c2b3d4e5f6000b0101", "LED troffer retrofit");
+            AddInput(app, "Project Opportunity Inputs", "Bonus Watts");
+            app.WaitForAssertion(() => Assert.Contains("Bonus Watts", app.Find(".k-grid").TextContent));
+            Click(app.Find(".k-tabstrip-items"), "Incentive Details");
+            app.Find("button[title='Edit Incentive To Opportunity Output Mapping']").Click();
+            app.WaitForElement("#mappingvalue").Change("[Quantity] * 7");
+            Click(app.Find(".k-window"), "Done");
+            Click(app.Find(".k-splitter"), "Save");
+            app.WaitForAssertion(() => Assert.NotNull(Store.ChannelDrafts.GetValueOrDefault(ChannelId)));
+            Click(app.Find(".k-card"), "Publish");
+            Click(app.WaitForElement(".k-window"), "Publish");
+
+            app.WaitForAssertion(() => Assert.Equal(2, Store.Channel(ChannelId).Style.ActiveVersion));
+            var opportunity = Store.Channel(ChannelId).Workspace.Applications[0].ProjectOpportunities[0];
+            Assert.Contains(opportunity.ProjectOpportunityInputs, i => i.Name == "BonusWatts");
+            Assert.Equal("[Quantity] * 7", opportunity.Incentives[0].AdditionalOutputs[0].ActualValue);
+        }
+
+        [Fact]
+        public void RepeatedOpportunityInputNameIsRefused()
+        {
+            var app = OpenAsAdmin("opportunityConfiguration", "/64a1f0c2b3d4e5f6000b0101", "LED troffer retrofit");
+            AddInput(app, "Project Opportunity Inputs", "spec sheet");
+            app.WaitForAssertion(() => Assert.Contains("An input named 'spec sheet' already exists.", app.Find(".k-window").TextContent));
+        }
+
+        [Fact]
+        public void IncentiveAdditionalInputIsSaved()
+        {
+            var app = OpenAsAdmin("incentiveConfiguration", "/64a1f0c2b3d4e5f6000b0201", "LED troffer retrofit");
+            AddInput(app, "Additional Incentive Inputs", "Lumen Output");
+            app.WaitForAssertion(() => Assert.Contains("Saved", app.Markup), TimeSpan.FromSeconds(10));
+            var incentive = Store.ChannelDrafts[ChannelId].Applications[0].ProjectOpportunities[0].Incentives[0];
+            Assert.Equal("LumenOutput", incentive.AdditionalIncentiveInputs.Single().Name);
+        }
+
+        [Fact]
+        public void ApplicationSettingIsSavedAndReadBack()
+        {
+            var app = OpenAsAdmin("applicationConfiguration", "", "Account Validation Enabled");
+            Assert.True(app.Find("#accountvalidation").HasAttribute("checked"));
+            app.Find("#accountvalidation").Change(false);
+            Click(app.Find("h2").ParentElement, "Save");
+            app.WaitForAssertion(() => Assert.Contains("Saved", app.Markup));
+
+            Navigation.NavigateTo("admin/channels");
+            Navigation.NavigateTo($"admin/applicationConfiguration/{ChannelId}/{Application}");
+            app.WaitForAssertion(() => Assert.False(app.Find("#accountvalidation").HasAttribute("checked")));
+        }
+    }
+}
