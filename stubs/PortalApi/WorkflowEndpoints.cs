@@ -2,6 +2,7 @@
 // step, each step checked against the channel's workflow and programs. Written from ProjectBuilderV2 and its steps.
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project;
@@ -307,14 +308,16 @@ namespace PortalApi
             var process = channel.Workspace.ProjectWorkflow.Processes.OrderBy(p => p.ExecutionOrder).First();
             var firm = call.Store.Firms.FirstOrDefault(f => f.ChannelFirmId == request.ChannelFirmId
                 && call.User.Channels.Any(c => c.ChannelId == channel.Style.Id && c.Firms.Any(x => x.ChannelFirmId == f.ChannelFirmId)));
-            // Numbered on from the channel's highest number, after the firm's initials (G for a guest).
+            // Six characters, as the pages take a submittal number: two letters of the firm (its initials; GU for a
+            // guest), then on from the channel's highest number.
             var next = 1 + call.Store.Submittals.Where(x => x.ChannelId == channel.Style.Id)
-                .Select(x => int.TryParse(x.Submittal.Number?.Split('-').Last(), out var n) ? n : 1000).DefaultIfEmpty(1000).Max();
-            var prefix = firm == null ? "G" : string.Concat(firm.Name.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(w => char.ToUpperInvariant(w[0])));
+                .Select(x => int.TryParse(Regex.Match(x.Submittal.Number ?? "", @"\d+$").Value, out var n) ? n : 1000).DefaultIfEmpty(1000).Max();
+            var words = firm?.Name.Split(' ', StringSplitOptions.RemoveEmptyEntries) ?? new[] { "GU" };
+            var prefix = (words.Length > 1 ? string.Concat(words.Select(w => w[0])) : words[0]).ToUpperInvariant().Substring(0, 2);
             var submittal = new SubmittalDto
             {
                 Id = Store.NewId(),
-                Number = $"{prefix}-{next}",
+                Number = $"{prefix}{next}",
                 Name = request.Name,
                 TestMode = request.TestMode,
                 ChannelVersion = channel.Workspace.ActiveVersion,

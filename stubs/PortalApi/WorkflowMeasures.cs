@@ -138,7 +138,7 @@ namespace PortalApi
             m.IncentiveQualifier.Qualifiers = request.IncentiveQualifiers ?? m.IncentiveQualifier.Qualifiers;
             m.ConstraintQualifiers = request.ConstraintQualifiers ?? m.ConstraintQualifiers;
             m.Quantity = request.Quantity;
-            var product = store.Equipment.FirstOrDefault(p => p.ScopeId == request.PostEquipment);
+            var product = store.Equipment.FirstOrDefault(p => p.ScopeId == (request.PostEquipment ?? m.IncentiveQualifier.PostEquipment));
             m.IncentiveQualifier.PostEquipment = product?.ScopeId;
             m.IncentiveQualifier.PostEquipmentDescription = product?.Description;
             // The product decides which of the opportunity's incentives the measure gets.

@@ -30,8 +30,9 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             app.Find("#email").Change("monitor@demo.test");
             app.Find("#password").Change(Password);
             app.Find("#primary-login-form form").Submit();
-            app.WaitForAssertion(() => Assert.DoesNotContain("/login", CurrentUri));
-            return Open(page);
+            app.WaitForAssertion(() => Assert.EndsWith("/demo/Batches", CurrentUri));
+            Navigation.NavigateTo(page);
+            return app;
         }
 
         private static void Click(IRenderedComponent<App> app, string text)
@@ -116,7 +117,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             app.WaitForAssertion(() => Card(app, "BL1006"));
 
             Card(app, "BL1005").QuerySelector(".k-i-trash").ParentElement.Click();
-            Assert.Contains("remove the submittal 'Cold storage high-bay LEDs (BL1005)' from February Payments", app.Find(".k-window").TextContent);
+            app.WaitForAssertion(() => Assert.Contains("remove the submittal 'Cold storage high-bay LEDs (BL1005)' from February Payments", app.Find(".k-window").TextContent));
             Click(app, "Ok");
 
             app.WaitForAssertion(() => Assert.Equal(new[] { SubmittalId("BL1006") }, Store.Batches.Single().Batch.SubmittalIds));

@@ -11,9 +11,20 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
     /// </summary>
     public class ChannelConfigurationTests : PortalTest
     {
+        private IRenderedComponent<App> _app;
+
         private IRenderedComponent<App> SignIn(string email, string login, string page)
         {
-            var app = Open(login);
+            // One App, as one browser tab: a second sign-in navigates it to the sign-in page.
+            if (_app == null)
+            {
+                _app = Open(login);
+            }
+            else
+            {
+                Navigation.NavigateTo(login);
+            }
+            var app = _app;
             app.WaitForElement("#email");
             app.Find("#email").Change(email);
             app.Find("#password").Change(Password);

@@ -1,4 +1,5 @@
 using System.Net;
+using System.Reflection;
 using Bunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Hosting;
@@ -9,6 +10,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.JSInterop;
 using PortalApi;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client;
+using ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared;
 
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
 {
@@ -28,13 +30,21 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
         protected PortalTest()
         {
             // Several backends answer at once while the suite runs; the pages get time to load.
-            DefaultWaitTimeout = TimeSpan.FromSeconds(10);
+            DefaultWaitTimeout = TimeSpan.FromSeconds(30);
             // Kestrel on a free loopback port, named in the settings: the program's own Run() may
             // start the server before the factory could change its addresses.
             Backend = new WebApplicationFactory<global::Program>().WithWebHostBuilder(host => host.UseSetting("urls", "http://127.0.0.1:0"));
             Backend.UseKestrel();
             Backend.StartServer();
             BaseAddress = Backend.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First().TrimEnd('/') + "/";
+
+            // A fresh browser: the signed-in layout's static state starts empty, as on a page load.
+            UserLayoutBase.UserRoles = new List<string>();
+            UserLayoutBase.ChannelAlias = string.Empty;
+            foreach (var name in new[] { "WorkflowEnabled", "UserSignedEULA" })
+            {
+                typeof(UserLayoutBase).GetProperty(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            }
 
             // bunit's placeholders for authorization give way to what the program registers.
             foreach (var placeholder in Services.Where(d => d.ImplementationType?.Name.StartsWith("Placeholder") == true).ToList())

@@ -1,8 +1,8 @@
 using AngleSharp.Dom;
 using Bunit;
 using Microsoft.AspNetCore.Components.Forms;
-using Xunit;
 using PortalApi;
+using Xunit;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client;
 using ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project.Qualifiers;
 
@@ -20,25 +20,28 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
         private IRenderedComponent<App> app;
 
         private string Step => app.Find(".k-step-current .k-step-label").TextContent;
-        private IElement Window => app.FindAll(".k-window").Last();
 
-        private void Click(string text, IElement scope = null) =>
-            app.WaitForAssertion(() => (scope?.QuerySelectorAll("button") ?? app.FindAll("button").AsEnumerable()).Last(b => b.TextContent.Trim() == text).Click());
+        // Each action finds its element again until the page has settled: the wizard re-renders as answers arrive.
+        // As in a browser, a disabled button can't be clicked.
+        private void Click(string text, string scope = "") =>
+            app.WaitForAssertion(() => app.FindAll(scope + " button").Last(b => b.TextContent.Trim() == text && !b.HasAttribute("disabled")).Click());
 
-        private void Type(IElement input, string value)
+        private void Set(string css, object value) => app.WaitForAssertion(() => app.Find(css).Change(value));
+
+        private void Type(string css, string value, int index = 0) => app.WaitForAssertion(() =>
         {
-            input.Change(value);
-            input.Blur();
-        }
+            app.FindAll(css)[index].Change(value);
+            app.FindAll(css)[index].Blur();
+        });
 
-        /// <summary>
-        /// The project the test made: the store's newest submittal.
-        /// </summary>
         /// <summary>
         /// A form card takes in a changed value half a second later.
         /// </summary>
         private static void FormCardReads() => Thread.Sleep(600);
 
+        /// <summary>
+        /// The project the test made: the store's newest submittal.
+        /// </summary>
         private SubmittalRecord Submittal => Store.Submittals.Last();
 
         /// <summary>
@@ -46,25 +49,22 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
         /// </summary>
         private void ToMeasures()
         {
-            app = Open("demo/login");
-            app.WaitForElement("#primary-login-form");
-            app.Find("#email").Change("builder@demo.test");
-            app.Find("#password").Change(Password);
-            app.Find("#primary-login-form form").Submit();
-            app.WaitForAssertion(() => Assert.DoesNotContain("/login", CurrentUri));
-            app = Open("demo/projectbuilderv2");
-            app.WaitForElement(".k-wizard-content select").Change("0");
-            app.Find(".k-wizard-content input.k-input-inner").Change(Account);
+            app = Open("demo/login?returnUrl=" + Uri.EscapeDataString("/demo/projectbuilderv2"));
+            Set("#email", "builder@demo.test");
+            Set("#password", Password);
+            app.Find("form").Submit();
+            Set(".k-wizard-content select", "0");
+            Set(".k-wizard-content input.k-input-inner", Account);
             Click("Validate");
             app.WaitForAssertion(() => Assert.Contains("Project type", app.Find(".k-wizard-content").TextContent));
-            app.Find(".k-wizard-content select").Change("0");
+            Set(".k-wizard-content select", "0");
             FormCardReads();
             Click("Search Programs");
             app.WaitForAssertion(() => Assert.Contains("Building Type", app.Find(".k-wizard-content").TextContent));
-            app.Find(".k-wizard-content select").Change("0");
-            app.Find(".k-wizard-content input").Change("8000");
+            Set(".k-wizard-content select", "0");
+            Set(".k-wizard-content input", "8000");
             Click("Next");
-            try { app.WaitForAssertion(() => Assert.Equal("Measures", Step)); } catch { System.IO.File.WriteAllText("/tmp/wizb/bunit.html", app.Markup); throw; }
+            app.WaitForAssertion(() => Assert.Equal("Measures", Step));
         }
 
         /// <summary>
@@ -73,20 +73,20 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
         private void AddMeasure(string opportunity, string count, string watts, string product)
         {
             Click("Add Measure");
-            app.WaitForAssertion(() => Window.QuerySelector("select").Change(opportunity));
+            Set(".k-window select", opportunity);
             Numbers(count, watts);
-            Click("Select Model", Window);
+            Click("Select Model", ".k-window");
             app.WaitForAssertion(() => app.FindAll(".k-card").Single(c => c.TextContent.Contains(product)).QuerySelectorAll("button").Last().Click());
-            Click("Save", Window);
+            Click("Save", ".k-window");
             app.WaitForAssertion(() => Assert.Empty(app.FindAll(".k-window")));
         }
 
         private void Numbers(string count, string watts)
         {
-            app.WaitForAssertion(() => Assert.Equal(2, Window.QuerySelectorAll(".k-wizard-content input").Length));
-            Type(Window.QuerySelectorAll(".k-wizard-content input")[0], count);
-            Type(Window.QuerySelectorAll(".k-wizard-content input")[1], watts);
-            Click("Next", Window);
+            app.WaitForAssertion(() => Assert.Equal(2, app.FindAll(".k-window .k-wizard-content input").Count));
+            Type(".k-window .k-wizard-content input", count);
+            Type(".k-window .k-wizard-content input", watts, 1);
+            Click("Next", ".k-window");
         }
 
         private IElement Measure(string name) => app.FindAll(".k-listview-content > .row").Single(r => r.TextContent.Contains(name));
@@ -100,12 +100,13 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             AddMeasure("1", "4", "300", "DLC-20001");
             Click("Next");
             app.WaitForAssertion(() => Assert.Equal("Project Details", Step));
-            Type(app.Find(".k-wizard-content input[type=text]"), installer);
-            Type(app.Find(".k-wizard-content input[type=number]"), "3000");
-            app.Find(".k-wizard-content select").Change("0");
+            Type(".k-wizard-content input[type=text]", installer);
+            Type(".k-wizard-content input[type=number]", "3000");
+            Set(".k-wizard-content select", "0");
             FormCardReads();
             Click("Select files...");
-            app.WaitForAssertion(() => app.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromText("invoice 42", "invoice.pdf")));
+            app.WaitForAssertion(() => app.FindComponent<InputFile>());
+            app.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromText("invoice 42", "invoice.pdf"));
             app.WaitForAssertion(() => Assert.Contains("invoice.pdf", app.Find(".k-wizard-content").TextContent));
             Click("Next");
         }
@@ -117,7 +118,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             ToDocuments("Crew 3");
             app.WaitForAssertion(() => Assert.Equal("Documents", Step));
             Click("Next");
-            app.WaitForAssertion(() => app.Find("#acceptCheckBox").Change(true));
+            Set("#acceptCheckBox", true);
             Click("Submit");
 
             app.WaitForAssertion(() => Assert.Contains("Thank you for your submission.", app.Find(".k-wizard-content").TextContent));
@@ -151,10 +152,10 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             AddMeasure("0", "10", "100", "DLC-10001");
             AddMeasure("1", "4", "300", "DLC-20001");
 
-            Measure("LED fixtures").QuerySelectorAll("button")[0].Click();
+            app.WaitForAssertion(() => Measure("LED fixtures").QuerySelectorAll("button")[0].Click());
             Numbers("12", "100");
-            Click("Save", Window);
-            Measure("Lighting controls").QuerySelectorAll("button")[1].Click();
+            Click("Save", ".k-window");
+            app.WaitForAssertion(() => Measure("Lighting controls").QuerySelectorAll("button")[1].Click());
             Click("Yes");
 
             app.WaitForAssertion(() => Assert.DoesNotContain("Lighting controls", app.Find(".k-listview-content").TextContent));
@@ -173,9 +174,9 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             app = Open("demo/projectbuilderv2/" + Submittal.Submittal.Id);
 
             app.WaitForAssertion(() => Assert.Equal("Project Details", Step));
-            app.FindAll(".k-step-link").First(b => b.TextContent.Contains("Measures")).Click();
+            Click("3Measures");
             app.WaitForAssertion(() => Assert.Contains("$300.00", Measure("LED fixtures").TextContent));
-            app.FindAll(".k-step-link").First(b => b.TextContent.Contains("Customer Eligibility")).Click();
+            Click("1Customer Eligibility");
             app.WaitForAssertion(() => Assert.Equal(Account, app.Find(".k-wizard-content input.k-input-inner").GetAttribute("value")));
         }
     }

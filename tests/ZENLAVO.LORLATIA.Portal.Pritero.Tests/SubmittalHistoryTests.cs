@@ -29,7 +29,9 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             app.Find("#password").Change(Password);
             app.Find("#primary-login-form form").Submit();
             app.WaitForAssertion(() => Assert.DoesNotContain("/login", CurrentUri));
-            return Open(page);
+            app.WaitForElement("#l-main");
+            Navigation.NavigateTo(page);
+            return app;
         }
 
         private static IEnumerable<string> Numbers(IRenderedComponent<App> app) => app.FindAll(".k-card-subtitle span").Select(x => x.TextContent);

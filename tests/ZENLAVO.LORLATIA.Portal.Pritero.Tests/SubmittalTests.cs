@@ -150,7 +150,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             Assert.Equal(("Bright Lighting Co. crew 2", new DateTime(2026, 2, 5).ToString("MM/dd/yyyy")), (Value(app, "Installer:"), Value(app, "Installation Date:")));
             app.FindAll("span.btn-link").Single(s => s.TextContent.Trim() == "Invoice BLC-1001.pdf").Click();
 
-            var download = Assert.Single(downloads);
+            app.WaitForAssertion(() => Assert.Single(downloads));
+            var download = downloads.Single();
             using var http = new HttpClient();
             http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("bearer", (string)download[0]);
             var bytes = http.GetByteArrayAsync((string)download[1]).Result;
