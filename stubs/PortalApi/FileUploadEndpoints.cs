@@ -128,7 +128,6 @@ namespace PortalApi
             var s = WorkflowEndpoints.CreateSubmittal(call, new CreateSubmittalRequest { ChannelId = request.ChannelId, ChannelFirmId = request.ChannelFirmId, Name = cell("Name") });
             var record = call.Store.Submittals.Last();
             var errors = new List<string>();
-            s.ChannelQualifiers = new List<QualifierDto>();
             var app = call.Store.Channel(record.ChannelId).Workspace.Applications?.FirstOrDefault(a => a.Enabled && a.Name == cell("Application"));
             var account = call.Store.UtilityAccounts.FirstOrDefault(a => a.ChannelId == record.ChannelId && a.AccountNumber == cell("AccountNumber"));
             var type = app?.UtilityAccountTypes.FirstOrDefault(t => t.UtilityAccountType == account?.UtilityAccountType);

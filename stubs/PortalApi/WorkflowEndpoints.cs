@@ -325,7 +325,8 @@ namespace PortalApi
                 CurrentWorkflowProcess = process.Id,
                 CurrentProcessStep = process.ProcessSteps.OrderBy(x => x.ExecutionOrder).First().Id,
                 Measures = new List<MeasureDto>(),
-                ApplicationQualifiers = new List<QualifierDto>()
+                ApplicationQualifiers = new List<QualifierDto>(),
+                ChannelQualifiers = new List<QualifierDto>()
             };
             call.Store.Submittals.Add(new SubmittalRecord
             {
@@ -349,12 +350,12 @@ namespace PortalApi
         }
 
         /// <summary>
-        /// The submittal of that id, if the signed-in user made it or belongs to its firm.
+        /// The submittal of that id, if the signed-in user made it, belongs to its firm or checks or owns its channel.
         /// </summary>
         public static SubmittalRecord Record(ApiCall call, string id)
         {
             var record = call.Store.Submittals.FirstOrDefault(x => x.Submittal.Id == id);
-            return record != null && (record.ChannelUserId == call.User.Id || call.User.Channels.Any(c => c.ChannelId == record.ChannelId && c.Firms.Any(f => f.ChannelFirmId == record.ChannelFirmId)))
+            return record != null && (record.ChannelUserId == call.User.Id || call.User.Channels.Any(c => c.ChannelId == record.ChannelId && (c.Firms.Any(f => f.ChannelFirmId == record.ChannelFirmId) || c.Roles.Contains("Checker") || c.Roles.Contains("Owner"))))
                 ? record : throw Api.NotFound("Submittal");
         }
 
