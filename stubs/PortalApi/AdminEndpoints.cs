@@ -74,7 +74,10 @@ namespace PortalApi
             return new ChannelWorkspaceDto { ChannelId = channel.Style.Id, Channel = dto };
         }
 
-        private static ApiCall Admin(ApiCall call)
+        /// <summary>
+        /// The call, if a site administrator makes it.
+        /// </summary>
+        public static ApiCall Admin(ApiCall call)
         {
             return call.User.IsSiteAdministrator ? call : throw new ApiError(StatusCodes.Status403Forbidden, "Not Authorized");
         }

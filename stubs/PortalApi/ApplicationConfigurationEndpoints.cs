@@ -13,7 +13,7 @@ namespace PortalApi
         {
             api.MapApi("Admin_GetApplicationDetails", call =>
             {
-                var channel = Admin(call).Store.Channel(call.Arg<string>("channelId")) ?? throw Api.NotFound("Channel");
+                var channel = AdminEndpoints.Admin(call).Store.Channel(call.Arg<string>("channelId")) ?? throw Api.NotFound("Channel");
                 var app = channel.Workspace.Applications?.FirstOrDefault(a => a.ApplicationId == call.Arg<string>("id")) ?? throw Api.NotFound("Application");
                 return new ApplicationDetailsDto
                 {
@@ -25,13 +25,13 @@ namespace PortalApi
                 };
             });
             // The utility account types of the channel's customer accounts.
-            api.MapApi("Admin_GetAvailableUtilityTypes", call => Admin(call).Store.UtilityAccounts.Where(a => a.ChannelId == call.Arg<string>("channelId"))
+            api.MapApi("Admin_GetAvailableUtilityTypes", call => AdminEndpoints.Admin(call).Store.UtilityAccounts.Where(a => a.ChannelId == call.Arg<string>("channelId"))
                 .Select(a => a.UtilityAccountType).Distinct().Select(t => new UtilityAccountTypeDto { Id = t, Name = t }).ToList());
             // The workspace sent (the channel's saved workspace as the page loaded it) takes the application sent and is
             // saved, unless an opportunity's inputs have a missing or repeated name.
             api.MapApi("Admin_UpdateApplication", call =>
             {
-                var workspace = Admin(call).Arg<ChannelWorkspaceDto>("workspaceDto") ?? throw new ApiError(StatusCodes.Status400BadRequest, "Missing workspace");
+                var workspace = AdminEndpoints.Admin(call).Arg<ChannelWorkspaceDto>("workspaceDto") ?? throw new ApiError(StatusCodes.Status400BadRequest, "Missing workspace");
                 var channel = call.Store.Channel(workspace.ChannelId) ?? throw Api.NotFound("Channel");
                 var applications = workspace.Channel?.Applications ?? throw new ApiError(StatusCodes.Status400BadRequest, "Missing channel");
                 var at = applications.FindIndex(a => a.ApplicationId == call.Arg<string>("applicationId"));
@@ -56,11 +56,6 @@ namespace PortalApi
                 }
                 return errors;
             });
-        }
-
-        private static ApiCall Admin(ApiCall call)
-        {
-            return call.User.IsSiteAdministrator ? call : throw new ApiError(StatusCodes.Status403Forbidden, "Not Authorized");
         }
     }
 }

@@ -14,7 +14,7 @@ namespace PortalApi
     {
         public static void Map(IEndpointRouteBuilder api)
         {
-            api.MapApi("Admin_GetChannelWorkspaces", call => Admin(call).Store.Channels.Where(c => c.WorkspaceExists)
+            api.MapApi("Admin_GetChannelWorkspaces", call => AdminEndpoints.Admin(call).Store.Channels.Where(c => c.WorkspaceExists)
                 .Select(c => new ChannelWorkspaceDto { ChannelId = c.Style.Id, Channel = Draft(call.Store, c) }).ToList());
             api.MapApi("Admin_UpdateChannel", call =>
             {
@@ -58,18 +58,13 @@ namespace PortalApi
                 });
                 return validation;
             });
-            api.MapApi("Admin_GetLatestChannelHistory", call => Admin(call).Store.ChannelHistories
+            api.MapApi("Admin_GetLatestChannelHistory", call => AdminEndpoints.Admin(call).Store.ChannelHistories
                 .Where(h => h.ChannelId == call.Arg<string>("id")).OrderBy(h => h.Version).LastOrDefault());
-        }
-
-        private static ApiCall Admin(ApiCall call)
-        {
-            return call.User.IsSiteAdministrator ? call : throw new ApiError(StatusCodes.Status403Forbidden, "Not Authorized");
         }
 
         private static ChannelRecord Channel(ApiCall call, string name)
         {
-            return Admin(call).Store.Channel(call.Arg<string>(name)) ?? throw Api.NotFound("Channel");
+            return AdminEndpoints.Admin(call).Store.Channel(call.Arg<string>(name)) ?? throw Api.NotFound("Channel");
         }
 
         /// <summary>
