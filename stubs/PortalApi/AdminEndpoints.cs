@@ -96,7 +96,7 @@ namespace PortalApi
         /// <summary>
         /// A deep copy through JSON; same-named members carry over to another type.
         /// </summary>
-        private static T Copy<T>(object value)
+        public static T Copy<T>(object value)
         {
             return JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(value, ApiClient.JsonSettings), ApiClient.JsonSettings);
         }

@@ -46,6 +46,17 @@ namespace PortalApi
                 {
                     input.Name = new string((input.FriendlyName ?? "").Where(char.IsLetterOrDigit).ToArray());
                 }
+                // The measure step asks an opportunity's inputs and its incentives' additional inputs as customer inputs.
+                foreach (var opportunity in applications[at].ProjectOpportunities)
+                {
+                    var inputs = WorkflowMeasures.Inputs(opportunity);
+                    var shown = opportunity.DisplayInputs ??= new List<DisplayInputDto>();
+                    shown.RemoveAll(d => d.DisplayInputSource == DisplayInputSource.CustomerInput && inputs.All(i => i.Name != d.Name));
+                    shown.AddRange(inputs.Where(i => shown.All(d => d.Name != i.Name)).ToList().Select((i, n) => new DisplayInputDto
+                    {
+                        Guid = Store.NewId(), Name = i.Name, FriendlyName = i.FriendlyName, DisplayInputSource = DisplayInputSource.CustomerInput, Index = shown.Count + n, ManagedOptions = new List<string>()
+                    }).ToList());
+                }
                 var errors = applications[at].ProjectOpportunities.SelectMany(o => (o.ProjectOpportunityInputs ?? new List<EvaluationInputDto>()).GroupBy(i => i.Name)
                     .Where(g => string.IsNullOrWhiteSpace(g.Key) || g.Count() > 1)
                     .Select(g => string.IsNullOrWhiteSpace(g.Key) ? $"{o.Name}: an input has no name." : $"{o.Name}: the input name '{g.Key}' is used more than once.")).ToList();

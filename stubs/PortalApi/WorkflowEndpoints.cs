@@ -121,7 +121,13 @@ namespace PortalApi
             api.MapApi("WorkflowGetQualifiedOpportunities", call =>
             {
                 var record = Record(call, call.Arg<string>("submittalId"));
-                return Qualified(App(call.Store, record), record.Submittal);
+                // The wizard asks an opportunity's incentives' additional inputs with the opportunity's own.
+                return Qualified(App(call.Store, record), record.Submittal).Select(o =>
+                {
+                    var offered = AdminEndpoints.Copy<OpportunityDto>(o);
+                    offered.ProjectOpportunityInputs = WorkflowMeasures.Inputs(o);
+                    return offered;
+                }).ToList();
             });
 
             api.MapApi("WorkflowCreateMeasure", call =>
@@ -140,7 +146,7 @@ namespace PortalApi
                     Included = true,
                     OpportunityOutputs = new List<OpportunityOutputValueDto>(),
                     ConstraintEvaluationResults = new List<ConstraintEvaluationResultDto>(),
-                    Qualifiers = opportunity.ProjectOpportunityInputs.Select(NewQualifier).ToList(),
+                    Qualifiers = WorkflowMeasures.Inputs(opportunity).Select(NewQualifier).ToList(),
                     IncentiveQualifier = new IncentiveQualifierDto
                     {
                         Id = template.Id,

@@ -219,7 +219,7 @@ namespace PortalApi
                 yield break;
             }
             var template = store.IncentiveTemplate(m.IncentiveQualifier?.IncentiveTemplateId);
-            var checks = opportunity.ProjectOpportunityInputs.Where(i => !i.HideEditFromUser).Select(i => (i.VisibilityExpression, q: m.Qualifiers?.FirstOrDefault(q => q.Name == i.Name),
+            var checks = Inputs(opportunity).Where(i => !i.HideEditFromUser).Select(i => (i.VisibilityExpression, q: m.Qualifiers?.FirstOrDefault(q => q.Name == i.Name),
                     message: (Func<QualifierDto, string>)(q => WorkflowEndpoints.Check(i.FriendlyName ?? i.Name, q, i.Required, i.Options, i.HasMin ? i.NumberInputMin : null, i.HasMax ? i.NumberInputMax : null))))
                 .Concat((template?.IncentiveInputs ?? new List<ApplicationInputDto>()).Select(i => (i.VisibilityExpression, q: m.IncentiveQualifier.Qualifiers?.FirstOrDefault(q => q.Name == i.Name),
                     message: (Func<QualifierDto, string>)(q => WorkflowEndpoints.Check(i.FriendlyName ?? i.Name, q, i.IsRequired, i.Options, null, null)))));
@@ -252,7 +252,8 @@ namespace PortalApi
             values["Quantity"] = (decimal)m.Quantity;
             store.Equipment.FirstOrDefault(p => p.ScopeId == m.IncentiveQualifier?.PostEquipment)?.SystemPropertyValues.ForEach(v => values[v.Name] = v.Value);
             var rules = template == null ? null : program.IncentiveRules.GetValueOrDefault(template.Id);
-            decimal? Rule(string name) => rules?.GetValueOrDefault(name) is string rule && Expression.Evaluate(rule, values).Value is decimal value ? Math.Round(Math.Max(value, 0), 2) : null;
+            decimal? Value(string rule) => !string.IsNullOrEmpty(rule) && Expression.Evaluate(rule, values).Value is decimal value ? Math.Round(Math.Max(value, 0), 2) : null;
+            decimal? Rule(string name) => Value(rules?.GetValueOrDefault(name));
             // The quantity is counted by a rule where the template has one, e.g. "[FixtureCount]".
             if (Rule("Quantity") is decimal quantity)
             {
@@ -266,8 +267,23 @@ namespace PortalApi
             {
                 Errors = incentive == null ? new List<string> { "The incentive could not be computed from the measure's values." } : new List<string>()
             };
-            m.OpportunityOutputs = (app.ProjectOpportunities.FirstOrDefault(o => o.Guid == m.ProductOpportunityGuid)?.OpportunityOutputs ?? new List<OpportunityOutputDto>())
-                .Select(o => new OpportunityOutputValueDto { OpportunityOutputId = o.Id, Name = o.Name, BaseIncentiveValue = Rule(o.Name) ?? 0, ProcessedIncentiveValue = Rule(o.Name) ?? 0 }).ToList();
+            // An output the opportunity's incentive maps to a value of its own takes that value, at most its maximum.
+            var opportunity = app.ProjectOpportunities.FirstOrDefault(o => o.Guid == m.ProductOpportunityGuid);
+            var mappings = opportunity?.Incentives?.FirstOrDefault(i => i.IncentiveId == template?.Id)?.AdditionalOutputs ?? new List<IncentiveToOpportunityOutputMappingDto>();
+            decimal? Output(OpportunityOutputDto o) => mappings.FirstOrDefault(x => x.OpportunityOutputId == o.Id) is { } mapping && Value(mapping.ActualValue) is decimal value
+                ? Math.Min(value, Value(mapping.MaxValue) ?? value) : Rule(o.Name);
+            m.OpportunityOutputs = (opportunity?.OpportunityOutputs ?? new List<OpportunityOutputDto>())
+                .Select(o => new OpportunityOutputValueDto { OpportunityOutputId = o.Id, Name = o.Name, BaseIncentiveValue = Output(o) ?? 0, ProcessedIncentiveValue = Output(o) ?? 0 }).ToList();
+        }
+
+        /// <summary>
+        /// A measure's own inputs: its opportunity's and the additional inputs of the opportunity's incentives.
+        /// </summary>
+        public static List<EvaluationInputDto> Inputs(OpportunityDto opportunity)
+        {
+            return (opportunity?.ProjectOpportunityInputs ?? new List<EvaluationInputDto>())
+                .Concat(opportunity?.Incentives?.SelectMany(i => i.AdditionalIncentiveInputs ?? new List<EvaluationInputDto>()) ?? new List<EvaluationInputDto>())
+                .GroupBy(i => i.Name).Select(g => g.First()).ToList();
         }
 
         /// <summary>
@@ -284,7 +300,7 @@ namespace PortalApi
                     .Select(c => c.Description ?? c.Name));
             var application = (app?.ApplicationInputs ?? new List<ApplicationInputDto>()).Where(i => i.Type == InputValueType.Document && i.IsRequired)
                 .Where(i => Empty(s.ApplicationQualifiers?.FirstOrDefault(q => q.Name == i.Name))).Select(i => i.FriendlyName ?? i.Name);
-            var measures = (s.Measures ?? new List<MeasureDto>()).SelectMany(m => (app?.ProjectOpportunities?.FirstOrDefault(o => o.Guid == m.ProductOpportunityGuid)?.ProjectOpportunityInputs ?? new List<EvaluationInputDto>())
+            var measures = (s.Measures ?? new List<MeasureDto>()).SelectMany(m => Inputs(app?.ProjectOpportunities?.FirstOrDefault(o => o.Guid == m.ProductOpportunityGuid))
                 .Where(i => i.Type == EvaluationInputTypeDto.Document && i.Required && Empty(m.Qualifiers?.FirstOrDefault(q => q.Name == i.Name))).Select(i => i.FriendlyName ?? i.Name));
             return forms.Concat(application).Concat(measures).Select(x => $"{x}: a document must be uploaded.").ToList();
         }

@@ -12,6 +12,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
     public class OpportunityConfigurationTests : PortalTest
     {
         private const string Application = "64a1f0c2b3d4e5f6000b0001";
+        private const string Draft = "64a1f0c2b3d4e5f6000a0002";
 
         private IRenderedComponent<App> OpenAsAdmin(string page, string item, string loaded)
         {
@@ -26,6 +27,9 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             return app;
         }
 
+        // Each action finds its element again until the page has settled.
+        private static void Act(IRenderedComponent<App> app, Action action) => app.WaitForAssertion(action);
+
         private static void Click(IElement scope, string text)
         {
             scope.QuerySelectorAll("button").Last(b => b.TextContent.Trim() == text).Click();
@@ -33,31 +37,56 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
 
         private static void AddInput(IRenderedComponent<App> app, string tab, string name)
         {
-            Click(app.Find(".k-tabstrip-items"), tab);
-            Click(app.Find(".k-tabstrip"), "Add Input");
+            Act(app, () => Click(app.Find(".k-tabstrip-items"), tab));
+            Act(app, () => Click(app.Find(".k-tabstrip"), "Add Input"));
             app.WaitForElement("#NewApplicationInputName").Change(name);
             Click(app.FindAll(".k-window").Last(), "Save");
         }
 
         [Fact]
-        public void OpportunityInputAndIncentiveMappingArePublishedToTheWizard()
+        public void InputsAndOutputMappingPublishedAreAskedAndComputedInTheWizardsMeasureStep()
         {
-            var app = OpenAsAdmin("opportunityConfiguration", "/64a1f0c2b3d4e5f6000b0101", "LED troffer retrofit");
+            var app = OpenAsAdmin("incentiveConfiguration", "/64a1f0c2b3d4e5f6000b0201", "LED troffer retrofit");
+            AddInput(app, "Additional Incentive Inputs", "Lumen Output");
+            app.WaitForAssertion(() => Assert.Contains("Saved", app.Markup));
+            Navigation.NavigateTo($"admin/opportunityConfiguration/{ChannelId}/{Application}/64a1f0c2b3d4e5f6000b0101");
+            app.WaitForAssertion(() => Assert.Contains("Project Opportunity Inputs", app.Find(".k-tabstrip-items").TextContent));
             AddInput(app, "Project Opportunity Inputs", "Bonus Watts");
             app.WaitForAssertion(() => Assert.Contains("Bonus Watts", app.Find(".k-grid").TextContent));
             Click(app.Find(".k-tabstrip-items"), "Incentive Details");
             app.Find("button[title='Edit Incentive To Opportunity Output Mapping']").Click();
-            app.WaitForElement("#mappingvalue").Change("[Quantity] * 7");
+            app.WaitForElement("#mappingvalue").Change("[Quantity] * [BonusWatts]");
             Click(app.Find(".k-window"), "Done");
             Click(app.Find(".k-splitter"), "Save");
-            app.WaitForAssertion(() => Assert.NotNull(Store.ChannelDrafts.GetValueOrDefault(ChannelId)));
+            app.WaitForAssertion(() => Assert.Contains(Store.ChannelDrafts.GetValueOrDefault(ChannelId)?.Applications[0].ProjectOpportunities[0].ProjectOpportunityInputs ?? new(), i => i.Name == "BonusWatts"));
             Click(app.Find(".k-card"), "Publish");
             Click(app.WaitForElement(".k-window"), "Publish");
-
             app.WaitForAssertion(() => Assert.Equal(2, Store.Channel(ChannelId).Style.ActiveVersion));
-            var opportunity = Store.Channel(ChannelId).Workspace.Applications[0].ProjectOpportunities[0];
-            Assert.Contains(opportunity.ProjectOpportunityInputs, i => i.Name == "BonusWatts");
-            Assert.Equal("[Quantity] * 7", opportunity.Incentives[0].AdditionalOutputs[0].ActualValue);
+
+            // The builder adds an LED fixtures measure to the seeded draft: 10 fixtures, 12 bonus watts each.
+            Navigation.NavigateTo("demo/login");
+            app.WaitForElement("#email").Change("builder@demo.test");
+            app.Find("#password").Change(Password);
+            app.Find("form").Submit();
+            app.WaitForAssertion(() => Assert.DoesNotContain("/login", CurrentUri, StringComparison.OrdinalIgnoreCase));
+            Navigation.NavigateTo("demo/projectbuilderv2/" + Draft);
+            Act(app, () => Click(app.Find(".k-stepper"), "3Measures"));
+            Act(app, () => Click(app.Find(".k-wizard-content"), "Add Measure"));
+            Act(app, () => app.Find(".k-window select").Change("0"));
+            foreach (var (value, index) in new[] { ("10", 0), ("100", 1) })
+            {
+                Act(app, () => app.FindAll(".k-window .k-wizard-content input")[index].Change(value));
+                Act(app, () => app.FindAll(".k-window .k-wizard-content input")[index].Blur());
+            }
+            Act(app, () => Click(app.Find(".k-window"), "Next"));
+            Act(app, () => Click(app.Find(".k-window"), "Select Model"));
+            Act(app, () => app.FindAll(".k-card").Single(c => c.TextContent.Contains("DLC-10001")).QuerySelectorAll("button").Last().Click());
+            Act(app, () => Click(app.Find(".k-window"), "Next"));
+            app.WaitForAssertion(() => Assert.Contains("Lumen Output", app.Find(".k-window").TextContent));
+            Act(app, () => app.FindAll(".k-window .row").Single(r => r.TextContent.Contains("Bonus Watts")).QuerySelector("input").Change("12"));
+            Act(app, () => Click(app.Find(".k-window"), "Save"));
+
+            app.WaitForAssertion(() => Assert.Equal(120m, Store.Submittals.Single(r => r.Submittal.Id == Draft).Submittal.Measures.Last().OpportunityOutputs.Single().ProcessedIncentiveValue));
         }
 
         [Fact]
