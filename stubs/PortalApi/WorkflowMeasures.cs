@@ -265,7 +265,8 @@ namespace PortalApi
             m.SelectedOutputRule = template?.OutputRules?.FirstOrDefault()?.IncentiveCode;
             m.IncentiveEvaluationResult = new IncentiveTemplateEvaluationResultDto
             {
-                Errors = incentive == null ? new List<string> { "The incentive could not be computed from the measure's values." } : new List<string>()
+                Errors = incentive == null ? new List<string> { "The incentive could not be computed from the measure's values." } : new List<string>(),
+                Constraints = new List<ConstraintBaseDto>()
             };
             // An output the opportunity's incentive maps to a value of its own takes that value, at most its maximum.
             var opportunity = app.ProjectOpportunities.FirstOrDefault(o => o.Guid == m.ProductOpportunityGuid);

@@ -27,12 +27,12 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             return app;
         }
 
-        // Each action finds its element again until the page has settled.
+        // Each action finds its element again until the page has settled; as in a browser, a disabled button can't be clicked.
         private static void Act(IRenderedComponent<App> app, Action action) => app.WaitForAssertion(action);
 
         private static void Click(IElement scope, string text)
         {
-            scope.QuerySelectorAll("button").Last(b => b.TextContent.Trim() == text).Click();
+            scope.QuerySelectorAll("button").Last(b => b.TextContent.Trim() == text && !b.HasAttribute("disabled")).Click();
         }
 
         private static void AddInput(IRenderedComponent<App> app, string tab, string name)
@@ -46,10 +46,10 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
         [Fact]
         public void InputsAndOutputMappingPublishedAreAskedAndComputedInTheWizardsMeasureStep()
         {
-            var app = OpenAsAdmin("incentiveConfiguration", "/64a1f0c2b3d4e5f6000b0201", "LED troffer retrofit");
+            var app = OpenAsAdmin("incentiveConfiguration", "/64a1f0c2b3d4e5f6000b0202", "Occupancy sensors");
             AddInput(app, "Additional Incentive Inputs", "Lumen Output");
             app.WaitForAssertion(() => Assert.Contains("Saved", app.Markup));
-            Navigation.NavigateTo($"admin/opportunityConfiguration/{ChannelId}/{Application}/64a1f0c2b3d4e5f6000b0101");
+            Navigation.NavigateTo($"admin/opportunityConfiguration/{ChannelId}/{Application}/64a1f0c2b3d4e5f6000b0102");
             app.WaitForAssertion(() => Assert.Contains("Project Opportunity Inputs", app.Find(".k-tabstrip-items").TextContent));
             AddInput(app, "Project Opportunity Inputs", "Bonus Watts");
             app.WaitForAssertion(() => Assert.Contains("Bonus Watts", app.Find(".k-grid").TextContent));
@@ -58,12 +58,12 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             app.WaitForElement("#mappingvalue").Change("[Quantity] * [BonusWatts]");
             Click(app.Find(".k-window"), "Done");
             Click(app.Find(".k-splitter"), "Save");
-            app.WaitForAssertion(() => Assert.Contains(Store.ChannelDrafts.GetValueOrDefault(ChannelId)?.Applications[0].ProjectOpportunities[0].ProjectOpportunityInputs ?? new(), i => i.Name == "BonusWatts"));
+            app.WaitForAssertion(() => Assert.Contains(Store.ChannelDrafts.GetValueOrDefault(ChannelId)?.Applications[0].ProjectOpportunities[1].ProjectOpportunityInputs ?? new(), i => i.Name == "BonusWatts"));
             Click(app.Find(".k-card"), "Publish");
             Click(app.WaitForElement(".k-window"), "Publish");
             app.WaitForAssertion(() => Assert.Equal(2, Store.Channel(ChannelId).Style.ActiveVersion));
 
-            // The builder adds an LED fixtures measure to the seeded draft: 10 fixtures, 12 bonus watts each.
+            // The builder adds a lighting controls measure to the seeded draft: 4 sensors, 12 bonus watts each.
             Navigation.NavigateTo("demo/login");
             app.WaitForElement("#email").Change("builder@demo.test");
             app.Find("#password").Change(Password);
@@ -72,21 +72,33 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             Navigation.NavigateTo("demo/projectbuilderv2/" + Draft);
             Act(app, () => Click(app.Find(".k-stepper"), "3Measures"));
             Act(app, () => Click(app.Find(".k-wizard-content"), "Add Measure"));
-            Act(app, () => app.Find(".k-window select").Change("0"));
-            foreach (var (value, index) in new[] { ("10", 0), ("100", 1) })
+            Act(app, () => app.Find(".k-window select").Change("1"));
+            foreach (var (value, index) in new[] { ("4", 0), ("300", 1) })
             {
                 Act(app, () => app.FindAll(".k-window .k-wizard-content input")[index].Change(value));
                 Act(app, () => app.FindAll(".k-window .k-wizard-content input")[index].Blur());
             }
             Act(app, () => Click(app.Find(".k-window"), "Next"));
             Act(app, () => Click(app.Find(".k-window"), "Select Model"));
-            Act(app, () => app.FindAll(".k-card").Single(c => c.TextContent.Contains("DLC-10001")).QuerySelectorAll("button").Last().Click());
+            Act(app, () => app.FindAll(".k-card").Single(c => c.TextContent.Contains("DLC-20001")).QuerySelectorAll("button").Last().Click());
             Act(app, () => Click(app.Find(".k-window"), "Next"));
             app.WaitForAssertion(() => Assert.Contains("Lumen Output", app.Find(".k-window").TextContent));
-            Act(app, () => app.FindAll(".k-window .row").Single(r => r.TextContent.Contains("Bonus Watts")).QuerySelector("input").Change("12"));
+            foreach (var (input, value) in new[] { ("Lumen Output", "3000"), ("Bonus Watts", "12") })
+            {
+                Act(app, () => app.FindAll(".k-window .row").Single(r => r.TextContent.Contains(input)).QuerySelector("input").Change(value));
+            }
             Act(app, () => Click(app.Find(".k-window"), "Save"));
 
-            app.WaitForAssertion(() => Assert.Equal(120m, Store.Submittals.Single(r => r.Submittal.Id == Draft).Submittal.Measures.Last().OpportunityOutputs.Single().ProcessedIncentiveValue));
+            app.WaitForAssertion(() => Assert.Equal(48m, Store.Submittals.Single(r => r.Submittal.Id == Draft).Submittal.Measures.Last().OpportunityOutputs.Single().ProcessedIncentiveValue));
+            // The firm's owner sees the amount in the project summary.
+            Browser.LocalStorage.Clear();
+            Navigation.NavigateTo("demo/login");
+            app.WaitForElement("#email").Change("owner@demo.test");
+            app.Find("#password").Change(Password);
+            app.Find("form").Submit();
+            app.WaitForAssertion(() => Assert.DoesNotContain("/login", CurrentUri, StringComparison.OrdinalIgnoreCase));
+            Navigation.NavigateTo("demo/projectsummary/" + Draft);
+            app.WaitForAssertion(() => Assert.Contains("48 kWh", app.Markup));
         }
 
         [Fact]
