@@ -35,9 +35,10 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             return app;
         }
 
+        // As in a browser, a disabled button (Create Batch Instance while the counts load) can't be clicked.
         private static void Click(IRenderedComponent<App> app, string text)
         {
-            app.WaitForAssertion(() => app.FindAll("button").Last(b => b.TextContent.Trim() == text).Click());
+            app.WaitForAssertion(() => app.FindAll("button").Last(b => b.TextContent.Trim() == text && !b.HasAttribute("disabled")).Click());
         }
 
         private IRenderedComponent<App> OpenNewBatchWindow()

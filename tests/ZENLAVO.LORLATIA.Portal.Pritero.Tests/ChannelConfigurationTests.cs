@@ -48,7 +48,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
 
         private static void Click(IElement scope, string text)
         {
-            scope.QuerySelectorAll("button").Last(b => b.TextContent.Trim() == text).Click();
+            scope.QuerySelectorAll("button").Last(b => b.TextContent.Trim() == text && !b.HasAttribute("disabled")).Click();
         }
 
         [Fact]

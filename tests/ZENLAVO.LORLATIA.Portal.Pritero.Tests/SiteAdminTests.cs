@@ -25,7 +25,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
 
         private static void Click(IRenderedComponent<App> app, string text, string within = "")
         {
-            app.WaitForAssertion(() => app.FindAll(within + " button").First(b => b.TextContent.Trim() == text).Click());
+            app.WaitForAssertion(() => app.FindAll(within + " button").First(b => b.TextContent.Trim() == text && !b.HasAttribute("disabled")).Click());
         }
 
         private List<string> ChannelNames(IRenderedComponent<App> app)
@@ -85,7 +85,9 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             Click(app, "Edit");
             app.Find("textarea[title='EULA']").Change("<p>New terms of use</p>");
             Click(app, "Save", ".k-window");
-            app.WaitForAssertion(() => Assert.Equal(("Regional Portal", "<p>New terms of use</p>"), (Store.Site.SiteName, Store.Site.DefaultChannelSettings.EULAContent)));
+            // The page does not render again once a save is answered, so the store is polled.
+            SpinWait.SpinUntil(() => Store.Site.DefaultChannelSettings.EULAContent == "<p>New terms of use</p>", TimeSpan.FromSeconds(30));
+            Assert.Equal(("Regional Portal", "<p>New terms of use</p>"), (Store.Site.SiteName, Store.Site.DefaultChannelSettings.EULAContent));
 
             Navigation.NavigateTo("admin/channels");
             Navigation.NavigateTo("admin/siteSettings");
