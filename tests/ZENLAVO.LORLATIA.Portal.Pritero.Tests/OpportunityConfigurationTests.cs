@@ -17,14 +17,18 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
         private IRenderedComponent<App> OpenAsAdmin(string page, string item, string loaded)
         {
             var app = Open("admin/login");
-            app.WaitForElement("#email");
-            app.Find("#email").Change("admin@demo.test");
-            app.Find("#password").Change(Password);
-            app.Find("form").Submit();
-            app.WaitForAssertion(() => Assert.DoesNotContain("/login", CurrentUri, StringComparison.OrdinalIgnoreCase));
+            SignIn(app, "admin@demo.test");
             Navigation.NavigateTo($"admin/{page}/{ChannelId}/{Application}{item}");
             app.WaitForAssertion(() => Assert.Contains(loaded, app.Markup));
             return app;
+        }
+
+        private void SignIn(IRenderedComponent<App> app, string email)
+        {
+            app.WaitForElement("#email").Change(email);
+            app.Find("#password").Change(Password);
+            app.Find("form").Submit();
+            app.WaitForAssertion(() => Assert.DoesNotContain("/login", CurrentUri, StringComparison.OrdinalIgnoreCase));
         }
 
         // Each action finds its element again until the page has settled; as in a browser, a disabled button can't be clicked.
@@ -65,10 +69,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
 
             // The builder adds a lighting controls measure to the seeded draft: 4 sensors, 12 bonus watts each.
             Navigation.NavigateTo("demo/login");
-            app.WaitForElement("#email").Change("builder@demo.test");
-            app.Find("#password").Change(Password);
-            app.Find("form").Submit();
-            app.WaitForAssertion(() => Assert.DoesNotContain("/login", CurrentUri, StringComparison.OrdinalIgnoreCase));
+            SignIn(app, "builder@demo.test");
             Navigation.NavigateTo("demo/projectbuilderv2/" + Draft);
             Act(app, () => Click(app.Find(".k-stepper"), "3Measures"));
             Act(app, () => Click(app.Find(".k-wizard-content"), "Add Measure"));
@@ -93,10 +94,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             // The firm's owner sees the amount in the project summary.
             Browser.LocalStorage.Clear();
             Navigation.NavigateTo("demo/login");
-            app.WaitForElement("#email").Change("owner@demo.test");
-            app.Find("#password").Change(Password);
-            app.Find("form").Submit();
-            app.WaitForAssertion(() => Assert.DoesNotContain("/login", CurrentUri, StringComparison.OrdinalIgnoreCase));
+            SignIn(app, "owner@demo.test");
             Navigation.NavigateTo("demo/projectsummary/" + Draft);
             app.WaitForAssertion(() => Assert.Contains("48 kWh", app.Markup));
         }

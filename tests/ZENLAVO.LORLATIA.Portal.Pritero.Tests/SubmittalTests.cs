@@ -83,6 +83,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             var app = OpenAs("owner@demo.test", "/demo/projectsummary/" + Draft);
             Sign(app);
 
+            // The signature shows before its save is answered: the store is polled.
+            SpinWait.SpinUntil(() => Record(Draft).Submittal.ApplicantSignature == Signature, TimeSpan.FromSeconds(30));
             Assert.Equal(Signature, Record(Draft).Submittal.ApplicantSignature);
             Assert.True(app.FindAll("button").Single(b => b.TextContent == "Submit").HasAttribute("disabled"));
             Assert.Equal("Draft", Record(Draft).Status);
