@@ -180,6 +180,8 @@ namespace PortalApi
                         Quantity = 1,
                         Included = true,
                         OpportunityOutputs = new List<OpportunityOutputValueDto>(),
+                        ConstraintEvaluationResults = new List<ConstraintEvaluationResultDto>(),
+                        ActionItems = new List<ChecklistActionItemDto>(),
                         Qualifiers = new List<QualifierDto>(),
                         IncentiveQualifier = new IncentiveQualifierDto
                         {

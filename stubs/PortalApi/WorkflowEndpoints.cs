@@ -146,6 +146,7 @@ namespace PortalApi
                     Included = true,
                     OpportunityOutputs = new List<OpportunityOutputValueDto>(),
                     ConstraintEvaluationResults = new List<ConstraintEvaluationResultDto>(),
+                    ActionItems = new List<ChecklistActionItemDto>(),
                     Qualifiers = WorkflowMeasures.Inputs(opportunity).Select(NewQualifier).ToList(),
                     IncentiveQualifier = new IncentiveQualifierDto
                     {

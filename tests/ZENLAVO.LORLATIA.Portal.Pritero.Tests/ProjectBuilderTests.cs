@@ -132,6 +132,18 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             var invoice = form.OfType<MultiDocumentQualifierDto>().Single().Documents.Single();
             Assert.Equal("invoice 42", System.Text.Encoding.UTF8.GetString(Store.Document(invoice.Id).Data));
             Assert.True(s.TermsAndConditionsAgreement);
+
+            // The channel's checker opens it in the submittal admin view. First the page sends the builder to the firm
+            // dashboard, 3 s after submitting, and the dashboard sends a builder back to the wizard.
+            app.WaitForAssertion(() => Assert.EndsWith("/demo/ProjectBuilderV2", CurrentUri));
+            Browser.LocalStorage.Clear();
+            Navigation.NavigateTo("demo/login");
+            Set("#email", "checker@demo.test");
+            Set("#password", Password);
+            app.Find("form").Submit();
+            app.WaitForAssertion(() => Assert.NotEmpty(app.FindAll(".k-card-subtitle")));
+            Navigation.NavigateTo("demo/" + s.Id);
+            app.WaitForAssertion(() => Assert.Matches(@"Incentive Value: \D300\.00.*Incentive Value: \D120\.00", app.Find("main").TextContent.ReplaceLineEndings(" ")));
         }
 
         [Fact]
