@@ -274,7 +274,8 @@ namespace PortalApi
             decimal? Output(OpportunityOutputDto o) => mappings.FirstOrDefault(x => x.OpportunityOutputId == o.Id) is { } mapping && Value(mapping.ActualValue) is decimal value
                 ? Math.Min(value, Value(mapping.MaxValue) ?? value) : Rule(o.Name);
             m.OpportunityOutputs = (opportunity?.OpportunityOutputs ?? new List<OpportunityOutputDto>())
-                .Select(o => new OpportunityOutputValueDto { OpportunityOutputId = o.Id, Name = o.Name, BaseIncentiveValue = Output(o) ?? 0, ProcessedIncentiveValue = Output(o) ?? 0 }).ToList();
+                .Select(o => (o, value: Output(o) ?? 0))
+                .Select(x => new OpportunityOutputValueDto { OpportunityOutputId = x.o.Id, Name = x.o.Name, BaseIncentiveValue = x.value, ProcessedIncentiveValue = x.value }).ToList();
         }
 
         /// <summary>

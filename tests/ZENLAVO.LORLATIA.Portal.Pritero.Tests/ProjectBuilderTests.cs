@@ -34,6 +34,13 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             app.FindAll(css)[index].Blur();
         });
 
+        private void SignIn(string email)
+        {
+            Set("#email", email);
+            Set("#password", Password);
+            app.Find("form").Submit();
+        }
+
         /// <summary>
         /// A form card takes in a changed value half a second later.
         /// </summary>
@@ -50,9 +57,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
         private void ToMeasures()
         {
             app = Open("demo/login?returnUrl=" + Uri.EscapeDataString("/demo/projectbuilderv2"));
-            Set("#email", "builder@demo.test");
-            Set("#password", Password);
-            app.Find("form").Submit();
+            SignIn("builder@demo.test");
             Set(".k-wizard-content select", "0");
             Set(".k-wizard-content input.k-input-inner", Account);
             Click("Validate");
@@ -138,9 +143,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             app.WaitForAssertion(() => Assert.EndsWith("/demo/ProjectBuilderV2", CurrentUri));
             Browser.LocalStorage.Clear();
             Navigation.NavigateTo("demo/login");
-            Set("#email", "checker@demo.test");
-            Set("#password", Password);
-            app.Find("form").Submit();
+            SignIn("checker@demo.test");
             app.WaitForAssertion(() => Assert.NotEmpty(app.FindAll(".k-card-subtitle")));
             Navigation.NavigateTo("demo/" + s.Id);
             app.WaitForAssertion(() => Assert.Matches(@"Incentive Value: \D300\.00.*Incentive Value: \D120\.00", app.Find("main").TextContent.ReplaceLineEndings(" ")));
