@@ -4,12 +4,12 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model
     {
         Date,
         Enumeration,
+        Enum = Enumeration,
+        Enumerated = Enumeration,
         Boolean,
         Number,
-        Enum,
         String,
         Document,
-        MultiSelect,
-        Enumerated
+        MultiSelect
     }
 }

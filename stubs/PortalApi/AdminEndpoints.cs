@@ -47,11 +47,16 @@ namespace PortalApi
                 channel.WorkspaceExists = false;
                 return existed;
             });
-            api.MapApi("Admin_GetUserChannelWorkspace", call => Workspace(call.Store.Channel(Admin(call).Arg<string>("id")) ?? throw Api.NotFound("Channel")));
+            api.MapApi("Admin_GetUserChannelWorkspace", call =>
+            {
+                // The preview is of the workspace: the channel's saved draft where there is one, else the published one.
+                var channel = call.Store.Channel(Admin(call).Arg<string>("id")) ?? throw Api.NotFound("Channel");
+                return call.Store.ChannelDrafts.TryGetValue(channel.Style.Id, out var draft) ? new ChannelWorkspaceDto { ChannelId = channel.Style.Id, Channel = draft } : Workspace(channel);
+            });
 
             api.MapApi("Admin_GetSiteSettings", call => Admin(call).Store.Site);
             api.MapApi("Admin_UpdateSiteName", call => Update(call, (SiteSettingsNameRequest r) => call.Store.Site.SiteName = r.SiteName));
-            api.MapApi("Admin_UpdateEULASettings", call => Update(call, (SiteSettingsEULARequest r) => call.Store.Site.DefaultChannelSettings.EULAContent = r.EULAContent));
+            api.MapApi("Admin_UpdateEULASettings", call => Update(call, (SiteSettingsEULARequest r) => call.Store.Site.DefaultChannelSettings.EULAContent = r.EULAContent ?? call.Store.Site.DefaultChannelSettings.EULAContent));
             api.MapApi("Admin_UpdateSiteSettings", call => Update(call, (GlobalStyleDto r) => call.Store.Site.DefaultChannelSettings.GlobalStyle = r));
             api.MapApi("Admin_UpdateDocumentRepository", call => Update(call, (S3DocumentRepositoryDto r) => call.Store.Site.DefaultDocumentRepository = r));
             api.MapApi("Admin_UpdateEmailSettings", call => Update(call, (EmailSettingsDto r) => call.Store.Site.EmailSettings = r));

@@ -58,8 +58,12 @@ namespace PortalApi
                 return Modified(call, batch);
             });
             api.MapApi("GetBatchById", call => Batch(call, call.Arg<string>("batchId")).Batch);
-            api.MapApi("GetBatchSubmittals", call => Batch(call, call.Arg<string>("batchId")).Batch.SubmittalIds
-                .Select(id => call.Store.Submittals.FirstOrDefault(s => s.Submittal.Id == id)).Where(s => s != null).Select(s => SubmittalSummary(call, s)).ToList());
+            api.MapApi("GetBatchSubmittals", call =>
+            {
+                var record = Batch(call, call.Arg<string>("batchId"));
+                return record.Batch.SubmittalIds.Select(id => call.Store.Submittals.FirstOrDefault(s => s.Submittal.Id == id)).Where(s => s != null)
+                    .Select(s => SubmittalSummary(call, s)).Select(s => { s.CurrentSubmittalPropertyValues = PropertyValues(call, record, s.CurrentSubmittalPropertyValues); return s; }).ToList();
+            });
             api.MapApi("UpdateBatch", call =>
             {
                 var batch = Batch(call, call.Arg<string>("batchId")).Batch;
@@ -156,7 +160,7 @@ namespace PortalApi
 
         private static decimal TotalValue(SubmittalDto submittal)
         {
-            return submittal.Measures?.Where(m => !m.IsRemoved).Sum(m => m.ProcessedTotalIncentiveValue) ?? 0;
+            return submittal.Measures?.Where(m => m.Included && !m.IsRemoved).Sum(m => m.ProcessedTotalIncentiveValue) ?? 0;
         }
 
         private static BatchSummaryDto Summary(ApiCall call, BatchRecord record)
@@ -208,6 +212,18 @@ namespace PortalApi
                 CurrentSubmittalPropertyValues = submittal.CurrentSubmittalPropertyValues ?? new List<SubmittalPropertyValueDto>(),
                 Measures = submittal.Measures
             };
+        }
+
+        /// <summary>
+        /// A batch submittal's property values: the stored ones, and for each other submittal property of
+        /// the batch type, one with the property's friendly name and its default value ("" when it has none).
+        /// </summary>
+        private static List<SubmittalPropertyValueDto> PropertyValues(ApiCall call, BatchRecord record, List<SubmittalPropertyValueDto> values)
+        {
+            var type = BatchType(call, record.Batch.BatchTypeId).BatchType;
+            return values.Concat((call.Store.Channel(record.ChannelId).Workspace.SubmittalProperties ?? new List<EvaluationInputDto>())
+                .Where(p => type.ModifiableSubmittalPropertyIds.Concat(type.ReadonlySubmittalPropertyIds).Contains(p.Name) && values.All(v => v.SubmittalPropertyId != p.Name))
+                .Select(p => new SubmittalPropertyValueDto { SubmittalPropertyId = p.Name, FriendlyName = p.FriendlyName, DataType = p.Type, Value = p.DefaultValue ?? "" })).ToList();
         }
 
         /// <summary>

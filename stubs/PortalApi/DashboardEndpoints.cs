@@ -7,7 +7,12 @@ namespace PortalApi
 {
     public static class DashboardEndpoints
     {
-        private static decimal TotalValue(SubmittalRecord s) => (s.Submittal.Measures ?? new List<MeasureDto>()).Sum(m => m.ProcessedTotalIncentiveValue);
+        private static decimal TotalValue(SubmittalRecord s) => Value(s.Submittal.Measures ?? new List<MeasureDto>());
+
+        /// <summary>
+        /// The measures' incentive value; a measure the checker left out (not included) counts for nothing.
+        /// </summary>
+        private static decimal Value(IEnumerable<MeasureDto> measures) => measures.Where(m => m.Included).Sum(m => m.ProcessedTotalIncentiveValue);
 
         private static SubmittalDashboardDto Dashboard(Store store, SubmittalRecord s)
         {
@@ -107,7 +112,7 @@ namespace PortalApi
 
             api.MapApi("GetChannelDocument", call => call.Store.ChannelDocuments.Where(c => call.Store.Document(c.Id)?.ChannelId == call.Arg<string>("channelId")).ToList());
 
-            // Per period and status: submittals, their measures (of the filtered codes), their value, and their share of all the channel's submitted submittals.
+            // Per period and status: submittals, their measures (of the filtered codes) and those measures' value, and their share of all the channel's submitted submittals.
             api.MapApi("QuerySubmittalStatistics", call =>
             {
                 var request = call.Arg<SubmittalStatisticsRequestDto>("request");
@@ -127,7 +132,7 @@ namespace PortalApi
                             SubmittalStatusValue = status.Key,
                             NumberOfSubmittals = status.Count(),
                             NumberOfMeasures = status.Sum(s => Measures(s, request).Count),
-                            SumOfIncentives = (double)status.Sum(TotalValue),
+                            SumOfIncentives = (double)status.Sum(s => Value(Measures(s, request))),
                             PercentOfAppStatus = status.Count() / (double)submitted.Count
                         }).ToList()
                     }).ToList()

@@ -214,7 +214,7 @@ namespace PortalApi
             QualifierDto q = input.Type switch
             {
                 InputValueType.Number => new NumberQualifierDto { Value = decimal.TryParse(text, NumberStyles.Number, CultureInfo.InvariantCulture, out var n) ? n : null },
-                InputValueType.Enumeration or InputValueType.Enum => new EnumerationQualifierDto { Value = text, Options = input.Options },
+                InputValueType.Enumeration => new EnumerationQualifierDto { Value = text, Options = input.Options },
                 _ => new StringQualifierDto { Value = text }
             };
             q.Name = input.Name;

@@ -42,7 +42,7 @@ namespace PortalApi
         }
 
         /// <summary>
-        /// The read-only view: the submittal, its firm's and maker's names, its total value and
+        /// The read-only view: the submittal, its firm's and maker's names, its total value (of the included measures) and
         /// each output's total over its measures.
         /// </summary>
         public SubmittalDetailsDto Details(Store store)
@@ -54,7 +54,7 @@ namespace PortalApi
                 ChannelFirmName = store.Firms.FirstOrDefault(f => f.ChannelFirmId == ChannelFirmId)?.Name, ChannelUserName = store.User(ChannelUserId)?.Email,
                 ApplicationId = d.ApplicationId, ApplicationDescription = d.ApplicationDescription, ZipCode = d.ZipCode, AccountNumber = d.AccountNumber,
                 CreatedDate = CreatedDate, SubmittedDate = d.SubmittedDate, Status = Status, TestMode = d.TestMode, Measures = d.Measures,
-                TotalValue = d.Measures.Sum(m => m.ProcessedTotalIncentiveValue),
+                TotalValue = d.Measures.Where(m => m.Included).Sum(m => m.ProcessedTotalIncentiveValue),
                 RequiredOutputValues = d.Measures.SelectMany(m => m.OpportunityOutputs).GroupBy(o => o.Name)
                     .Select(g => new RequiredOutputValueDto { Name = g.Key, Value = g.Sum(o => o.ProcessedIncentiveValue) }).ToList(),
                 CurrentSubmittalPropertyValues = d.CurrentSubmittalPropertyValues, ApplicationQualifiers = d.ApplicationQualifiers, ChannelQualifiers = d.ChannelQualifiers,

@@ -121,13 +121,7 @@ namespace PortalApi
             api.MapApi("WorkflowGetQualifiedOpportunities", call =>
             {
                 var record = Record(call, call.Arg<string>("submittalId"));
-                // The wizard asks an opportunity's incentives' additional inputs with the opportunity's own.
-                return Qualified(App(call.Store, record), record.Submittal).Select(o =>
-                {
-                    var offered = AdminEndpoints.Copy<OpportunityDto>(o);
-                    offered.ProjectOpportunityInputs = WorkflowMeasures.Inputs(o);
-                    return offered;
-                }).ToList();
+                return Offered(App(call.Store, record), record.Submittal);
             });
 
             api.MapApi("WorkflowCreateMeasure", call =>
@@ -223,7 +217,7 @@ namespace PortalApi
                         s.ZipCode = request.ZipCode.Trim();
                         s.ApplicationQualifiers = request.ApplicationQualifiers ?? new List<QualifierDto>();
                         SetForm(s, appStep.QualifierForm.Id, form);
-                        response.QualifiedOpportunities = Qualified(app, s);
+                        response.QualifiedOpportunities = Offered(app, s);
                         break;
                     case MeasureBuilderStepDto:
                         response.Errors.AddRange(WorkflowMeasures.Process(call.Store, record, request.Measures));
@@ -441,6 +435,19 @@ namespace PortalApi
                 .OrderBy(o => o.Index).ToList();
         }
 
+        /// <summary>
+        /// The qualified opportunities the wizard is sent, each listing its incentives' additional inputs among its own.
+        /// </summary>
+        private static List<OpportunityDto> Offered(ApplicationVersionDto app, SubmittalDto s)
+        {
+            return Qualified(app, s).Select(o =>
+            {
+                var offered = AdminEndpoints.Copy<OpportunityDto>(o);
+                offered.ProjectOpportunityInputs = WorkflowMeasures.Inputs(o);
+                return offered;
+            }).ToList();
+        }
+
         private static QualifierDto NewQualifier(EvaluationInputDto input)
         {
             QualifierDto q = input.Type switch
@@ -448,7 +455,7 @@ namespace PortalApi
                 EvaluationInputTypeDto.Number => new NumberQualifierDto(),
                 EvaluationInputTypeDto.Boolean => new BooleanQualifierDto(),
                 EvaluationInputTypeDto.Date => new DateQualifierDto(),
-                EvaluationInputTypeDto.Enumeration or EvaluationInputTypeDto.Enum or EvaluationInputTypeDto.Enumerated => new EnumerationQualifierDto { Options = input.Options },
+                EvaluationInputTypeDto.Enumeration => new EnumerationQualifierDto { Options = input.Options },
                 EvaluationInputTypeDto.MultiSelect => new MultiSelectQualifierDto { Options = input.Options },
                 EvaluationInputTypeDto.Document => new MultiDocumentQualifierDto(),
                 _ => new StringQualifierDto()

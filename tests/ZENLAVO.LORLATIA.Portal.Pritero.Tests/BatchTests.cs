@@ -149,6 +149,19 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             Assert.Equal(new DateTime(2026, 3, 15), sheet.Cell(2, 11).GetDateTime().Date);
         }
 
+        [Fact]
+        public void APropertySearchListsTheMatchingSubmittalsThoughOthersHaveNoValueForIt()
+        {
+            // BLC-1001 has no payment status, BL1006 is Pending; neither has a check number.
+            Store.Batches.Single().Batch.SubmittalIds.AddRange(new[] { "BLC-1001", "BL1006" }.Select(SubmittalId));
+            var app = SignInAndOpen($"demo/batches/{SeededBatch}");
+            app.WaitForAssertion(() => app.FindAll("select").Single(s => s.TextContent.StartsWith("Search by property")).Change("0"));
+            app.Find(".k-combobox select").Change("0");
+
+            app.WaitForAssertion(() => Assert.Equal(new[] { "BL1006" }, app.FindAll(".k-card-subtitle").Select(e => e.TextContent)));
+            Assert.Contains("Check Number: ", Card(app, "BL1006").TextContent);
+        }
+
         /// <summary>
         /// Keeps the files the page opens (name, type, base64 data); the rest goes to the fake browser.
         /// </summary>

@@ -51,6 +51,18 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             scope.QuerySelectorAll("button").Last(b => b.TextContent.Trim() == text && !b.HasAttribute("disabled")).Click();
         }
 
+        /// <summary>
+        /// Sets the field beside the label in the newest window; a list is set to its option of that text.
+        /// </summary>
+        private static void Field(IRenderedComponent<App> app, string label, string value)
+        {
+            Act(app, () =>
+            {
+                var field = app.FindAll(".k-window").Last().QuerySelectorAll(".row").Last(r => r.QuerySelector(".col-2")?.TextContent == label).QuerySelector("input, textarea, select");
+                field.Change(field.TagName == "SELECT" ? field.QuerySelectorAll("option").Single(o => o.TextContent == value).GetAttribute("value") : value);
+            });
+        }
+
         [Fact]
         public void PublishedLoginTextWorkflowStepAndFormInputReachTheSignInPageAndTheWizard()
         {
@@ -74,6 +86,63 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             app.WaitForAssertion(() => Assert.Contains("Installation Details", app.Markup));
             var step = Store.Channel(ChannelId).Workspace.ProjectWorkflow.Processes[0].ProcessSteps.OfType<FormStepDto>().Single();
             Assert.Equal("Installer company", step.Form.Components.OfType<InputFormComponentDto>().Single(i => i.Name == "Installer").Description);
+        }
+
+        [Fact]
+        public void ComponentsAddedInTheFormDesignerArePublishedAndTheWizardsFormStepShowsTheInput()
+        {
+            var app = OpenConfiguration();
+            Act(app, () => app.FindAll("table.workflow-steps tr").Single(r => r.TextContent.Contains("Project Details")).QuerySelector("button").Click());
+            foreach (var fields in new[]
+            {
+                new[] { "DIV", "Input Type", "INPUT_STRING", "Name", "PermitNumber", "Description", "Permit Number" },
+                new[] { "GROUP", "Name", "SiteContact", "Title", "Site Contact", "Subtitle", "Who meets the inspector" },
+                new[] { "MESSAGE", "Name", "PermitNote", "Message", "Keep the permit on site." },
+            })
+            {
+                Act(app, () => app.Find(".k-window button[title='Add Form Component']").Click());
+                Field(app, "Component Type", fields[0]);
+                for (var i = 1; i < fields.Length; i += 2)
+                {
+                    Field(app, fields[i], fields[i + 1]);
+                }
+                Act(app, () => Click(app.FindAll(".k-window").Last(), "Save"));
+                app.WaitForAssertion(() => Assert.Single(app.FindAll(".k-window")));
+            }
+            Act(app, () => Click(app.Find(".k-window"), "Save"));
+            app.WaitForAssertion(() => Assert.Empty(app.FindAll(".k-window")));
+            Act(app, () => app.Find("#publish-channel").Click());
+            app.WaitForAssertion(() => Assert.Contains("The channel is published.", app.Find(".alert-success").TextContent));
+
+            // The builder walks the wizard to its form step: account, program, one measure.
+            Browser.LocalStorage.Clear();
+            app = SignIn("builder@demo.test", "demo/login", "demo/projectbuilderv2");
+            void Set(string css, string value) => Act(app, () => app.Find(css).Change(value));
+            void Type(string css, string value, int index) => Act(app, () => { app.FindAll(css)[index].Change(value); app.FindAll(css)[index].Blur(); });
+            void Press(string text, string scope = "") => Act(app, () => app.FindAll(scope + " button").Last(b => b.TextContent.Trim() == text && !b.HasAttribute("disabled")).Click());
+            Set(".k-wizard-content select", "0");
+            Set(".k-wizard-content input.k-input-inner", "3100457805");
+            Press("Validate");
+            app.WaitForAssertion(() => Assert.Contains("Project type", app.Find(".k-wizard-content").TextContent));
+            Set(".k-wizard-content select", "0");
+            Thread.Sleep(600); // a form card takes in a change half a second later
+            Press("Search Programs");
+            app.WaitForAssertion(() => Assert.Contains("Building Type", app.Find(".k-wizard-content").TextContent));
+            Set(".k-wizard-content select", "0");
+            Set(".k-wizard-content input", "8000");
+            Press("Next");
+            Press("Add Measure");
+            Set(".k-window select", "0");
+            app.WaitForAssertion(() => Assert.Equal(2, app.FindAll(".k-window .k-wizard-content input").Count));
+            Type(".k-window .k-wizard-content input", "10", 0);
+            Type(".k-window .k-wizard-content input", "100", 1);
+            Press("Next", ".k-window");
+            Press("Select Model", ".k-window");
+            Act(app, () => app.FindAll(".k-card").Single(c => c.TextContent.Contains("DLC-10001")).QuerySelectorAll("button").Last().Click());
+            Press("Save", ".k-window");
+            app.WaitForAssertion(() => Assert.Empty(app.FindAll(".k-window")));
+            Press("Next");
+            app.WaitForAssertion(() => Assert.Contains("Permit Number", app.Find(".k-wizard-content").TextContent));
         }
 
         [Fact]

@@ -72,5 +72,19 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             app.Find("button[title='Export to CSV file']").Click();
             app.WaitForAssertion(() => Assert.Contains("jsOpenFileNewTab", Browser.Calls));
         }
+
+        [Fact]
+        public void AMeasureFilteredReportSumsOnlyThoseMeasures()
+        {
+            // BLC-1002: an interior LED measure ($500) and an occupancy sensor ($360).
+            var submittal = Store.Submittals.Single(s => s.Submittal.Number == "BLC-1002");
+            (submittal.Status, submittal.Submittal.SubmittedDate) = ("Submitted", new DateTime(2026, 10, 1));
+            var app = SignIn("/demo/reports");
+            app.WaitForElement(".k-dropdownlist select").Change("-1");
+            app.WaitForAssertion(() => app.FindAll(".k-multiselect label").Single(l => l.TextContent == "Commercial Lighting").QuerySelector("input").Change(true));
+            app.WaitForAssertion(() => app.FindAll(".k-multiselect label").Single(l => l.TextContent == "OCC-SENSOR").QuerySelector("input").Change(true));
+
+            app.WaitForAssertion(() => Assert.Equal(new[] { "1", "1", 360d.ToString("C02") }, app.FindAll(".k-listview-footer .col-2").Take(3).Select(e => e.TextContent)));
+        }
     }
 }

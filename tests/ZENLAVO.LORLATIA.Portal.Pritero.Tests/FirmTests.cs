@@ -33,13 +33,12 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             return app;
         }
 
-        private IRenderedComponent<App> SignIn(string email)
+        private IRenderedComponent<App> SignIn(string email, string login = "demo/login")
         {
-            var app = Open("demo/login");
-            app.WaitForElement("#primary-login-form");
-            app.Find("#email").Change(email);
+            var app = Open(login);
+            app.WaitForElement("#email").Change(email);
             app.Find("#password").Change(Password);
-            app.Find("#primary-login-form form").Submit();
+            app.Find("form").Submit();
             app.WaitForAssertion(() => Assert.DoesNotContain("/login", CurrentUri));
             return app;
         }
@@ -57,6 +56,19 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             Assert.Equal("12", request.FirmAttributeValues.Single(a => a.Name == "EmployeeCount").Value);
             Assert.Equal(string.Empty, request.FirmAttributeValues.Single(a => a.Name == "Website").Value);
             Assert.False(string.IsNullOrEmpty(request.Id));
+        }
+
+        [Fact]
+        public void RegistrationKeepsItsAttributesAfterAnUneditedPublish()
+        {
+            var app = SignIn("admin@demo.test", "admin/login");
+            Navigation.NavigateTo("admin/channelConfiguration/" + ChannelId);
+            app.WaitForAssertion(() => app.Find("#publish-channel").Click());
+            app.WaitForAssertion(() => Assert.Equal(2, Store.Channel(ChannelId).Style.ActiveVersion));
+
+            var form = Open("demo/FirmRegistration");
+            form.WaitForAssertion(() => Assert.Equal(new[] { "licensenumber", "employeecount", "website", "insuranceexpiration" },
+                form.FindAll("label[for]").Select(l => l.GetAttribute("for")).SkipWhile(f => f != "licensenumber")));
         }
 
         [Fact]

@@ -12,7 +12,6 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
     public class OpportunityConfigurationTests : PortalTest
     {
         private const string Application = "64a1f0c2b3d4e5f6000b0001";
-        private const string Draft = "64a1f0c2b3d4e5f6000a0002";
 
         private IRenderedComponent<App> OpenAsAdmin(string page, string item, string loaded)
         {
@@ -67,11 +66,21 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             Click(app.WaitForElement(".k-window"), "Publish");
             app.WaitForAssertion(() => Assert.Equal(2, Store.Channel(ChannelId).Style.ActiveVersion));
 
-            // The builder adds a lighting controls measure to the seeded draft: 4 sensors, 12 bonus watts each.
+            // The builder adds a lighting controls measure to a new project: 4 sensors, 12 bonus watts each.
             Navigation.NavigateTo("demo/login");
             SignIn(app, "builder@demo.test");
-            Navigation.NavigateTo("demo/projectbuilderv2/" + Draft);
-            Act(app, () => Click(app.Find(".k-stepper"), "3Measures"));
+            Navigation.NavigateTo("demo/projectbuilderv2");
+            Act(app, () => app.Find(".k-wizard-content select").Change("0"));
+            Act(app, () => app.Find(".k-wizard-content input.k-input-inner").Change("3100457805"));
+            Act(app, () => Click(app.Find(".k-wizard-content"), "Validate"));
+            app.WaitForAssertion(() => Assert.Contains("Project type", app.Find(".k-wizard-content").TextContent));
+            Act(app, () => app.Find(".k-wizard-content select").Change("0"));
+            Thread.Sleep(600); // a form card takes in a changed value half a second later
+            Act(app, () => Click(app.Find(".k-wizard-content"), "Search Programs"));
+            app.WaitForAssertion(() => Assert.Contains("Building Type", app.Find(".k-wizard-content").TextContent));
+            Act(app, () => app.Find(".k-wizard-content select").Change("0"));
+            Act(app, () => app.Find(".k-wizard-content input").Change("8000"));
+            Act(app, () => Click(app.Find(".k-wizard"), "Next"));
             Act(app, () => Click(app.Find(".k-wizard-content"), "Add Measure"));
             Act(app, () => app.Find(".k-window select").Change("1"));
             foreach (var (value, index) in new[] { ("4", 0), ("300", 1) })
@@ -90,12 +99,12 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             }
             Act(app, () => Click(app.Find(".k-window"), "Save"));
 
-            app.WaitForAssertion(() => Assert.Equal(48m, Store.Submittals.Single(r => r.Submittal.Id == Draft).Submittal.Measures.Last().OpportunityOutputs.Single().ProcessedIncentiveValue));
+            app.WaitForAssertion(() => Assert.Equal(48m, Store.Submittals.Last().Submittal.Measures.Single().OpportunityOutputs.Single().ProcessedIncentiveValue));
             // The firm's owner sees the amount in the project summary.
             Browser.LocalStorage.Clear();
             Navigation.NavigateTo("demo/login");
             SignIn(app, "owner@demo.test");
-            Navigation.NavigateTo("demo/projectsummary/" + Draft);
+            Navigation.NavigateTo("demo/projectsummary/" + Store.Submittals.Last().Submittal.Id);
             app.WaitForAssertion(() => Assert.Contains("48 kWh", app.Markup));
         }
 

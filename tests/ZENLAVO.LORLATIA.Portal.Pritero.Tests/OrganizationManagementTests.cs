@@ -68,6 +68,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             app.Find("select#firm").Change(app.FindAll("select#firm option").Single(o => o.TextContent == "Bright Lighting Co.").GetAttribute("value"));
             await Click(app, "Send Invite");
             app.WaitForAssertion(() => Assert.Contains("User Invite Email Success", app.Markup));
+            app.WaitForAssertion(() => Row(app, "new.hire@demo.test"));
 
             string token;
             lock (Store)
@@ -96,9 +97,27 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             app.WaitForAssertion(() => Row(app, "pending@demo.test").QuerySelector("button[title='Cancel User Invite']").Click());
             await Click(app, "Ok");
             app.WaitForAssertion(() => Assert.Contains("Successfully cancelled user invite to: pending@demo.test", app.Markup));
+            app.WaitForAssertion(() => Row(app, "invitee@demo.test"));
 
             app = await OpenLink($"demo/createuser/{PendingInviteId}");
             app.WaitForAssertion(() => Assert.Contains("Invalid Token to Create User", app.Markup));
+        }
+
+        [Fact]
+        public async Task ManagerIsFirmAdminAndOnlyYesRemovesAMember()
+        {
+            var app = OpenAsOwner();
+            await app.InvokeAsync(() => app.Find(".firm-col").Click());
+            app.WaitForAssertion(() => Assert.Equal("Yes", Row(app, "owner@demo.test").QuerySelector(".k-switch-label").TextContent));
+            foreach (var answer in new[] { "Cancel", "Ok" })
+            {
+                await app.InvokeAsync(() => Row(app, "member@demo.test").QuerySelector("button[title='Remove User From Firm']").Click());
+                await app.InvokeAsync(() => app.FindAll(".k-window button").Last(b => b.TextContent.Trim() == answer).ClickAsync(new()));
+                lock (Store)
+                {
+                    Assert.Equal(answer == "Cancel", Store.UserByEmail("member@demo.test").Channels.Single().Firms.Any());
+                }
+            }
         }
 
         [Fact]

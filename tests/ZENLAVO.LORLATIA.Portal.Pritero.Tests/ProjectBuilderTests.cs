@@ -139,8 +139,10 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             Assert.True(s.TermsAndConditionsAgreement);
 
             // The channel's checker opens it in the submittal admin view. First the page sends the builder to the firm
-            // dashboard, 3 s after submitting, and the dashboard sends a builder back to the wizard.
+            // dashboard, 3 s after submitting, and the dashboard sends a builder back to the wizard, which is let finish
+            // loading (the checker's sign-in, typed while it still loaded, was now and then lost).
             app.WaitForAssertion(() => Assert.EndsWith("/demo/ProjectBuilderV2", CurrentUri));
+            app.WaitForAssertion(() => Assert.Equal("Customer Eligibility", Step));
             Browser.LocalStorage.Clear();
             Navigation.NavigateTo("demo/login");
             SignIn("checker@demo.test");

@@ -1,4 +1,5 @@
 using Bunit;
+using PortalApi;
 using Xunit;
 using ZENLAVO.LORLATIA.Portal.Pritero.Client;
 
@@ -98,9 +99,27 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
         }
 
         [Fact]
+        public void UnchangedEULASaveKeepsTheText()
+        {
+            var app = SignIn(Admin, "admin/siteSettings");
+            Click(app, "Channel Defaults");
+            Click(app, "Edit");
+            Click(app, "Save", ".k-window");
+
+            Navigation.NavigateTo("admin/channels");
+            Navigation.NavigateTo("admin/siteSettings");
+            Click(app, "Channel Defaults");
+            Click(app, "View");
+            app.WaitForAssertion(() => Assert.Equal("By using this portal you agree to its terms of use.", app.Find(".viewTextAreaContent").TextContent));
+        }
+
+        [Fact]
         public void PreviewShowsTheWorkspacesLoginText()
         {
-            Store.Channel(ChannelId).Workspace.LoginStyle.PrimaryTitle = "Sign in to the unpublished channel";
+            // Saved as the channel configuration saves it, not published.
+            var draft = AdminEndpoints.Workspace(Store.Channel(ChannelId)).Channel;
+            draft.LoginStyle.PrimaryTitle = "Sign in to the unpublished channel";
+            Store.ChannelDrafts[ChannelId] = draft;
             var app = SignIn(Admin, $"admin/preview/{ChannelId}/login");
 
             app.WaitForAssertion(() => Assert.Equal("Sign in to the unpublished channel", app.Find("#primary-login-form h2").TextContent));

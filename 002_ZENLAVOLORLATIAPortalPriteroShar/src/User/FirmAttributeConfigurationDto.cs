@@ -1,6 +1,6 @@
 namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User
 {
-    public class FirmAttributeConfigurationDto
+    public class FirmAttributeConfigurationDto : FirmAttributeValueDto
     {
     }
 }

@@ -5,6 +5,6 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User
         Member,
         Administrator,
         Manager,
-        FirmAdmin
+        FirmAdmin = Administrator
     }
 }

@@ -5,11 +5,11 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.User
         FirmLinking,
         PasswordSet,
         PasswordReset,
-        SetInitialPassword,
-        Unlock,
-        User,
-        ChangeFirm,
-        UserRegistration,
-        UserSetPassword
+        SetInitialPassword = PasswordSet,
+        Unlock = PasswordReset,
+        User = PasswordSet,
+        ChangeFirm = PasswordReset,
+        UserRegistration = PasswordSet,
+        UserSetPassword = PasswordReset
     }
 }

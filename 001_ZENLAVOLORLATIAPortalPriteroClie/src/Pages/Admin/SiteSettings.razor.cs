@@ -525,9 +525,10 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
         }
 
         /// <summary>
-        /// Enabled, Icon and Class are added only when they differ from the defaults, so the
-        /// component's own defaults apply otherwise. The sequence slots stay fixed whether or not
-        /// an attribute is written.
+        /// Icon and Class are added only when they differ from the defaults, so the component's own
+        /// defaults apply otherwise. Enabled is passed on every render, as a component keeps a
+        /// parameter's last value when a render leaves it out. The sequence slots stay fixed
+        /// whether or not an attribute is written.
         /// </summary>
         private void AddButton(RenderTreeBuilder builder, int sequence, string text, Action onClick, object icon = null, string cssClass = null, bool enabled = true)
         {
@@ -537,10 +538,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
             {
                 builder.AddAttribute(1, "Icon", icon);
             }
-            if (!enabled)
-            {
-                builder.AddAttribute(2, "Enabled", false);
-            }
+            builder.AddAttribute(2, "Enabled", enabled);
             builder.AddAttribute(3, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, onClick));
             if (cssClass != null)
             {

@@ -192,8 +192,14 @@ public partial class OrganizationManagement : ComponentBase
         IsConfirmRemoveUserFromFirmDialogVisible = true;
     }
 
-    private async Task ConfirmRemoveUserFromFirm()
+    private async Task ConfirmRemoveUserFromFirm(bool isConfirmed)
     {
+        IsConfirmRemoveUserFromFirmDialogVisible = false;
+        if (!isConfirmed)
+        {
+            return;
+        }
+
         // The success dialog is shown only when this call returns; the result value is not
         // checked.
         await APIClient.RemoveFirmUser(new()

@@ -134,8 +134,6 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                         builder.AddAttribute(181, "ValueChanged", EventCallback.Factory.Create<decimal>(this, value => SetPropertyValue(property, value)));
                         break;
                     case EvaluationInputTypeDto.Enumeration:
-                    case EvaluationInputTypeDto.Enum:
-                    case EvaluationInputTypeDto.Enumerated:
                         builder.OpenComponent<TelerikDropDownList<string, string>>(182);
                         builder.AddAttribute(183, "Data", definition?.Options);
                         builder.AddAttribute(184, "Value", property.StringValue);
