@@ -115,33 +115,12 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             app.WaitForAssertion(() => Assert.Contains("The channel is published.", app.Find(".alert-success").TextContent));
 
             // The builder walks the wizard to its form step: account, program, one measure.
-            Browser.LocalStorage.Clear();
+            Navigation.NavigateTo("admin/logout");
+            app.WaitForAssertion(() => Assert.EndsWith("/admin/login", CurrentUri));
             app = SignIn("builder@demo.test", "demo/login", "demo/projectbuilderv2");
-            void Set(string css, string value) => Act(app, () => app.Find(css).Change(value));
-            void Type(string css, string value, int index) => Act(app, () => { app.FindAll(css)[index].Change(value); app.FindAll(css)[index].Blur(); });
-            void Press(string text, string scope = "") => Act(app, () => app.FindAll(scope + " button").Last(b => b.TextContent.Trim() == text && !b.HasAttribute("disabled")).Click());
-            Set(".k-wizard-content select", "0");
-            Set(".k-wizard-content input.k-input-inner", "3100457805");
-            Press("Validate");
-            app.WaitForAssertion(() => Assert.Contains("Project type", app.Find(".k-wizard-content").TextContent));
-            Set(".k-wizard-content select", "0");
-            Thread.Sleep(600); // a form card takes in a change half a second later
-            Press("Search Programs");
-            app.WaitForAssertion(() => Assert.Contains("Building Type", app.Find(".k-wizard-content").TextContent));
-            Set(".k-wizard-content select", "0");
-            Set(".k-wizard-content input", "8000");
-            Press("Next");
-            Press("Add Measure");
-            Set(".k-window select", "0");
-            app.WaitForAssertion(() => Assert.Equal(2, app.FindAll(".k-window .k-wizard-content input").Count));
-            Type(".k-window .k-wizard-content input", "10", 0);
-            Type(".k-window .k-wizard-content input", "100", 1);
-            Press("Next", ".k-window");
-            Press("Select Model", ".k-window");
-            Act(app, () => app.FindAll(".k-card").Single(c => c.TextContent.Contains("DLC-10001")).QuerySelectorAll("button").Last().Click());
-            Press("Save", ".k-window");
-            app.WaitForAssertion(() => Assert.Empty(app.FindAll(".k-window")));
-            Press("Next");
+            WalkToMeasures(app);
+            AddMeasure(app, "0", "10", "100", "DLC-10001");
+            Press(app, "Next");
             app.WaitForAssertion(() => Assert.Contains("Permit Number", app.Find(".k-wizard-content").TextContent));
         }
 

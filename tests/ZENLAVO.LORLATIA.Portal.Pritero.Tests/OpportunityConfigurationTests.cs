@@ -70,17 +70,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             Navigation.NavigateTo("demo/login");
             SignIn(app, "builder@demo.test");
             Navigation.NavigateTo("demo/projectbuilderv2");
-            Act(app, () => app.Find(".k-wizard-content select").Change("0"));
-            Act(app, () => app.Find(".k-wizard-content input.k-input-inner").Change("3100457805"));
-            Act(app, () => Click(app.Find(".k-wizard-content"), "Validate"));
-            app.WaitForAssertion(() => Assert.Contains("Project type", app.Find(".k-wizard-content").TextContent));
-            Act(app, () => app.Find(".k-wizard-content select").Change("0"));
-            Thread.Sleep(600); // a form card takes in a changed value half a second later
-            Act(app, () => Click(app.Find(".k-wizard-content"), "Search Programs"));
-            app.WaitForAssertion(() => Assert.Contains("Building Type", app.Find(".k-wizard-content").TextContent));
-            Act(app, () => app.Find(".k-wizard-content select").Change("0"));
-            Act(app, () => app.Find(".k-wizard-content input").Change("8000"));
-            Act(app, () => Click(app.Find(".k-wizard"), "Next"));
+            WalkToMeasures(app);
             Act(app, () => Click(app.Find(".k-wizard-content"), "Add Measure"));
             Act(app, () => app.Find(".k-window select").Change("1"));
             foreach (var (value, index) in new[] { ("4", 0), ("300", 1) })
@@ -101,8 +91,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
 
             app.WaitForAssertion(() => Assert.Equal(48m, Store.Submittals.Last().Submittal.Measures.Single().OpportunityOutputs.Single().ProcessedIncentiveValue));
             // The firm's owner sees the amount in the project summary.
-            Browser.LocalStorage.Clear();
-            Navigation.NavigateTo("demo/login");
+            Navigation.NavigateTo("demo/logout");
             SignIn(app, "owner@demo.test");
             Navigation.NavigateTo("demo/projectsummary/" + Store.Submittals.Last().Submittal.Id);
             app.WaitForAssertion(() => Assert.Contains("48 kWh", app.Markup));

@@ -1,6 +1,7 @@
 using System.Net;
 using System.Reflection;
 using Bunit;
+using Xunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Hosting.Server;
@@ -70,6 +71,66 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
         }
 
         protected NavigationManager Navigation => Services.GetRequiredService<NavigationManager>();
+
+        // Each wizard action finds its element again until the page has settled: the wizard re-renders as answers
+        // arrive. As in a browser, a disabled button can't be clicked.
+        protected static void Press(IRenderedComponent<App> app, string text, string scope = "") =>
+            app.WaitForAssertion(() => app.FindAll(scope + " button").Last(b => b.TextContent.Trim() == text && !b.HasAttribute("disabled")).Click());
+
+        protected static void Set(IRenderedComponent<App> app, string css, object value) => app.WaitForAssertion(() => app.Find(css).Change(value));
+
+        protected static void Type(IRenderedComponent<App> app, string css, string value, int index) => app.WaitForAssertion(() =>
+        {
+            app.FindAll(css)[index].Change(value);
+            app.FindAll(css)[index].Blur();
+        });
+
+        /// <summary>
+        /// Walks a signed-in builder's new project in the wizard to its measure step: account 3100457805, a Retrofit
+        /// for an Office of 8,000 sq ft.
+        /// </summary>
+        protected static void WalkToMeasures(IRenderedComponent<App> app)
+        {
+            Set(app, ".k-wizard-content select", "0");
+            Set(app, ".k-wizard-content input.k-input-inner", "3100457805");
+            Press(app, "Validate");
+            app.WaitForAssertion(() => Assert.Contains("Project type", app.Find(".k-wizard-content").TextContent));
+            Set(app, ".k-wizard-content select", "0");
+            FormCardReads();
+            Press(app, "Search Programs");
+            app.WaitForAssertion(() => Assert.Contains("Building Type", app.Find(".k-wizard-content").TextContent));
+            Set(app, ".k-wizard-content select", "0");
+            Set(app, ".k-wizard-content input", "8000");
+            Press(app, "Next");
+            app.WaitForAssertion(() => Assert.Equal("Measures", app.Find(".k-step-current .k-step-label").TextContent));
+        }
+
+        /// <summary>
+        /// A form card takes in a changed value half a second later.
+        /// </summary>
+        protected static void FormCardReads() => Thread.Sleep(600);
+
+        /// <summary>
+        /// Adds a measure of the opportunity (its place in the list), answers its two numbers and picks the product.
+        /// </summary>
+        protected static void AddMeasure(IRenderedComponent<App> app, string opportunity, string count, string watts, string product)
+        {
+            Press(app, "Add Measure");
+            Set(app, ".k-window select", opportunity);
+            Numbers(app, count, watts);
+            Press(app, "Select Model", ".k-window");
+            app.WaitForAssertion(() => app.FindAll(".k-card").Single(c => c.TextContent.Contains(product)).QuerySelectorAll("button").Last().Click());
+            Press(app, "Save", ".k-window");
+            app.WaitForAssertion(() => Assert.Empty(app.FindAll(".k-window")));
+        }
+
+        protected static void Numbers(IRenderedComponent<App> app, string count, string watts)
+        {
+            app.WaitForAssertion(() => Assert.Equal(2, app.FindAll(".k-window .k-wizard-content input").Count));
+            Type(app, ".k-window .k-wizard-content input", count, 0);
+            Type(app, ".k-window .k-wizard-content input", watts, 1);
+            Press(app, "Next", ".k-window");
+        }
 
         protected string CurrentUri => Navigation.Uri;
 

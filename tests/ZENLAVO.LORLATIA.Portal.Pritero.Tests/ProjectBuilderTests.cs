@@ -21,18 +21,11 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
 
         private string Step => app.Find(".k-step-current .k-step-label").TextContent;
 
-        // Each action finds its element again until the page has settled: the wizard re-renders as answers arrive.
-        // As in a browser, a disabled button can't be clicked.
-        private void Click(string text, string scope = "") =>
-            app.WaitForAssertion(() => app.FindAll(scope + " button").Last(b => b.TextContent.Trim() == text && !b.HasAttribute("disabled")).Click());
+        private void Click(string text, string scope = "") => Press(app, text, scope);
 
-        private void Set(string css, object value) => app.WaitForAssertion(() => app.Find(css).Change(value));
+        private void Set(string css, object value) => Set(app, css, value);
 
-        private void Type(string css, string value, int index = 0) => app.WaitForAssertion(() =>
-        {
-            app.FindAll(css)[index].Change(value);
-            app.FindAll(css)[index].Blur();
-        });
+        private void Type(string css, string value) => Type(app, css, value, 0);
 
         private void SignIn(string email)
         {
@@ -42,56 +35,18 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
         }
 
         /// <summary>
-        /// A form card takes in a changed value half a second later.
-        /// </summary>
-        private static void FormCardReads() => Thread.Sleep(600);
-
-        /// <summary>
         /// The project the test made: the store's newest submittal.
         /// </summary>
         private SubmittalRecord Submittal => Store.Submittals.Last();
 
         /// <summary>
-        /// Signs the builder in and walks to the measure step: account, program search, building type and size.
+        /// Signs the builder in and walks a new project to the measure step.
         /// </summary>
         private void ToMeasures()
         {
             app = Open("demo/login?returnUrl=" + Uri.EscapeDataString("/demo/projectbuilderv2"));
             SignIn("builder@demo.test");
-            Set(".k-wizard-content select", "0");
-            Set(".k-wizard-content input.k-input-inner", Account);
-            Click("Validate");
-            app.WaitForAssertion(() => Assert.Contains("Project type", app.Find(".k-wizard-content").TextContent));
-            Set(".k-wizard-content select", "0");
-            FormCardReads();
-            Click("Search Programs");
-            app.WaitForAssertion(() => Assert.Contains("Building Type", app.Find(".k-wizard-content").TextContent));
-            Set(".k-wizard-content select", "0");
-            Set(".k-wizard-content input", "8000");
-            Click("Next");
-            app.WaitForAssertion(() => Assert.Equal("Measures", Step));
-        }
-
-        /// <summary>
-        /// Adds a measure of the opportunity (its place in the list), answers its two numbers and picks the product.
-        /// </summary>
-        private void AddMeasure(string opportunity, string count, string watts, string product)
-        {
-            Click("Add Measure");
-            Set(".k-window select", opportunity);
-            Numbers(count, watts);
-            Click("Select Model", ".k-window");
-            app.WaitForAssertion(() => app.FindAll(".k-card").Single(c => c.TextContent.Contains(product)).QuerySelectorAll("button").Last().Click());
-            Click("Save", ".k-window");
-            app.WaitForAssertion(() => Assert.Empty(app.FindAll(".k-window")));
-        }
-
-        private void Numbers(string count, string watts)
-        {
-            app.WaitForAssertion(() => Assert.Equal(2, app.FindAll(".k-window .k-wizard-content input").Count));
-            Type(".k-window .k-wizard-content input", count);
-            Type(".k-window .k-wizard-content input", watts, 1);
-            Click("Next", ".k-window");
+            WalkToMeasures(app);
         }
 
         private IElement Measure(string name) => app.FindAll(".k-listview-content > .row").Single(r => r.TextContent.Contains(name));
@@ -101,8 +56,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
         /// </summary>
         private void ToDocuments(string installer)
         {
-            AddMeasure("0", "10", "100", "DLC-10001");
-            AddMeasure("1", "4", "300", "DLC-20001");
+            AddMeasure(app, "0", "10", "100", "DLC-10001");
+            AddMeasure(app, "1", "4", "300", "DLC-20001");
             Click("Next");
             app.WaitForAssertion(() => Assert.Equal("Project Details", Step));
             Type(".k-wizard-content input[type=text]", installer);
@@ -139,12 +94,12 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             Assert.True(s.TermsAndConditionsAgreement);
 
             // The channel's checker opens it in the submittal admin view. First the page sends the builder to the firm
-            // dashboard, 3 s after submitting, and the dashboard sends a builder back to the wizard, which is let finish
-            // loading (the checker's sign-in, typed while it still loaded, was now and then lost).
+            // dashboard, 3 s after submitting, and the dashboard sends a builder back to the wizard but goes on loading: a
+            // call of its after the sign-out would sign out the checker's new session, so the builder signs out once it is done.
             app.WaitForAssertion(() => Assert.EndsWith("/demo/ProjectBuilderV2", CurrentUri));
             app.WaitForAssertion(() => Assert.Equal("Customer Eligibility", Step));
-            Browser.LocalStorage.Clear();
-            Navigation.NavigateTo("demo/login");
+            Thread.Sleep(1000);
+            Navigation.NavigateTo("demo/logout");
             SignIn("checker@demo.test");
             app.WaitForAssertion(() => Assert.NotEmpty(app.FindAll(".k-card-subtitle")));
             Navigation.NavigateTo("demo/" + s.Id);
@@ -166,11 +121,11 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
         public void AMeasureIsEditedAndAnotherRemoved()
         {
             ToMeasures();
-            AddMeasure("0", "10", "100", "DLC-10001");
-            AddMeasure("1", "4", "300", "DLC-20001");
+            AddMeasure(app, "0", "10", "100", "DLC-10001");
+            AddMeasure(app, "1", "4", "300", "DLC-20001");
 
             app.WaitForAssertion(() => Measure("LED fixtures").QuerySelectorAll("button")[0].Click());
-            Numbers("12", "100");
+            Numbers(app, "12", "100");
             Click("Save", ".k-window");
             app.WaitForAssertion(() => Measure("Lighting controls").QuerySelectorAll("button")[1].Click());
             Click("Yes");
@@ -184,7 +139,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
         public void ReopeningTheProjectRestoresItsStepsAndValues()
         {
             ToMeasures();
-            AddMeasure("0", "10", "100", "DLC-10001");
+            AddMeasure(app, "0", "10", "100", "DLC-10001");
             Click("Next");
             app.WaitForAssertion(() => Assert.Equal("Project Details", Step));
 
