@@ -160,7 +160,7 @@ namespace PortalApi
 
         private static decimal TotalValue(SubmittalDto submittal)
         {
-            return submittal.Measures?.Where(m => m.Included && !m.IsRemoved).Sum(m => m.ProcessedTotalIncentiveValue) ?? 0;
+            return SubmittalRecord.Value(submittal.Measures?.Where(m => !m.IsRemoved) ?? new List<MeasureDto>());
         }
 
         private static BatchSummaryDto Summary(ApiCall call, BatchRecord record)

@@ -7,12 +7,7 @@ namespace PortalApi
 {
     public static class DashboardEndpoints
     {
-        private static decimal TotalValue(SubmittalRecord s) => Value(s.Submittal.Measures ?? new List<MeasureDto>());
-
-        /// <summary>
-        /// The measures' incentive value; a measure the checker left out (not included) counts for nothing.
-        /// </summary>
-        private static decimal Value(IEnumerable<MeasureDto> measures) => measures.Where(m => m.Included).Sum(m => m.ProcessedTotalIncentiveValue);
+        private static decimal TotalValue(SubmittalRecord s) => SubmittalRecord.Value(s.Submittal.Measures ?? new List<MeasureDto>());
 
         private static SubmittalDashboardDto Dashboard(Store store, SubmittalRecord s)
         {
@@ -132,7 +127,7 @@ namespace PortalApi
                             SubmittalStatusValue = status.Key,
                             NumberOfSubmittals = status.Count(),
                             NumberOfMeasures = status.Sum(s => Measures(s, request).Count),
-                            SumOfIncentives = (double)status.Sum(s => Value(Measures(s, request))),
+                            SumOfIncentives = (double)status.Sum(s => SubmittalRecord.Value(Measures(s, request))),
                             PercentOfAppStatus = status.Count() / (double)submitted.Count
                         }).ToList()
                     }).ToList()

@@ -42,6 +42,11 @@ namespace PortalApi
         }
 
         /// <summary>
+        /// The measures' incentive value; a measure the checker left out (not included) counts for nothing.
+        /// </summary>
+        public static decimal Value(IEnumerable<MeasureDto> measures) => measures.Where(m => m.Included).Sum(m => m.ProcessedTotalIncentiveValue);
+
+        /// <summary>
         /// The read-only view: the submittal, its firm's and maker's names, its total value (of the included measures) and
         /// each output's total over its measures.
         /// </summary>
@@ -54,7 +59,7 @@ namespace PortalApi
                 ChannelFirmName = store.Firms.FirstOrDefault(f => f.ChannelFirmId == ChannelFirmId)?.Name, ChannelUserName = store.User(ChannelUserId)?.Email,
                 ApplicationId = d.ApplicationId, ApplicationDescription = d.ApplicationDescription, ZipCode = d.ZipCode, AccountNumber = d.AccountNumber,
                 CreatedDate = CreatedDate, SubmittedDate = d.SubmittedDate, Status = Status, TestMode = d.TestMode, Measures = d.Measures,
-                TotalValue = d.Measures.Where(m => m.Included).Sum(m => m.ProcessedTotalIncentiveValue),
+                TotalValue = Value(d.Measures),
                 RequiredOutputValues = d.Measures.SelectMany(m => m.OpportunityOutputs).GroupBy(o => o.Name)
                     .Select(g => new RequiredOutputValueDto { Name = g.Key, Value = g.Sum(o => o.ProcessedIncentiveValue) }).ToList(),
                 CurrentSubmittalPropertyValues = d.CurrentSubmittalPropertyValues, ApplicationQualifiers = d.ApplicationQualifiers, ChannelQualifiers = d.ChannelQualifiers,
