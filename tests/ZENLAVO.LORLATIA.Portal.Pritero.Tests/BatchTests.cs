@@ -45,6 +45,17 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
         {
             var app = SignInAndOpen("demo/batches");
             Click(app, "Create Batch Instance");
+            // The page fills the window's application list just after it enables this button, and renders no more. In the
+            // browser nothing runs in between; a test's click can, and then the window stays empty: it is opened again.
+            try
+            {
+                app.WaitForElement(".k-window select option[value='0']", TimeSpan.FromSeconds(5));
+            }
+            catch (Bunit.Extensions.WaitForHelpers.WaitForFailedException)
+            {
+                app.Find(".k-window button[title='Close']").Click();
+                Click(app, "Create Batch Instance");
+            }
             app.WaitForAssertion(() => Assert.Equal("Commercial Lighting (3)", app.Find(".k-window select option[value='0']").TextContent));
             app.Find(".k-window select").Change("0");
             return app;
