@@ -38,7 +38,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
                 {
                     // Each link is resolved by application id and form id against
                     // ChannelVM.Applications.
-                    formStep.LinkedCoreApplicationForms.Select(FindLinkedCoreApplicationForm).ToList().ForEach(coreForm =>
+                    formStep.LinkedCoreApplicationForms.Select(FindLinkedCoreApplicationForm).Where(f => f != null).ToList().ForEach(coreForm =>
                     {
                         coreForm.Components.ForEach(x =>
                         {
@@ -300,7 +300,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
                 {
                     // A core form is considered only when some form step in the workflow links to
                     // it and that link resolves to a form with the same Id.
-                    var containsProcess = ChannelVM.ProjectWorkflow.Processes.Any(x => x.ProcessSteps.OfType<FormStepDto>().Any(y => y.LinkToCoreApplicationForms && y.LinkedCoreApplicationForms.Select(FindLinkedCoreApplicationForm).Any(z => z.Id == coreForm.Id)));
+                    var containsProcess = ChannelVM.ProjectWorkflow.Processes.Any(x => x.ProcessSteps.OfType<FormStepDto>().Any(y => y.LinkToCoreApplicationForms && y.LinkedCoreApplicationForms.Select(FindLinkedCoreApplicationForm).Any(z => z != null && z.Id == coreForm.Id)));
 
                     if (!containsProcess)
                     {
