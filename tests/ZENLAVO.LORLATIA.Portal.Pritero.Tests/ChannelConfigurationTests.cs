@@ -125,6 +125,18 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
         }
 
         [Fact]
+        public void AnEULAVersionThatIsNoWholeNumberIsNotTakenAndTheNextOneIsSaved()
+        {
+            var app = OpenConfiguration();
+            app.Find("#EULAVersion").Change("1.5");
+            Act(app, () => app.Find("#EULAVersion").Change("2"));
+
+            // The page does not render again once a save is answered, so the store is polled.
+            SpinWait.SpinUntil(() => Store.ChannelDrafts.TryGetValue(ChannelId, out var draft) && draft.EULAVersion == 2, TimeSpan.FromSeconds(30));
+            Assert.Equal(2, Store.ChannelDrafts[ChannelId].EULAVersion);
+        }
+
+        [Fact]
         public void ValidationErrorIsShownAndPublishingIsRefused()
         {
             var app = OpenConfiguration();

@@ -220,11 +220,11 @@ public partial class ChannelConfiguration
             // A cleared input arrives as "" or null, and both become version 0 instead of failing.
             // For example, "" → "0" → 0, and "12" → 12.
             if (string.IsNullOrEmpty(value)) value = "0";
-            // Convert.ToInt32 throws FormatException for text such as "1.5" or "abc". It throws
-            // OverflowException above 2147483647 or below -2147483648. In both cases the exception
-            // leaves the method before ChannelUpdated runs, so the stored version keeps its old
-            // value.
-            ChannelVM.EULAVersion = Convert.ToInt32(value);
+            // int.TryParse rejects text such as "1.5" or "abc", and values above 2147483647 or
+            // below -2147483648. In those cases the method returns before ChannelUpdated runs, so
+            // the stored version keeps its old value.
+            if (!int.TryParse(value, out var version)) return;
+            ChannelVM.EULAVersion = version;
             ChannelUpdated();
         }
     }
