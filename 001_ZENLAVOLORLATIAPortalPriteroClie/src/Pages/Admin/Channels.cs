@@ -536,8 +536,16 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
 
       // The new channel's configuration page opens straight away, so the list is not refreshed
       // here.
-      var result = await APIClient.Admin_CreateChannel(newChannel);
-      Navigate(result.ChannelId);
+      try
+      {
+        var result = await APIClient.Admin_CreateChannel(newChannel);
+        Navigate(result.ChannelId);
+      }
+      catch
+      {
+        NewChannelErrorMessage = "An internal error occurred. Could not create channel '" + NewChannelName + "'";
+        StateHasChanged();
+      }
     }
 
     private void EditChannelClick(GridCommandEventArgs args)
