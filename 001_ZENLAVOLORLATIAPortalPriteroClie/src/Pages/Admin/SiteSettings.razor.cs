@@ -798,11 +798,12 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
         }
 
         /// <summary>
-        /// The hashes of the edited and stored text are compared. The view model and EULARequest
-        /// take the edited text only when they differ, but the request is sent in both cases.
+        /// The hashes of the edited and stored text are compared. The view model takes the edited
+        /// text only when they differ, while EULARequest always carries it and is sent in both cases.
         /// </summary>
         private async void UpdateEULAContent()
         {
+            EULARequest.EULAContent = EULATextAreaContent;
             if (CryptoHelper.GenerateSHA256Hash(EULATextAreaContent) != CryptoHelper.GenerateSHA256Hash(SiteSettingsVM.DefaultChannelSettings.EULAContent))
             {
                 EULARequest.EULAContent = EULATextAreaContent;
