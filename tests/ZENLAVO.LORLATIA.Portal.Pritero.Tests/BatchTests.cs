@@ -171,6 +171,10 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
 
             app.WaitForAssertion(() => Assert.Equal(new[] { "BL1006" }, app.FindAll(".k-card-subtitle").Select(e => e.TextContent)));
             Assert.Contains("Check Number: ", Card(app, "BL1006").TextContent);
+
+            // Another property starts without the first one's value: every submittal is listed again.
+            app.FindAll("select").Single(s => s.TextContent.StartsWith("Search by property")).Change("1");
+            app.WaitForAssertion(() => Assert.Equal(3, app.FindAll(".k-card-subtitle").Count));
         }
 
         /// <summary>

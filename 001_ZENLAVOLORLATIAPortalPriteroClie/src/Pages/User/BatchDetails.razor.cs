@@ -468,12 +468,13 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                     else if (dateParts.First() == "end")
                         SubmittalSearchEndDate = DateTime.Parse(dateParts.Last());
 
-                    // Both bounds are inclusive. Every submittal in the list must have a value for
-                    // the search property that DateTime.Parse accepts, or the First or Parse call
-                    // throws.
+                    // Both bounds are inclusive. A submittal with no value for the search property
+                    // is left out; any value present must be one DateTime.Parse accepts, or the
+                    // Parse call throws.
                     SearchedBatchSubmittals = new ObservableCollection<BatchSubmittalSummaryViewModel>(
                         SearchedBatchSubmittals.Where(x =>
-                            DateTime.Parse(x.CurrentSubmittalPropertyValues.First(y => y.SubmittalPropertyId == SubmittalSearchProperty).Value.ToString()) >= SubmittalSearchStartDate
+                            x.CurrentSubmittalPropertyValues.FirstOrDefault(y => y.SubmittalPropertyId == SubmittalSearchProperty)?.Value != null
+                            && DateTime.Parse(x.CurrentSubmittalPropertyValues.First(y => y.SubmittalPropertyId == SubmittalSearchProperty).Value.ToString()) >= SubmittalSearchStartDate
                             && DateTime.Parse(x.CurrentSubmittalPropertyValues.First(y => y.SubmittalPropertyId == SubmittalSearchProperty).Value.ToString()) <= SubmittalSearchEndDate));
 
                 }
@@ -483,7 +484,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                     // value does not match. For example, searching "ab" finds "AB" but not "ABC".
                     SearchedBatchSubmittals = new ObservableCollection<BatchSubmittalSummaryViewModel>(
                     SearchedBatchSubmittals.Where(x =>
-                        x.CurrentSubmittalPropertyValues.First(y => y.SubmittalPropertyId == SubmittalSearchProperty).Value.ToString().ToLower() == SubmittalSearchPropertyValue.ToLower()));
+                        x.CurrentSubmittalPropertyValues.FirstOrDefault(y => y.SubmittalPropertyId == SubmittalSearchProperty)?.Value?.ToString().ToLower() == SubmittalSearchPropertyValue.ToLower()));
                 }
             }
 
@@ -966,9 +967,10 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                 builder.AddAttribute(132, "DefaultText", "Search by property...");
                 builder.AddAttribute(133, "Class", "mr-2 mb-2");
                 builder.AddAttribute(134, "Value", SubmittalSearchProperty);
-                // Choosing a property only sets it. An empty choice runs the reset through the
-                // setter. The value filter is applied once a value is entered in the editor below.
-                builder.AddAttribute(135, "ValueChanged", EventCallback.Factory.Create<string>(this, value => SubmittalSearchProperty = value));
+                // Choosing a property first clears the previous value and date range, then sets
+                // it. An empty choice runs the reset through the setter. The value filter is
+                // applied once a value is entered in the editor below.
+                builder.AddAttribute(135, "ValueChanged", EventCallback.Factory.Create<string>(this, value => { if (!string.IsNullOrEmpty(value)) ResetSubmittalPropertySearch(); SubmittalSearchProperty = value; }));
                 builder.AddAttribute(136, "ValueExpression", (Expression<Func<string>>)(() => SubmittalSearchProperty));
                 builder.CloseComponent();
 
