@@ -887,7 +887,12 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                 // upload returns.
                 StateHasChanged();
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                FileUploadResults = null!;
+                UploadMessage = "Error. The file could not be uploaded.";
+                StateHasChanged();
+            }
         }
 
         private void HandleDragEnter()
