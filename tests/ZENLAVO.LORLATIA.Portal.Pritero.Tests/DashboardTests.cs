@@ -23,6 +23,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
 
         private string[] Latest() => Store.Submittals.OrderByDescending(s => s.CreatedDate).Take(5).Select(s => s.Submittal.Number).ToArray();
 
+        private static void Filter(IRenderedComponent<App> app, string group) => app.FindAll("#filter-buttons button").Single(b => b.TextContent.Contains(group)).Click();
+
         private static string DraftCount(IRenderedComponent<App> app) => app.FindAll("#filter-buttons button").Single(b => b.TextContent.Contains("Draft")).QuerySelector(".number-badge").TextContent;
 
         [Fact]
@@ -37,7 +39,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             Assert.Contains("Returned: 750", app.Find(".k-chart-donut").TextContent);
             Assert.Equal("1", DraftCount(app));
 
-            app.FindAll("#filter-buttons button").Single(b => b.TextContent.Contains("Draft")).Click();
+            Filter(app, "Draft");
             app.WaitForAssertion(() => Assert.Equal(new[] { "BLC-1002" }, Numbers(app)));
             app.Find("button[title=Delete]").Click();
             app.FindAll(".k-window button").Single(b => b.TextContent == "Ok").Click();
@@ -45,6 +47,13 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             app.WaitForAssertion(() => Assert.Equal(Latest(), Numbers(app)));
             Assert.DoesNotContain("BLC-1002", Latest());
             Assert.Equal("0", DraftCount(app));
+
+            // The Draft filter now shows nothing; choosing another group shows that group.
+            Filter(app, "Draft");
+            app.WaitForAssertion(() => Assert.Empty(Numbers(app)));
+            Filter(app, "Submitted");
+            var submitted = Store.Submittals.OrderByDescending(s => s.CreatedDate).Take(5).Where(s => s.Status == "Submitted").Select(s => s.Submittal.Number);
+            app.WaitForAssertion(() => Assert.Equal(submitted, Numbers(app)));
         }
 
         [Fact]

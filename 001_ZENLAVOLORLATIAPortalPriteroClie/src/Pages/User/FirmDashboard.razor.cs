@@ -99,6 +99,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
 
     private SubmittalDashboardViewModel SelectedSubmittal { get; set; }
 
+    private DashboardStatusGroupDto SelectedStatusGroup { get; set; }
+
     private List<SubmittalFileUploadGroupViewModel> SubmittalFileUploadGroups { get; set; } = new List<SubmittalFileUploadGroupViewModel>();
 
     /// <summary>
@@ -305,6 +307,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
         // Disables OK and shows the spinner once the first await yields a render. This keeps a
         // second click from sending another delete.
         IsDeleting = true;
+        try
+        {
         if (await APIClient.RemoveSubmittal(SelectedSubmittal.Id))
         {
           // reload
@@ -330,6 +334,11 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
         else
         {
           throw new Exception("failed to remove submittal");
+        }
+        }
+        catch (Exception ex)
+        {
+          Console.WriteLine(ex.Message);
         }
         IsDeleting = false;
       }
@@ -359,13 +368,15 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
       bool shouldRemoveFilter = false;
 
       // If the view filter is set to the Select group, then reset to show all Submittals
-      if (SubmittalsToView.All(x => statusGroup.StatusNames.Contains(x.Status)))
+      if (SubmittalsToView.Count > 0 ? SubmittalsToView.All(x => statusGroup.StatusNames.Contains(x.Status)) : SelectedStatusGroup == statusGroup)
       {
+        SelectedStatusGroup = null;
         SubmittalsToView = Submittals;
         shouldRemoveFilter = true;
       }
       else // Set filter to Submittals matching selected status group
       {
+        SelectedStatusGroup = statusGroup;
         SubmittalsToView = Submittals.Where(x => statusGroup.StatusNames.Contains(x.Status)).ToList();
       }
 
