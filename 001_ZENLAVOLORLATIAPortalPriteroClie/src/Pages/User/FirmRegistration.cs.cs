@@ -63,8 +63,6 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
     {
       IsLoading = true;
 
-      FirmRequestViewModel = new FirmRegistrationRequestViewModel(new FirmRegistrationRequestDto { ChannelId = Channel.Id });
-
       // A missing configuration or disabled registration leaves the form unbuilt. IsFormVisible is
       // set, but rendering takes the outer else branch because the same configuration check fails
       // there, and only the notice is shown.
@@ -75,6 +73,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
         IsLoading = false;
         return;
       }
+
+      FirmRequestViewModel = new FirmRegistrationRequestViewModel(new FirmRegistrationRequestDto { ChannelId = Channel.Id });
 
       var attributeVMs = new List<FirmAttributeViewModel>();
 
@@ -322,7 +322,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
       // sees false.
       if (!IsLoading)
       {
-        if (Channel.FirmRegistrationConfiguration is not null && Channel.FirmRegistrationConfiguration.RegistrationEnabled)
+        if (Channel?.FirmRegistrationConfiguration is not null && Channel.FirmRegistrationConfiguration.RegistrationEnabled)
         {
           builder.OpenElement(2, "h1");
           builder.AddContent(3, !string.IsNullOrEmpty(Channel.FirmRegistrationConfiguration.Title) ? Channel.FirmRegistrationConfiguration.Title : "Firm Registration");
