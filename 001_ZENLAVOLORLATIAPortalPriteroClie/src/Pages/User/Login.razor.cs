@@ -116,7 +116,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
       {
         // Checks run in order, so a user holding both Firm and Plancenter roles lands on the firm
         // route. Guests join this branch but never reach the firm dashboard.
-        if (channelUser.ChannelUserRoles.Any(x => x == Shared.Authorization.ChannelUserRoleType.Firm.ToString() || x == Shared.Authorization.ChannelUserRoleType.GContractor.ToString()) || Shared.Authorization.ChannelAuthorization.IsGuest(authState.User) == true)
+        if (channelUser?.ChannelUserRoles.Any(x => x == Shared.Authorization.ChannelUserRoleType.Firm.ToString() || x == Shared.Authorization.ChannelUserRoleType.GContractor.ToString()) == true || Shared.Authorization.ChannelAuthorization.IsGuest(authState.User) == true)
         {
           if (this.Channel.LoginStyle.NavigateLoggedInUserToFirmDashboard == true && Shared.Authorization.ChannelAuthorization.IsGuest(authState.User) == false)
           {
@@ -136,12 +136,12 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
             }
           }
         }
-        else if (channelUser.ChannelUserRoles.Any(x => x == Shared.Authorization.ChannelUserRoleType.Plancenter.ToString()))
+        else if (channelUser?.ChannelUserRoles.Any(x => x == Shared.Authorization.ChannelUserRoleType.Plancenter.ToString()) == true)
         {
           //Send to Plancenter
           NavigationManager.NavigateTo(ChannelID + "/SubmittalHistory");
         }
-        else if (channelUser.ChannelUserRoles.Any(x => x == Shared.Authorization.ChannelUserRoleType.Agency.ToString()))
+        else if (channelUser?.ChannelUserRoles.Any(x => x == Shared.Authorization.ChannelUserRoleType.Agency.ToString()) == true)
         {
           //Send to AHJ
           NavigationManager.NavigateTo(ChannelID + "/Batches");
