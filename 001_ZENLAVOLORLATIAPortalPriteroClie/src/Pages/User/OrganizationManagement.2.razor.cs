@@ -434,8 +434,12 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                 }
             }
             IsPasswordResetLoading = false;
-            // With a cancelled dialog and no earlier error this closes it; any message left from a
-            // failed attempt keeps it open.
+            if (!isConfirmed)
+            {
+                ResetPasswordErrorMessage = string.Empty;
+            }
+            // A cancelled dialog has its message cleared above, so this closes it; any message
+            // still set keeps it open.
             IsConfirmPasswordResetDialogVisible = !string.IsNullOrEmpty(ResetPasswordErrorMessage) ? true : false;
             StateHasChanged();
         }
