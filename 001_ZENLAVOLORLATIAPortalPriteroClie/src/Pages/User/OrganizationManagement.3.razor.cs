@@ -73,6 +73,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                     break;
             }
 
+            SelectedFirmVM.AttributesToRemove.RemoveAll(x => x.Name == fa.Name);
             SelectedFirmVM.Attributes.Add(newvalue);
                       
             SelectedFirmVM.AttributeVMs.Add(new FirmAttributeViewModel(newvalue));                      
@@ -301,10 +302,9 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                 // Update primary contact as a separate call
                 if (updateFirmSuccess && SelectedChannelFirm.PrimaryContact != PrimaryContactToEdit)
                 {
-                    // The local firm's primary contact is set before the call, so it holds the new
-                    // value even if the call fails.
-                    SelectedChannelFirm.PrimaryContact = PrimaryContactToEdit;
-                    updateFirmSuccess = await APIClient.UpdateFirmPrimaryContact(SelectedChannelFirm.Id, SelectedChannelFirm.PrimaryContact);
+                    // The local firm's primary contact is only set after the call succeeds.
+                    updateFirmSuccess = await APIClient.UpdateFirmPrimaryContact(SelectedChannelFirm.Id, PrimaryContactToEdit);
+                    if (updateFirmSuccess) SelectedChannelFirm.PrimaryContact = PrimaryContactToEdit;
                 }
 
                 if (!updateFirmSuccess)
