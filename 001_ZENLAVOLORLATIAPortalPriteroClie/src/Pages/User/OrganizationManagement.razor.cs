@@ -119,8 +119,8 @@ public partial class OrganizationManagement : ComponentBase
     private async void AddToFirm(AdvocateModel selectedAdvocate)
     {
         var result = await ManageAdvocateStaff(selectedAdvocate, _addToFirm);
-        // IsBusy is reset only on success; after a failed request it stays true from
-        // ManageAdvocateStaff.
+        // IsBusy is reset here only on success; after a failed request ManageAdvocateStaff
+        // resets it.
         if (result is true)
         {
             // The new entry is created with Admin false, whatever the advocate's earlier status
@@ -253,6 +253,10 @@ public partial class OrganizationManagement : ComponentBase
         if (_addToFirmHandlerResult.IsSuccessStatusCode is true)
         {
             result = true;
+        }
+        else
+        {
+            IsBusy = false;
         }
 
         return result;
