@@ -47,7 +47,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                     {
                         var selectAppVM = new SelectApplicationStepViewModel(selectAppStep)
                         {
-                            SelectedQualifiedApplication = Channel.Applications.First(x => x.ApplicationId == SubmittalDto.ApplicationId),
+                            SelectedQualifiedApplication = Channel.Applications.FirstOrDefault(x => x.ApplicationId == SubmittalDto.ApplicationId),
                             ChannelId = Channel.Id,
                             ChannelFirmId = Firm?.ChannelFirmId,
                             IsValid = true,
@@ -179,7 +179,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                         // means it applies to every application.
                         foreach (var formStep in CurrentWorkflowProcess.ProcessSteps.OfType<FormStepDto>().ToList())
                         {
-                            if (formStep.AssignCollectOnlyCoreApplicationInputs && applicationStepValidated)
+                            if (formStep.AssignCollectOnlyCoreApplicationInputs)
                             {
                                 if (!formStep.CollectOnlyInputCoreApplicationList.Any() || formStep.CollectOnlyInputCoreApplicationList.Contains(SubmittalDto.ApplicationId))
                                 {
