@@ -365,7 +365,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
             }
 
             //Incentive qualifiers
-            foreach (var qualifier in measure.IncentiveQualifier?.Qualifiers ?? Enumerable.Empty<QualifierDto>())
+            foreach (var qualifier in (measure.IncentiveQualifier?.Qualifiers ?? Enumerable.Empty<QualifierDto>()).Where(x => !x.IsVisible))
             {
                 documentQualifier = qualifier as DocumentQualifierDto;
                 if (documentQualifier is not null && !String.IsNullOrEmpty(documentQualifier.Value))
