@@ -478,7 +478,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                         formComponentVMs.Add(new FormComponentViewModel(x));
                     });
                 var selectApplicationStep = CurrentWorkflowProcess.ProcessSteps.OfType<SelectApplicationStepViewModel>().FirstOrDefault();
-                SetFormStepVisibility(selectApplicationStep.ApplicationDetails);
+                if (selectApplicationStep != null)
+                    SetFormStepVisibility(selectApplicationStep.ApplicationDetails);
                 var customerEligibilityReplacementStep = CurrentWorkflowProcess.ProcessSteps.OfType<CustomerEligibilityStepViewModel>().FirstOrDefault();
                 if (selectApplicationStep != null && formComponentVMs != null && customerEligibilityReplacementStep!=null)
                 {
