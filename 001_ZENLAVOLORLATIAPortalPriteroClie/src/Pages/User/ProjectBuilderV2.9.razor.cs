@@ -168,7 +168,7 @@ public partial class ProjectBuilderV2: ComponentBase
         SelectApplicationStepViewModel appStepVM)
     {
         var measures = new List<MeasureViewModel>();
-        var selectedMeasures = new List<MeasureViewModel>();
+        selectedMeasures = new List<MeasureViewModel>();
 
         measureBuilderVM._measures.Value.ForEach(x => {
             measures.Add(new MeasureViewModel(

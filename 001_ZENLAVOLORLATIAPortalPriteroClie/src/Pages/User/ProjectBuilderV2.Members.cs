@@ -42,7 +42,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
 
         private MeasureBuilderStepViewModel measureBuilderVM => ProcessStepVMs.OfType<MeasureBuilderStepViewModel>().FirstOrDefault();
 
-        private List<MeasureViewModel> selectedMeasures => measureBuilderVM.SelectedMeasures;
+        private List<MeasureViewModel> selectedMeasures { get => measureBuilderVM.SelectedMeasures; set => measureBuilderVM.SelectedMeasures = value; }
 
         private bool applicationStepValidated => appStepVM?.IsValid ?? false;
 
