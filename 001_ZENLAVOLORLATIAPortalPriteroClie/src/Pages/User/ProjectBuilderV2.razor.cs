@@ -673,7 +673,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                         ChannelId = Channel.Id,
                         ProcessId = CurrentWorkflowProcess.Id,
                         StepId = documentStep.Id,
-                        Measures = new List<string>(measureBuilderVM.SelectedMeasures.Select(x => x.Guid)),
+                        Measures = new List<string>(measureBuilderVM?.SelectedMeasures?.Select(x => x.Guid) ?? Enumerable.Empty<string>()),
                     });
 
                     if (result != null && (result.Errors == null || result.Errors.Count == 0))
@@ -751,7 +751,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                             {
                                 reviewAndSubmitStep.CompletedMessage = "Thank you for your submission. You will now be routed to the status page.";
                             }
-                            else if (ChannelAuthorization.IsFirmMember(authState.User, Channel.Id, Firm.ChannelFirmId))
+                            else if (Firm != null && ChannelAuthorization.IsFirmMember(authState.User, Channel.Id, Firm.ChannelFirmId))
                             {
                                 reviewAndSubmitStep.CompletedMessage = "Thank you for your submission. You will now be routed to the dashboard.";
                             }
@@ -780,7 +780,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                                         {
                                             NavigationManager.NavigateTo("/" + Channel.Id + "/guestsubmittal/" + result.SubmittalId);
                                         }
-                                        else if (ChannelAuthorization.IsFirmMember(authState.User, Channel.Id, Firm.ChannelFirmId))
+                                        else if (Firm != null && ChannelAuthorization.IsFirmMember(authState.User, Channel.Id, Firm.ChannelFirmId))
                                         {
                                             NavigationManager.NavigateTo("/" + Channel.Id + "/firmdashboard");
                                         }
