@@ -634,7 +634,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
               // with no output-name filter. Equipment-limit-per-utility constraints are always
               // included.
               var quantityConstraints = measure.IncentiveEvaluationResult.Constraints
-                .Where(x => (x.ResourceTypeId == incentive!.IncentiveQuantityResourceTypeId
+                .Where(x => (incentive is not null && x.ResourceTypeId == incentive.IncentiveQuantityResourceTypeId
                 && x.IncentiveTemplateOutputNames.Any(y => y.IncentiveTemplateId == measure.IncentiveQualifier.Id))
                 || x.GetType() == typeof(EquipmentLimitPerUtilityConstraintDto))
                 .ToList();
