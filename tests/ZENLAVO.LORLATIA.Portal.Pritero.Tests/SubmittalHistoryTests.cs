@@ -72,6 +72,27 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
         }
 
         [Fact]
+        public void ABatchTypeChosenAfterOneWithoutBatchesOffersItsBatches()
+        {
+            var app = SignInAndOpen("checker@demo.test", "demo/SubmittalHistory");
+            app.WaitForAssertion(() => Assert.NotEmpty(Numbers(app)));
+            BatchType(app, "Agency Quarterly Report");
+            // The page takes no other batch type until this one's search is done: it stores the criteria, then waits
+            // half a second.
+            SpinWait.SpinUntil(() => Browser.Stored<SubmittalListSearchCriteria>("submittalSearchCriteria")?.BatchTypeId != null, TimeSpan.FromSeconds(30));
+            Thread.Sleep(1000);
+            BatchType(app, "Commercial Lighting Payments");
+
+            app.WaitForAssertion(() => Assert.Contains("February Payments", app.Find("#batches").TextContent));
+        }
+
+        private static void BatchType(IRenderedComponent<App> app, string name)
+        {
+            var list = app.Find("#batchTypes");
+            list.Change(list.QuerySelectorAll("option").Single(o => o.TextContent == name).GetAttribute("value"));
+        }
+
+        [Fact]
         public void CheckerChangesTheStatusAndAPropertyAndAddsANote()
         {
             var app = SignInAndOpen("checker@demo.test", $"demo/{Id("BLC-1001")}");

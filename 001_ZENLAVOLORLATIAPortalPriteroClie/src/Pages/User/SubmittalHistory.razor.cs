@@ -755,7 +755,16 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
           BatchId = SelectedBatchIdToSearch,
           ApplicationIds = ApplicationIds
         };
-        GetSubmittalResponse = await APIClient.GetPrivilegedSubmittalDashboardDtos(GetSubmittalRequest);
+        try
+        {
+          GetSubmittalResponse = await APIClient.GetPrivilegedSubmittalDashboardDtos(GetSubmittalRequest);
+        }
+        catch
+        {
+          GetSubmittalRequest = null;
+          IsUpdatingResults = false;
+          throw;
+        }
         SubmittalDtos = GetSubmittalResponse.SubmittalDtos;
         SubmittalDtos.ForEach((SubmittalDashboardDto submittal) =>
         {
@@ -766,7 +775,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
         {
           // Display records are cached by submittal id and added only for ids not already present.
           // A submittal seen on an earlier page keeps its cached records.
-          // SelectedDisplayPropertiesChanged rebuilds the records for the current page.
+          // SelectedDisplayPropertiesChanged clears the cache and rebuilds the records for the current page.
           if (!InfoDisplayRecords.ContainsKey(x.Id))
           {
             // First() relies on every view model having been built from SubmittalDtos in the loop
@@ -830,6 +839,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
       // card on the current page is then rebuilt with the new selection.
       SelectedDisplayRecordNames = input.Take(8).ToList();
       SelectedDisplayRecords = Channel.DashboardStyle.SubmittalInfoDisplayRecords.Where(x => SelectedDisplayRecordNames.Contains(x.Name)).ToList();
+      InfoDisplayRecords.Clear();
       SubmittalVMs.ForEach(x =>
       {
         InfoDisplayRecords[x.Id] = DisplayRecord.GetTopEightRecords(SubmittalDtos.First(y => y.Id == x.Id).DashboardToDetails(), Channel, SelectedDisplayRecords).Where(a => a.ShowForAdmin).ToList();
@@ -839,14 +849,16 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
 
     public async Task SelectedSearchBatchTypeChanged()
     {
-      // Re-entrant calls are ignored while one is already running. The flag is cleared only after
-      // UpdateSearch finishes, so an exception before that point leaves it set.
+      // Re-entrant calls are ignored while one is already running. The flag is cleared when
+      // UpdateSearch finishes or throws.
       if (!IsHandlingOnChangeEvent)
       {
         IsHandlingOnChangeEvent = true;
+        try
+        {
         // Batches are reloaded only when none are loaded or the loaded list has entries from a
         // different batch type. Clearing the batch type also clears the chosen batch.
-        if (Batches is null || Batches.Any(x => x.BatchTypeId != SelectedBatchTypeIdToSearch))
+        if (Batches is null || !Batches.Any() || Batches.Any(x => x.BatchTypeId != SelectedBatchTypeIdToSearch))
         {
           if (String.IsNullOrEmpty(SelectedBatchTypeIdToSearch))
           {
@@ -864,7 +876,11 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
         // The current Page is passed instead of 0, so the auto-selection path in rendering does
         // not send the user back to page 1.
         await UpdateSearch(SearchStartDate, SearchEndDate, SearchStatus, SearchTerm, Page);
-        IsHandlingOnChangeEvent = false;
+        }
+        finally
+        {
+          IsHandlingOnChangeEvent = false;
+        }
       }
     }
   }
