@@ -162,14 +162,17 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                 try
                 {
                     var response = await APIClient.GetSubmittalStatus(SubmittalStatusRequest);
-                    // On a null response the fields keep their defaults. SubmittalDate stays
-                    // default(DateTime), which equals DateTime.MinValue, so the check below marks
-                    // it "Not yet submitted".
+                    // On a null response the fields keep their defaults and a not-found message is
+                    // set, so the red label renders instead of the card.
                     if (response != null)
                     {
                         SubmittalStatusResponse.SubmittalNumber = response.SubmittalNumber;
                         SubmittalStatusResponse.SubmittalStatus = response.SubmittalStatus;
                         SubmittalStatusResponse.SubmittalDate = response.SubmittalDate;
+                    }
+                    else
+                    {
+                        SubmittalNotFoundMessage = $"No record found for Application Number: {SubmittalNumber}";
                     }
                     if (DateTime.Compare(SubmittalStatusResponse.SubmittalDate, DateTime.MaxValue) == 0 || DateTime.Compare(SubmittalStatusResponse.SubmittalDate, DateTime.MinValue) == 0)
                     {
