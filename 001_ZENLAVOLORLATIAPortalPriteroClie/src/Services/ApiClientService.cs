@@ -1135,6 +1135,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Services
             {
                 // invalid token, need login
                 await _authService.Logout();
+                ApiClient.AccessToken = "";
+                return;
             }
 
             var expTime = DateTimeOffset.FromUnixTimeSeconds(Convert.ToInt64(exp));
