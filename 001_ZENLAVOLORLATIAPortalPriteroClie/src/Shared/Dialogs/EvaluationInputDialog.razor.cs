@@ -32,20 +32,13 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.Dialogs
         public bool IsAddInputVisible
         {
             get { return _isAddInputVisible; }
-            // Before visibility changes, a validator whose name is a preconfigured one is matched
-            // against the current selection. After that the new value is stored.
+            // Before visibility changes, a validator whose name is a preconfigured one becomes the
+            // current selection. After that the new value is stored.
             set
             {
                 if (SelectedInput != null && SelectedInput._model.Validator != null && AvailableValidations.Any(x => x == SelectedInput._model.Validator.Name))
                 {
-                    if (string.IsNullOrEmpty(SelectedValidation))
-                    {
-                        SelectedValidation = string.Empty;
-                    }
-                    else
-                    {
-                        SelectedValidation = SelectedInput._model.Validator.Name;
-                    }
+                    SelectedValidation = SelectedInput._model.Validator.Name;
                 }
 
                 _isAddInputVisible = value;
