@@ -34,8 +34,9 @@ public partial class Form : ComponentBase {
                     .ToList()
                     .ForEach(x => FindSiblingsWithChildren(siblingsWithChildren, x, args.Item));
 
-                // Min throws on an empty list, so this relies on the sibling row having at least
-                // one dependent gathered.
+                // Min throws on an empty list, so the drop is ignored when the sibling row has no
+                // dependent gathered.
+                if (siblingsWithChildren.Count == 0) return;
                 int minSiblingIndex = siblingsWithChildren.Min(x => x.Index);
 
                 FormComponentDto? potentialParent = grid.Data.FirstOrDefault(x => x.Index == minSiblingIndex);
@@ -58,6 +59,7 @@ public partial class Form : ComponentBase {
                     .ToList()
                     .ForEach(x => FindSiblingsWithChildren(siblingsWithChildren, x, args.Item));
 
+                if (siblingsWithChildren.Count == 0) return;
                 int minSiblingIndex = siblingsWithChildren.Min(x => x.Index);
 
                 FormComponentDto? potentialParent = grid.Data.FirstOrDefault(x => x.Index == minSiblingIndex);
