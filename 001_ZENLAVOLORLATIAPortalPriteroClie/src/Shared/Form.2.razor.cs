@@ -221,6 +221,13 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
             // A null group means the component is added at the top level of BaseForm.
             if (groupFC is null)
             {
+                if (!IsBatchTypeProperties
+                    && !AvailableComponents.ContainsKey(Helpers.GetEnumDescription(FormComponentTypeDto.GROUP)))
+                {
+                    AvailableComponents.Add(Helpers.GetEnumDescription(FormComponentTypeDto.GROUP),
+                        FormComponentTypeDto.GROUP);
+                }
+
                 SaveTarget = BaseForm;
             }
             else
