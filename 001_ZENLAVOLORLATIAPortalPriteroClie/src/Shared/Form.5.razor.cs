@@ -22,9 +22,9 @@ public partial class Form : ComponentBase
             if (SelectedFormComponent is EnumInputFormComponentDto enumFormComponent)
             {
                 enumFormComponent.ExpressionOptionSubsets.ToList().ForEach(x => allOptionSubsets.Add(x));
-                // Entries are matched by expression text, so the first entry with an equal
-                // expression is removed even if its index differs.
-                allOptionSubsets.Remove(allOptionSubsets.First(x => x.Expression == ExpressionOptionSubsetToRemove.Expression));
+                // Entries are matched by index, so only the chosen entry is removed even when
+                // another entry has an equal expression.
+                allOptionSubsets.Remove(allOptionSubsets.First(x => x.Index == ExpressionOptionSubsetToRemove.Index));
                 // Shifts later entries down by one so indexes stay contiguous from zero and new
                 // entries can take Count as their index.
                 allOptionSubsets.Where(x => x.Index > ExpressionOptionSubsetToRemove.Index).ToList().ForEach(x => { x.Index--; });
@@ -33,7 +33,7 @@ public partial class Form : ComponentBase
             else if (SelectedFormComponent is MultiSelectInputFormComponentDto multiSelectFormComponent)
             {
                 multiSelectFormComponent.ExpressionOptionSubsets.ToList().ForEach(x => allOptionSubsets.Add(x));
-                allOptionSubsets.Remove(allOptionSubsets.First(x => x.Expression == ExpressionOptionSubsetToRemove.Expression));
+                allOptionSubsets.Remove(allOptionSubsets.First(x => x.Index == ExpressionOptionSubsetToRemove.Index));
                 allOptionSubsets.Where(x => x.Index > ExpressionOptionSubsetToRemove.Index).ToList().ForEach(x => { x.Index--; });
                 multiSelectFormComponent.ExpressionOptionSubsets = allOptionSubsets;
             }
@@ -169,6 +169,7 @@ public partial class Form : ComponentBase
         #endregion
         // Reset so the sibling walk starts again from the selected component.
         cmpt = SelectedFormComponent;
+        var indexToReplace = scopedComponentName?.Length ?? 0;
 
         #region Find siblings and scope to parents
 
@@ -176,10 +177,9 @@ public partial class Form : ComponentBase
         {
             var parentCmpt = (GroupFormComponentDto)FormComponentMapping[cmpt.Id];
             // The prefix up to and including this parent's name is reused, so siblings are
-            // reported with the same scope the selected component has at this level. IndexOf takes
-            // the first occurrence, so a group name that also appears earlier in the path cuts the
-            // prefix short.
-            var indexToReplace = scopedComponentName.IndexOf(parentCmpt.Name) + parentCmpt.Name.Length;
+            // reported with the same scope the selected component has at this level. The prefix
+            // end moves back past "." and the current component's name at each level.
+            indexToReplace -= (cmpt.Name?.Length ?? 0) + 1;
             
             // Only components with a lower index than the current one count, so a field may depend
             // only on inputs placed before it at each enclosing level.
