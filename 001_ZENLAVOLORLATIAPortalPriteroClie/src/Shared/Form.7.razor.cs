@@ -289,14 +289,15 @@ public partial class Form
     /// </summary>
     private void RenderDateInputSettings(RenderTreeBuilder builder, int sequence, DateTimeInputFormComponentDto dateInput)
     {
-        // The comparison uses the date string only, so any time of day on today's UTC date counts
-        // as a match.
+        // The comparison uses the date string plus a non-zero time of day, so a date picked in the
+        // picker (midnight) is not taken for the placeholder.
         var now = DateTime.UtcNow;
         // While the default is disabled, it is kept at the current UTC time. Once enabled, a value
-        // still equal to today is reset to the minimum, or to DateTime's default when there is no
-        // minimum. For example: unchecked → DefaultValue = now; checked on the next render →
-        // DateInputMin if HasMin, else 01/01/0001.
-        if (dateInput.UseDefaultValue && dateInput.DefaultValue.ToString(DateFormat) == now.ToString(DateFormat))
+        // still holding that placeholder is reset to the minimum, or to DateTime's default when
+        // there is no minimum. For example: unchecked → DefaultValue = now; checked on the next
+        // render → DateInputMin if HasMin, else 01/01/0001.
+        if (dateInput.UseDefaultValue && dateInput.DefaultValue.ToString(DateFormat) == now.ToString(DateFormat)
+            && dateInput.DefaultValue.TimeOfDay != TimeSpan.Zero)
         {
             dateInput.DefaultValue = dateInput.HasMin ? dateInput.DateInputMin : default;
         }
