@@ -353,13 +353,21 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
         {
           builder.OpenElement(44, "div");
           builder.AddAttribute(45, "style", "margin-bottom: 1.5rem;");
-          // The nested card receives only these parameters. Submittal, ApiClient,
-          // ApplicationStepVM, IsReadOnly and the rest keep their defaults inside it.
+          // The nested card receives only these parameters. ApplicationStepVM, Channel and the
+          // rest keep their defaults inside it.
           builder.OpenComponent<FormCard>(46);
           builder.AddAttribute(47, "ParentComponent", component);
           builder.AddAttribute(48, "FormComponents", component.Components);
           builder.AddAttribute(49, "IsBaseForm", false);
           builder.AddAttribute(50, "Width", "100%");
+          builder.AddAttribute(266, "IsReadOnly", IsReadOnly);
+          builder.AddAttribute(267, "Submittal", Submittal);
+          builder.AddAttribute(268, "ApiClient", ApiClient);
+          builder.AddAttribute(269, "AuthStateProvider", AuthStateProvider);
+          builder.AddAttribute(270, "NavigationManager", NavigationManager);
+          builder.AddAttribute(271, "ChannelId", ChannelId);
+          builder.AddAttribute(272, "ChannelFirmId", ChannelFirmId);
+          builder.AddAttribute(273, "UseTestMode", UseTestMode);
           // Passes this card's Refresh through, so a change inside a group reaches the same outer
           // handler.
           builder.AddAttribute(51, "Refresh", EventCallback.Factory.Create(this, Refresh));
