@@ -443,15 +443,15 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
     }
     
     /// <summary>
-    /// async void runs the callback without awaiting it, so an exception thrown by the parent's
-    /// handler is not seen by the EventCallback that invoked this method.
+    /// The returned task is awaited by the click's EventCallback, so an exception thrown by the
+    /// parent's handler reaches it.
     /// </summary>
-    private async void EditComponent()
+    private async Task EditComponent()
     {
         await OnEditClick.InvokeAsync();
     }
 
-    private async void RemoveComponent()
+    private async Task RemoveComponent()
     {
         await OnRemoveClick.InvokeAsync();
     }
