@@ -62,12 +62,17 @@ public class OpenCard : ComponentBase
         {
             return _defaultClosed;
         }
-        // Runs on every parameter assignment, including each parent re-render that passes this
-        // value, not only when it changes. False reopens the card each time. True closes it only
-        // if open, and closing also raises Finished. Open and Close are started here without being
-        // awaited.
+        // Runs on every parameter assignment, but acts only when the value changes, so a parent
+        // re-render that passes the same value leaves the card as it is. False reopens the card.
+        // True closes it only if open, and closing also raises Finished. Open and Close are
+        // started here without being awaited.
         set
         {
+            if (_defaultClosed == value)
+            {
+                return;
+            }
+
             _defaultClosed = value;
 
             if (value is true)
