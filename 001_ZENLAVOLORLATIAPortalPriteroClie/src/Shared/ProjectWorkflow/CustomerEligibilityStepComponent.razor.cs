@@ -609,6 +609,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
             
                 this.Process.IsAccountStatusDisplayed = false;             
             
+            this.UsedAddressSearch = false;
             this.Process.AccountNumber = accountNumber;
             this.Process.UpdateHash();
 
@@ -736,6 +737,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
 
             AccountAddressSearchString = val;
             AccountSearchResults = new ObservableCollection<AccountSearchResultDto>();
+            IsSearchingForAccountByAddress = false;
 
 
 
@@ -833,9 +835,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                 _tokenSource = new CancellationTokenSource();
                 var token = _tokenSource.Token;
 
-                // A cancelled delay throws TaskCanceledException. The general catch turns that
-                // into the internal-error message, and the newer search then clears and replaces
-                // it.
+                // A cancelled delay throws TaskCanceledException. The cancellation catch ends
+                // this call quietly and leaves the state to the newer search.
                 await Task.Delay(500, token);
 
                 // A three-letter "USA" from the autocomplete text is turned into the two-letter
@@ -915,6 +916,10 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
 
                 AccountSearchResults = null;
             }
+            catch (OperationCanceledException)
+            {
+                return;
+            }
             catch (Exception ex)
             {
                 Process.AddressSearchErrorMessage = "An internal error occurred during validation.";
@@ -927,7 +932,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
 
         /// <summary>
         /// Picking an address result validates that account through Validate. UsedAddressSearch
-        /// stays true for the rest of the component's life, so later validations send the selected
+        /// stays true until the account number is typed, so later validations send the selected
         /// result's Id.
         /// </summary>
         private async Task SelectAccountSearchResult(AccountSearchResultDto searchResult)
