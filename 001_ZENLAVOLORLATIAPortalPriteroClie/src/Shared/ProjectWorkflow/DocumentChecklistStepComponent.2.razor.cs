@@ -511,6 +511,7 @@ public partial class DocumentChecklistStepComponent : ComponentBase
                     DocumentErrorMessage = $"You can only upload a maximum file size of 2GB for AutoCAD {file.Name.Split('.').LastOrDefault()} file";
                     IsApplicationDocumentUploadDialogVisible = false;
                     IsUpdatingDocument = false;
+                    StateHasChanged();
                     return;
                 }
                 else if (!file.Name.EndsWith(".dwg", StringComparison.InvariantCultureIgnoreCase) && !file.Name.EndsWith(".dxf", StringComparison.InvariantCultureIgnoreCase) && ms.Length >= miscellaneousDocumentComponent.MaxFileSizeMB * 1024 * 1024)
@@ -518,6 +519,7 @@ public partial class DocumentChecklistStepComponent : ComponentBase
                     DocumentErrorMessage = $"You can only upload a maximum file size of {miscellaneousDocumentComponent.MaxFileSizeMB} MB";
                     IsApplicationDocumentUploadDialogVisible = false;
                     IsUpdatingDocument = false;
+                    StateHasChanged();
                     return;
                 }
 
@@ -566,6 +568,7 @@ public partial class DocumentChecklistStepComponent : ComponentBase
             DocumentErrorMessage = files is not null && files.Count() > 1 ? "An error has occurred while uploading documents" : "An error has occurred while uploading document.";
             IsApplicationDocumentUploadDialogVisible = false;
             IsUpdatingDocument = false;
+            StateHasChanged();
             return;
         }
 
