@@ -32,7 +32,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
             // inputs or a matching input is missing, the null-conditional chain yields null, "null
             // > 1" is false, and the picker stays single-file.
             var applicationStep = ProcessSteps.FirstOrDefault(x => x is SelectApplicationStepViewModel) as SelectApplicationStepViewModel;
-            bool allowsMultipleDocuments = applicationStep?.ApplicationDetails?.ApplicationInputs
+            bool allowsMultipleDocuments = applicationStep?.ApplicationDetails?.ApplicationInputs?
                 .FirstOrDefault(x => x.Name == SelectedQualifierVM.Name)?.MaxNumberOfDocuments > 1;
 
             if (allowsMultipleDocuments)
