@@ -259,19 +259,27 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                     {
                         // A single-document qualifier accepts one file only. When more are
                         // selected, only the error message is set and the records are not
-                        // attached.
-                        if (vm._model is DocumentQualifierDto)
+                        // attached; one file becomes its document.
+                        if (vm._model is DocumentQualifierDto documentQualifier)
                         {
                             if (documentRecords.Count > 1)
                                 SelectedQualifierVM.ErrorMessage = $"Only one document can be uploaded.";
+                            else if (documentRecords.Count == 1)
+                            {
+                                documentQualifier.Value = documentRecords[0].Id;
+                                documentQualifier.FileName = documentRecords[0].FileName;
+                                ApplicationState.SelectedProject.ChangedQualifiers.Add(vm._model);
+                            }
                         }
                         else
+                        {
                             //Set it to the just saved document records
                             currentDocs = documentRecords;
 
-                        mdq.Documents = currentDocs;
-                        vm.Value = mdq;
-                        ApplicationState.SelectedProject.ChangedQualifiers.Add(vm._model);
+                            mdq.Documents = currentDocs;
+                            vm.Value = mdq;
+                            ApplicationState.SelectedProject.ChangedQualifiers.Add(vm._model);
+                        }
                     }
                     else
                     {
@@ -591,9 +599,9 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
             builder.OpenComponent<TelerikButton>(14);
             builder.AddAttribute(15, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, async _ =>
             {
-                // FileToRemove, not RecordToRemove, is passed, so the handler matches a record
-                // whose Id equals this value.
-                await MeasureRemoveDocumentHandler(SelectedQualifierVM, FileToRemove, SelectedMeasureGuid);
+                // FileToRemove is passed when set, otherwise the Id of RecordToRemove, so the
+                // handler matches a record whose Id equals this value.
+                await MeasureRemoveDocumentHandler(SelectedQualifierVM, FileToRemove ?? RecordToRemove?.Id, SelectedMeasureGuid);
             }));
             builder.AddAttribute(16, "Enabled", !IsUpdatingDocument);
             builder.AddAttribute(17, "ChildContent", (RenderFragment)(content =>
