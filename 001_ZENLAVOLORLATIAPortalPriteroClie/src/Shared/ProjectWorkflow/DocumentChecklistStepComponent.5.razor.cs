@@ -103,6 +103,8 @@ public partial class DocumentChecklistStepComponent : ComponentBase
             }
         }
         
+        try
+        {
         Dictionary<string, byte[]> filesToUpload = new();
         List<DocumentDto> uploadedFileInfo = new List<DocumentDto>();
         foreach (var file in files)
@@ -115,8 +117,6 @@ public partial class DocumentChecklistStepComponent : ComponentBase
             filesToUpload.Add(WebUtility.HtmlEncode(file.Name), bytes);
         }
 
-        try
-        {
             // Every listed role gets read, modify and delete access to the uploaded documents.
             uploadedFileInfo = await ApiClient.WorkflowUploadDocuments(new UploadDocumentContext()
             {
@@ -190,6 +190,7 @@ public partial class DocumentChecklistStepComponent : ComponentBase
             // Any failure of the upload, the update or the validation lands here and leaves the
             // dialog open with this message.
             DocumentErrorMessage = "An error occurred while removing documents.";
+            StateHasChanged();
             return;
         }
 
