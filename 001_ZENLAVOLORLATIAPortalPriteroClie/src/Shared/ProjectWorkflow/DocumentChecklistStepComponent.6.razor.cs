@@ -45,12 +45,11 @@ public partial class DocumentChecklistStepComponent : ComponentBase
 
         if (qualifierVM._model is DocumentQualifierDto documentQualifierDto)
         {
-            // The single-document path checks appInput.MaxNumberOfDocuments directly, not
-            // maxNumberOfDocuments, so the one-file default is not enforced here when multi-upload
-            // is off.
-            if (appInput != null && files.Count() > appInput.MaxNumberOfDocuments)
+            // The single-document path checks maxNumberOfDocuments, so the one-file default applies
+            // here when multi-upload is off or there is no application input.
+            if (files.Count() > maxNumberOfDocuments)
             {
-                qualifierVM.ErrorMessage = $"You can only upload a maximum of {appInput.MaxNumberOfDocuments} document(s).";
+                qualifierVM.ErrorMessage = $"You can only upload a maximum of {maxNumberOfDocuments} document(s).";
                 IsUpdatingDocument = false;
                 StateHasChanged();
                 return;
@@ -206,8 +205,7 @@ public partial class DocumentChecklistStepComponent : ComponentBase
                     qualifierDto = mdqdto;
                 }
 
-                // The boolean result is not checked. The method clears errors and hides the upload
-                // panel whatever it returns.
+                // A false result is reported as an error and leaves the upload panel open.
                 bool response = await ApiClient.UpdateMeasureDocuments(new DocumentUpdateRequest()
                 {
                     Qualifier = qualifierDto,
@@ -215,6 +213,13 @@ public partial class DocumentChecklistStepComponent : ComponentBase
                     SubmittalId = SubmittalDto.Id,
                     MeasureGuid = measureGuid
                 });
+                if (!response)
+                {
+                    qualifierVM.ErrorMessage = "An error has occurred while uploading document.";
+                    IsUpdatingDocument = false;
+                    StateHasChanged();
+                    return;
+                }
             }
         }
         catch
