@@ -91,11 +91,10 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                 }
                 else
                 {
-                    // Cutting at the first "selectedOpportunityId" keeps everything before the old
-                    // parameter, including its "&" or "?", so the new id replaces the old value.
-                    // Anything that followed the old value in the query string is dropped.
-                    var uri = Navigation.Uri.Split("selectedOpportunityId")[0];
-                    Navigation.NavigateTo(uri + "selectedOpportunityId=" + opportunity.Id);
+                    // The new id replaces the old value, or is added when the parameter is
+                    // missing, and the rest of the query string is kept.
+                    var uri = Navigation.GetUriWithQueryParameter("selectedOpportunityId", $"{opportunity.Id}");
+                    Navigation.NavigateTo(uri);
                 }
             }
         }
@@ -120,7 +119,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
 
         /// <summary>
         /// Returns true only after a service call was made and its result handled. Every validation
-        /// failure or exception returns false, and exceptions are swallowed without a notification.
+        /// failure or exception returns false, and exceptions are reported through NotificationService.
         /// </summary>
         private async Task<bool> SaveStep(bool normalProgression)
         {
@@ -212,7 +211,10 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                     return true;
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                NotificationService.Notify(ex);
+            }
             return false;
         }
 
@@ -366,12 +368,12 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                             }
                             break;
                         }
-                        // Unlike the other two cases, there is no null check on SelectedIncentive
-                        // here, yet its Id is still used to find the equipment measure.
+                        // The equipment measure is found by the selected equipment search's Id.
                         case "EquipmentSearch":
                             {
+                                if (SelectedEquipmentSearch is null) return false;
                                 TransformQualifiersForSubmission();
-                                var selectedMeasure = StepVm.Measures.Where(x => x.ProjectMeasureId == SelectedIncentive.Id && x.ProjectMeasureType == ProjectMeasureType.EquipmentSearch).FirstOrDefault();
+                                var selectedMeasure = StepVm.Measures.Where(x => x.ProjectMeasureId == SelectedEquipmentSearch.Id && x.ProjectMeasureType == ProjectMeasureType.EquipmentSearch).FirstOrDefault();
                                 if (!(selectedMeasure is null))
                                 {
                                     selectedMeasure.EquipmentSearch = SelectedEquipmentSearch;
@@ -974,7 +976,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
 
         /// <summary>
         /// Same rules as IncentiveSelectionChange, applied to equipment search inputs. This handler
-        /// does not run through CallProcedure, so IsBusy is not reset here.
+        /// does not run through CallProcedure, so IsBusy is reset in its finally block.
         /// </summary>
         protected async Task EquipmentSelectionChange(object value, string displayInputOriginalGuid)
         {
@@ -1056,6 +1058,10 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
             catch (Exception ex)
             {
                 NotificationService.Notify(ex);
+            }
+            finally
+            {
+                IsBusy = false;
             }
         }
 
@@ -1175,11 +1181,11 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
             if (StepVm is not null && @checked is not null)
             {
                 //Get Related Qualifier
-                var relatedQualifier = GetBooleanQualifierFor(displayInput);
+                var relatedQualifier = GetBooleanQualifierForEquipment(displayInput);
 
                 if (relatedQualifier is not null)
                 {
-                    relatedQualifier.BooleanQualifiers.FirstOrDefault()!.Value = @checked;
+                    relatedQualifier.Value = @checked;
                 }
 
 
@@ -1191,11 +1197,11 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
             if (StepVm is not null && @checked is not null)
             {
                 //Get Related Qualifier
-                var relatedQualifier = GetEnumerationQualifierFor(displayInput);
+                var relatedQualifier = GetEnumerationQualifierForEquipment(displayInput);
 
                 if (relatedQualifier is not null)
                 {
-                    relatedQualifier.EnumerationQualifiers.FirstOrDefault()!.Value = @checked;
+                    relatedQualifier.Value = @checked;
                 }
 
                 await InvokeAsync(() => StateHasChanged());
