@@ -230,7 +230,7 @@ public partial class ProjectWorkflow : ComponentBase
 
                     // Only multi-select properties show the options picker. Its choices come from
                     // that property's Options.
-                    if (submittalProperty.Type == EvaluationInputTypeDto.MultiSelect)
+                    if (submittalProperty?.Type == EvaluationInputTypeDto.MultiSelect)
                     {
                         builder.OpenElement(150, "div");
                         builder.AddAttribute(151, "class", "form-group row");
@@ -483,6 +483,12 @@ public partial class ProjectWorkflow : ComponentBase
                 }
 
                 var evaluationField = Channel.SubmittalProperties.FirstOrDefault(x => x.Name == (SelectedEventAction as SetSubmittalPropertyStepActionDto).SubmittalProperty);
+
+                if (evaluationField == null)
+                {
+                    ActionEditorErrorMessage = "Submittal Property is required";
+                    return;
+                }
 
                 // A property takes either a list of options or a single value, never both. The
                 // field of the other kind is cleared before the check, so the saved action carries
