@@ -849,11 +849,9 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
                     return;
                 }
 
-                // Takes the first path segment after the leading slash. For "/abc/page" the inner
-                // Substring is "abc/page", IndexOf("/") gives 3, so the result is Substring(1, 3)
-                // = "abc". The path must hold a second slash, or IndexOf returns -1 and Substring
-                // throws.
-                var currentChannelId = currentUrl.Substring(1, currentUrl.Substring(1, currentUrl.Length - 1).IndexOf("/", StringComparison.Ordinal));
+                // Takes the first path segment after the leading slash: "/abc/page" gives "abc". A
+                // path with no second slash yields its whole first segment.
+                var currentChannelId = currentUrl.Substring(1).Split('/')[0];
                 if (!Regex.IsMatch(currentChannelId, "^[0-9a-fA-F]{24}$"))
                 {
                     currentUrl = currentUrl.Remove(1, currentChannelId.Length).Insert(1, channelToNavigate);
@@ -933,7 +931,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
                 return;
             }
 
-            var channelId = currentUrl.Substring(1, currentUrl.Substring(1, currentUrl.Length - 1).IndexOf("/", StringComparison.Ordinal));
+            var channelId = currentUrl.Substring(1).Split('/')[0];
             if (!Regex.IsMatch(channelId, "^[0-9a-fA-F]{24}$"))
             {
                 currentUrl = currentUrl.Remove(1, channelId.Length).Insert(1, channelToNavigate);
@@ -1048,9 +1046,9 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
 
                         break;
                     case FormStepViewModel formStepVM:
-                        // appStep is null unless the focused step is the application step. Linked
-                        // forms then need it to be set.
-                        var appStep = currentProcess as SelectApplicationStepViewModel;
+                        // appStep is the focused step when that is the application step, otherwise
+                        // the application step in the collection, if any.
+                        var appStep = currentProcess as SelectApplicationStepViewModel ?? processStepVMs.OfType<SelectApplicationStepViewModel>().FirstOrDefault();
                         var isFormRemoved = false;
 
                         // remove the non-linked forms from the submittal
@@ -1059,9 +1057,9 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
                             // forms to link to core applications
                             foreach (var link in formStepVM.LinkedCoreApplicationForms)
                             {
-                                if (submittal.FormResults != null && submittal.FormResults.FirstOrDefault(y => y.FormId == link.CoreFormId && link.ApplicationId != appStep.SelectedApplicationId) != null)
+                                if (submittal.FormResults != null && submittal.FormResults.FirstOrDefault(y => y.FormId == link.CoreFormId && link.ApplicationId != appStep?.SelectedApplicationId) != null)
                                 {
-                                    var formResult = submittal.FormResults.FirstOrDefault(y => y.FormId == link.CoreFormId && link.ApplicationId != appStep.SelectedApplicationId)!;
+                                    var formResult = submittal.FormResults.FirstOrDefault(y => y.FormId == link.CoreFormId && link.ApplicationId != appStep?.SelectedApplicationId)!;
                                     submittal.FormResults.Remove(formResult);
                                     isFormRemoved = true;
                                     // Only the first stale linked form result is removed before
