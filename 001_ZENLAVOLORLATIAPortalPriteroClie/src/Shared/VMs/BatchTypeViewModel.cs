@@ -153,7 +153,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs
                                                                 // Replace acts on every occurrence of the token, so
                                                                 // the same property used more than once is rewritten
                                                                 // each time.
-                                                                FriendlySubmittalEligibilityQualifyingExpression = FriendlySubmittalEligibilityQualifyingExpression.Replace(x, "SubmittalProperty." + submittalProperty._model.FriendlyName);
+                                                                FriendlySubmittalEligibilityQualifyingExpression = FriendlySubmittalEligibilityQualifyingExpression.Replace("[" + x + "]", "[SubmittalProperty." + submittalProperty._model.FriendlyName + "]");
                                                             }
                                                         }
                                                     });
