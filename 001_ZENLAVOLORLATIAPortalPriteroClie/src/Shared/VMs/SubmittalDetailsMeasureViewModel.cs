@@ -135,9 +135,9 @@ public class SubmittalDetailsMeasureViewModel
             }
             else
             {
-                // This shares the equipment's own property list rather than copying it, so a later
-                // Clear on the next call empties measure.PostEquipment.Properties too.
-                EquipmentRecords = measure.PostEquipment.Properties;
+                // This copies the equipment's own property list, so a later Clear on the next call
+                // leaves measure.PostEquipment.Properties intact.
+                EquipmentRecords = measure.PostEquipment.Properties.ToList();
             }
         }
 
