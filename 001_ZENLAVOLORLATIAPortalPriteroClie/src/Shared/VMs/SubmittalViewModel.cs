@@ -71,9 +71,14 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs
             }
             set
             {
-                // Assumes a "SubmittalStatus" entry exists; without one this throws
-                // NullReferenceException.
-                _model.CurrentSubmittalPropertyValues.SingleOrDefault(x => x.SubmittalPropertyId == "SubmittalStatus").Value = value;
+                // Adds a "SubmittalStatus" entry when none exists yet.
+                var statusValue = _model.CurrentSubmittalPropertyValues.SingleOrDefault(x => x.SubmittalPropertyId == "SubmittalStatus");
+                if (statusValue == null)
+                {
+                    statusValue = new SubmittalPropertyValueDto { SubmittalPropertyId = "SubmittalStatus" };
+                    _model.CurrentSubmittalPropertyValues.Add(statusValue);
+                }
+                statusValue.Value = value;
             }
         }
         /// <summary>
