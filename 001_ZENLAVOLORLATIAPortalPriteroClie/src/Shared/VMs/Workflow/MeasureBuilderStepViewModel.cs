@@ -215,8 +215,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
 
         /// <summary>
         /// Sets the opportunity on a measure and rebuilds its incentive qualifiers, visibility and
-        /// completeness. Any exception is caught and shown through ValidationErrorMessage, which
-        /// leaves the card's loading flags as they were.
+        /// completeness. Any exception is caught and shown through ValidationErrorMessage, and
+        /// the card is taken out of its loading state.
         /// </summary>
         public async Task OpportunitySelectionChanged(string poGuid, MeasureViewModel measure, UserChannelDto channel, ApiClientService apiClient
             , SelectApplicationStepViewModel selectApplicationProcess, SubmittalDto submittal, Dictionary<string, List<string>> selectedInputOptionSubsets, bool isLoading)
@@ -291,9 +291,9 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
                                         })).Select(x => x.Option).ToList() };
                                         break;
                                     case InputValueType.Document:
-                                        // Document inputs take the mapping's name as Name, unlike
-                                        // the other types, which use the template input's name.
-                                        incentiveQualifier = new MultiDocumentQualifierDto { InputMappingId = virtualInput.Id, FriendlyName = virtualInput.Name, Name = virtualInput.Name };
+                                        // Document inputs take the template input's name as Name,
+                                        // like the other types.
+                                        incentiveQualifier = new MultiDocumentQualifierDto { InputMappingId = virtualInput.Id, FriendlyName = virtualInput.Name, Name = input.Name };
                                         break;
                                     default:
                                         incentiveQualifier = new StringQualifierDto { InputMappingId = virtualInput.Id, FriendlyName = virtualInput.Name, Name = input.Name };
@@ -341,6 +341,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
             catch (Exception ex)
             {
                 ValidationErrorMessage = ex.Message;
+                measure.IsQualifiersVisible = true;
+                measure.IsOpportunityCardDataLoading = false;
             }
         }
 
@@ -552,7 +554,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
 
             // An enumeration value that is not among the opportunity's managed options leaves the
             // core incentive inputs incomplete. opportunity must not be null here.
-            foreach (var qualifier in measure.IncentiveQualifier.Qualifiers)
+            foreach (var qualifier in measure.IncentiveQualifier?.Qualifiers ?? Enumerable.Empty<QualifierDto>())
             {
                 var opporttuinityInput = opportunity.DisplayInputs.FirstOrDefault(x => x.Guid == qualifier.InputMappingId);
                 if (qualifier is EnumerationQualifierDto enumQualifier)
