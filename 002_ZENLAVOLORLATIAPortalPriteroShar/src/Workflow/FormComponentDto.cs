@@ -9,7 +9,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Workflow
     /// The subtype is chosen by which property the JSON holds: ComponentPurpose gives an input,
     /// Components a group, Message a message. Renaming these properties breaks that mapping.
     /// </summary>
-    [JsonConverter(typeof(JsonSubtypes))]
+    [Newtonsoft.Json.JsonConverter(typeof(JsonSubtypes))]
     [JsonSubtypes.KnownSubTypeWithProperty(typeof(InputFormComponentDto), nameof(InputFormComponentDto.ComponentPurpose))]
     [JsonSubtypes.KnownSubTypeWithProperty(typeof(GroupFormComponentDto), nameof(GroupFormComponentDto.Components))]
     [JsonSubtypes.KnownSubTypeWithProperty(typeof(MessageFormComponentDto), nameof(MessageFormComponentDto.Message))]
