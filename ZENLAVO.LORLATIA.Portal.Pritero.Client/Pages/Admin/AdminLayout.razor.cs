@@ -84,15 +84,15 @@ public class AdminLayout : LayoutComponentBase
     {
         // The cast throws InvalidCastException if the registered provider is not a
         // CustomAuthStateProvider.
-        var test = await ((CustomAuthStateProvider)AuthenticationStateProvider).GetAuthenticationStateAsync();
-        if (!test.User.Identity!.IsAuthenticated)
+        var authState = await ((CustomAuthStateProvider)AuthenticationStateProvider).GetAuthenticationStateAsync();
+        if (!authState.User.Identity!.IsAuthenticated)
         {
             // forceLoad true makes the browser fully reload at the login page instead of routing
             // within the app.
             NavigationManager.NavigateTo("admin/Login", true);
         }
 
-        Email = test.User.Identity.Name;
+        Email = authState.User.Identity.Name;
         
         GenerateMenuData();
         // Must run after Email is assigned, because the user menu's caption is read from Email.

@@ -288,7 +288,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
         {
             // Copies only the name and always sets the CoreApplicationForm scope, whatever the
             // argument carries.
-            void AddThis(BatchTypeExportPropertyDto x) => exportProperties.Add(new BatchTypeExportPropertyDto
+            void AddCoreApplicationFormExportProperty(BatchTypeExportPropertyDto x) => exportProperties.Add(new BatchTypeExportPropertyDto
             {
                 PropertyName = x.PropertyName,
                 Scope = BatchTypeExportPropertyScopeDto.CoreApplicationForm
@@ -330,7 +330,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
                                                 // never collide.
                                                 if (!exportProperties.Any(x => x.Scope == BatchTypeExportPropertyScopeDto.CoreApplicationForm && x.PropertyName == propertyName))
                                                 {
-                                                    AddThis(new BatchTypeExportPropertyDto
+                                                    AddCoreApplicationFormExportProperty(new BatchTypeExportPropertyDto
                                                     {
                                                         PropertyName = propertyName
                                                     });
@@ -343,7 +343,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
                                         var propertyName = $"{groupFC1.Name}.{inputFC.Name}";
                                         if (!exportProperties.Any(x => x.Scope == BatchTypeExportPropertyScopeDto.CoreApplicationForm && x.PropertyName == propertyName))
                                         {
-                                            AddThis(new BatchTypeExportPropertyDto
+                                            AddCoreApplicationFormExportProperty(new BatchTypeExportPropertyDto
                                             {
                                                 PropertyName = propertyName
                                             });
@@ -356,7 +356,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
                                 var propertyName = $"{inputFC.Name}";
                                 if (!exportProperties.Any(x => x.Scope == BatchTypeExportPropertyScopeDto.CoreApplicationForm && x.PropertyName == propertyName))
                                 {
-                                    AddThis(new BatchTypeExportPropertyDto
+                                    AddCoreApplicationFormExportProperty(new BatchTypeExportPropertyDto
                                     {
                                         PropertyName = propertyName
                                     });

@@ -639,11 +639,7 @@ public partial class ChannelConfiguration
         }
     }
 
-    /// <summary>
-    /// The property name is spelled "Submitta", but it maps to
-    /// AllowGuestAccessToViewSubmittalDetails. Markup binds by the property name as written here.
-    /// </summary>
-    private bool AllowGuestAccessToViewSubmittaDetails
+    private bool AllowGuestAccessToViewSubmittalDetails
     { 
         get
         {

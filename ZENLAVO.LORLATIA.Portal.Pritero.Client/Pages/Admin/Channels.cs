@@ -417,7 +417,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
       await JsInterop.InvokeVoidAsync("RemoveAriaLabel", "k-grid-filter");
     }
 
-    private void AddNewChannelClick(bool copyCannel)
+    private void AddNewChannelClick(bool copyChannel)
     {
       // clear out fields
       NewChannelName = string.Empty;
@@ -426,7 +426,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
       NewChannelId = string.Empty;
       NewChannelErrorMessage = string.Empty;
 
-      if (copyCannel)
+      if (copyChannel)
       {
         IsCopyNewChannelDialogVisible = true;
       }
@@ -440,7 +440,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
     /// <summary>
     /// Both dialogs share NewChannelName and NewChannelErrorMessage, so every field is reset before
     /// either dialog opens. This keeps input from a previous add or copy from carrying over.
-    /// copyCannel chooses which dialog to show.
+    /// copyChannel chooses which dialog to show.
     /// </summary>
     private async void OnSaveNewCopiedChannel()
     {

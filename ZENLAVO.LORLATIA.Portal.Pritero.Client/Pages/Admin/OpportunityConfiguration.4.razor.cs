@@ -47,13 +47,12 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
             EditIncentiveValueFormula();
         }
 
-        private string GetOppOutputNameFromMapping(IncentiveToOpportunityOutputMappingDto x)
+        private string GetOppOutputNameFromMapping(IncentiveToOpportunityOutputMappingDto mapping)
         {
             // This returns null when no additional opportunity output has the mapped Id, and the
             // Name column then renders empty. If two outputs share an Id, the first match in list
             // order wins.
-            var name = AdditionalOpportunityOutputs.Where(y => y.Id == x.OpportunityOutputId).FirstOrDefault()?.Name;
-            return name;
+            return AdditionalOpportunityOutputs.Where(y => y.Id == mapping.OpportunityOutputId).FirstOrDefault()?.Name;
         }
 
         /// <summary>

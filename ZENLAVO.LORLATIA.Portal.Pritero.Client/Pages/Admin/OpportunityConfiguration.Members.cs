@@ -47,8 +47,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
         {
             // The markup reads these without null checks while the workspace loads.
             (ChannelWorkspace, SelectedOpportunity) = (new ChannelWorkspaceDto { Channel = new ChannelDto(), Application = new ApplicationVersionDto() }, new OpportunityDto());
-            var loaded = (await APIClient.Admin_GetChannelWorkspaces()).First(x => x.ChannelId == ChannelId);
-            ChannelWorkspace = loaded;
+            ChannelWorkspace = (await APIClient.Admin_GetChannelWorkspaces()).First(x => x.ChannelId == ChannelId);
             ChannelWorkspace.Application = ChannelWorkspace.Channel.Applications.First(x => x.ApplicationId == ApplicationId);
             SelectedOpportunity = ChannelWorkspace.Application.ProjectOpportunities.First(x => x.Guid == OpportunityId);
             AvailableIncentiveTemplates = (await APIClient.Admin_GetApplicationDetails(ChannelId, ApplicationId, ApplicationVersion)).IncentiveTemplates;

@@ -273,7 +273,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
                 AddTextBox(content, 0, "AWS API Access Id", SiteSettingsVM.DefaultDocumentRepository.ApiAccessId,
                     value => SiteSettingsVM.DefaultDocumentRepository.ApiAccessId = value, () => SiteSettingsVM.DefaultDocumentRepository.ApiAccessId));
             // The real key is never loaded into the page. The read-only password box shows only
-            // the asterisks from GenerateRandomAsterik, and a new key is entered through the Edit
+            // the asterisks from GenerateRandomAsterisks, and a new key is entered through the Edit
             // or Update window.
             AddFormRow(builder, 3, "AWS API Access Key", "key", "col-10", content =>
             {
@@ -684,7 +684,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
                 var settingsDto = await APIClient.Admin_GetSiteSettings();
                 SiteSettingsVM = new SiteSettingsViewModel(settingsDto);
                 PortNumber = SiteSettingsVM.EmailSettings.Port.ToString();
-                AWSApiAccessKey = GenerateRandomAsterik();
+                AWSApiAccessKey = GenerateRandomAsterisks();
             }
             catch (System.Exception ex)
             {
@@ -817,7 +817,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
         /// excludes its upper bound, giving 1 to 39 characters; for example, 12 gives
         /// "************".
         /// </summary>
-        private static string GenerateRandomAsterik()
+        private static string GenerateRandomAsterisks()
         {
             Random random = new Random();
             int length = random.Next(1, 40);
