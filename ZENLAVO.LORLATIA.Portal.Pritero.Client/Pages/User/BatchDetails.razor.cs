@@ -259,13 +259,13 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
         {
             // Only modifiable properties are offered for bulk edits; read-only ones stay out of
             // this list.
-            var editableSubmittaProperties = SelectedBatchTypeVM.ModifiableSubmittalPropertyIds.Select(p => new SubmittalPropertyViewModel()
+            var editableSubmittalProperties = SelectedBatchTypeVM.ModifiableSubmittalPropertyIds.Select(p => new SubmittalPropertyViewModel()
             {
                 SubmittalPropertyId = p,
                 FriendlyName = Channel.SubmittalProperties.FirstOrDefault(x => x.Name == p)?.FriendlyName
             });
 
-            EditableSubmittalProperties = new ObservableCollection<SubmittalPropertyViewModel>(editableSubmittaProperties);
+            EditableSubmittalProperties = new ObservableCollection<SubmittalPropertyViewModel>(editableSubmittalProperties);
             // Each opening of the editor starts with no property, no value and no error message.
             SelectedSubmittalProperty = string.Empty;
             NewSubmittalPropertyValue = string.Empty;
@@ -653,9 +653,9 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
             // The return address comes from the "returnUrl" query value. A missing or empty value
             // leads to the channel's dashboard.
             var queryParameters = HttpUtility.ParseQueryString(new Uri(NavigationManager.Uri).Query);
-            var returnurl = queryParameters["returnUrl"] ?? "";
+            var returnUrl = queryParameters["returnUrl"] ?? "";
 
-            if (string.IsNullOrEmpty(returnurl) || !TryGetLocalReturnUri(returnurl, out var returnUri))
+            if (string.IsNullOrEmpty(returnUrl) || !TryGetLocalReturnUri(returnUrl, out var returnUri))
                 NavigationManager.NavigateTo($"{ChannelID}/FirmDashboard");
             else
                 NavigationManager.NavigateTo(returnUri);

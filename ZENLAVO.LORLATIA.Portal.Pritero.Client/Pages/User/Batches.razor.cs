@@ -292,8 +292,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
         // Reads the "title" value out of the error description by splitting on commas and ": ".
         // First throws if no part contains "title", and a title that itself contains a comma or ":
         // " comes back cut short.
-        var test = ex.Description.Split(",").First(x => x.Contains("\"title\":")).Split(": ");
-        var suppliedMessage = test.Last().Trim('"');
+        var titleParts = ex.Description.Split(",").First(x => x.Contains("\"title\":")).Split(": ");
+        var suppliedMessage = titleParts.Last().Trim('"');
 
         if(suppliedMessage.Contains("No submittals included in request"))
         {

@@ -79,11 +79,10 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User {
         /// </summary>
         private async Task OnDocumentDownloadClick(ChannelDocumentDto currentDocument)
         {
-            var channelDocument = currentDocument;
-            var publicDocDesc = await APIClient.GetDocument(channelDocument.Id);
+            var publicDocDesc = await APIClient.GetDocument(currentDocument.Id);
             // The download name is built as DocumentName plus "." plus the extension from the
             // fetched descriptor, so "Guide" with "pdf" becomes "Guide.pdf".
-            await JsInterop.InvokeVoidAsync("jsOpenFileNewTab", channelDocument.DocumentName + "." + publicDocDesc.FileExtension, "application/pctet-stream", publicDocDesc.Data);
+            await JsInterop.InvokeVoidAsync("jsOpenFileNewTab", currentDocument.DocumentName + "." + publicDocDesc.FileExtension, "application/pctet-stream", publicDocDesc.Data);
         }
         #endregion
     }

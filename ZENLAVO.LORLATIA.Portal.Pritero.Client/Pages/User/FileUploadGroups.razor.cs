@@ -848,11 +848,11 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                 // The extension is the text after the last dot, and the check is case-sensitive.
                 // For example "plan.v2.xlsx" gives "xlsx" and passes, "PLAN.XLSX" gives "XLSX" and
                 // is rejected, and a name with no dot yields the whole name, which is rejected.
-                var fileMime = file?.Name?.Split('.').Last();
+                var fileExtension = file?.Name?.Split('.').Last();
 
 				// One bad file rejects the whole selection, and the method returns before any file
 				// is read or sent.
-				if (string.IsNullOrEmpty(fileMime) || !(fileMime == "xls" || fileMime == "xlsx"))
+				if (string.IsNullOrEmpty(fileExtension) || !(fileExtension == "xls" || fileExtension == "xlsx"))
                 {
                     UploadMessage = "File must have an 'xls' or 'xlsx' extension";
                     return;

@@ -206,12 +206,12 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
 
 
 
-      var getSubmittalSubmittalStatisticsRequest = new DateRangeDto()
+      var statisticsDateRange = new DateRangeDto()
       {
         EndTimestamp = DateTime.UtcNow,
         StartTimestamp = DateTime.UtcNow.AddMonths(-5)
       };
-      var submittalStatistics = await APIClient.GetChannelFirmSubmittalStats(Firm.ChannelFirmId, getSubmittalSubmittalStatisticsRequest);
+      var submittalStatistics = await APIClient.GetChannelFirmSubmittalStats(Firm.ChannelFirmId, statisticsDateRange);
 
       // Needs ChartStatusGroups, so it must run after the groups above are built.
       LoadChartData(submittalStatistics);
@@ -251,7 +251,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
           statisticsGroups.ForEach(x =>
           {
             int position = 0;
-            ((List<object>)x.Data).ForEach(y => { if (mergeGroupIndex == 0 || mergedData.Count <= position) { mergedData.Add(Convert.ToDecimal(y)); } else { mergedData[position] = decimal.Add(mergedData[position], Convert.ToDecimal(y)); } position++; });
+            x.Data.ForEach(y => { if (mergeGroupIndex == 0 || mergedData.Count <= position) { mergedData.Add(Convert.ToDecimal(y)); } else { mergedData[position] = decimal.Add(mergedData[position], Convert.ToDecimal(y)); } position++; });
             mergeGroupIndex++;
           });
           List<object> mergedResults = new();

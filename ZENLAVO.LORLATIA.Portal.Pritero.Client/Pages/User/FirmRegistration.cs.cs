@@ -193,13 +193,13 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
 
       if (model is not null)
       {
-        var _context = new System.ComponentModel.DataAnnotations.ValidationContext(model, serviceProvider: null, items: null);
-        var _results = new List<System.ComponentModel.DataAnnotations.ValidationResult>();
+        var validationContext = new System.ComponentModel.DataAnnotations.ValidationContext(model, serviceProvider: null, items: null);
+        var validationResults = new List<System.ComponentModel.DataAnnotations.ValidationResult>();
 
         // With validateAllProperties true, every annotated property of the view model itself is
         // checked. The check does not step into the objects inside FirmAttributeVMs, so required
         // attributes are checked separately when the button is drawn.
-        IsFormComplete = System.ComponentModel.DataAnnotations.Validator.TryValidateObject(model, _context, _results, validateAllProperties: true);
+        IsFormComplete = System.ComponentModel.DataAnnotations.Validator.TryValidateObject(model, validationContext, validationResults, validateAllProperties: true);
       }
       else
       {

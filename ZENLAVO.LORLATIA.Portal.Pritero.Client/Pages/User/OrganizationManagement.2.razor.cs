@@ -102,8 +102,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                 ChannelFirms.Firms = new List<ChannelFirmSearchSummaryDto> { new ChannelFirmSearchSummaryDto() };
                 ChannelFirmVMs = new ObservableCollection<ChannelFirmSearchSummaryVM> { new ChannelFirmSearchSummaryVM(new ChannelFirmSearchSummaryDto()) };
 
-                var channel = Channel;
-                EnableNotifications = channel.EnableNotifications;
+                EnableNotifications = Channel.EnableNotifications;
                 var channelFirmsResponse = await APIClient.SearchFirms(new FirmSearchRequest()
                 {
                     ChannelId = Channel.Id,
@@ -227,12 +226,12 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
 
             selectedFirmMemberIds.ForEach(id =>
             {
-                var fooCoreId = _channelUsers.FirstOrDefault(x => x.Id == id)?.CoreId;
+                var coreId = _channelUsers.FirstOrDefault(x => x.Id == id)?.CoreId;
                 // Members with no matching channel user, or no core id, are skipped and so cannot
                 // hide any summary from the list.
-                if (!string.IsNullOrEmpty(fooCoreId))
+                if (!string.IsNullOrEmpty(coreId))
                 {
-                    selectedChannelFirmUserCoreIds.Add(fooCoreId);
+                    selectedChannelFirmUserCoreIds.Add(coreId);
                 }
             });
 

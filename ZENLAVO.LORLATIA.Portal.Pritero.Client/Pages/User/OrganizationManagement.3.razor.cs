@@ -48,35 +48,35 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
 
             // Attributes are matched by Description, not Name. SingleOrDefault throws if two
             // available attributes share a description.
-            var fa = AllAttributesAvailableToFirm.SingleOrDefault(x => x.Description == SelectedFirmVM.NewAttributeName);
-            if (fa == null) return;
-            var newvalue = new FirmAttributeValueDto()
+            var availableAttribute = AllAttributesAvailableToFirm.SingleOrDefault(x => x.Description == SelectedFirmVM.NewAttributeName);
+            if (availableAttribute == null) return;
+            var newAttributeValue = new FirmAttributeValueDto()
             {
-                Name = fa.Name,
+                Name = availableAttribute.Name,
                 Description = SelectedFirmVM.NewAttributeName,
-                DataType = fa.DataType,
-                Optional = fa.Optional
+                DataType = availableAttribute.DataType,
+                Optional = availableAttribute.Optional
             };
 
             // Value is always null on a freshly created DTO, so the type default always applies.
             // Here a Date uses DateTime.ToString(), while the save path uses "MM/dd/yyyy".
-            switch (newvalue.DataType)
+            switch (newAttributeValue.DataType)
             {
                 case FirmAttributeDataTypeDto.String:
-                    if (newvalue.Value == null) newvalue.Value = string.Empty;
+                    if (newAttributeValue.Value == null) newAttributeValue.Value = string.Empty;
                     break;
                 case FirmAttributeDataTypeDto.Number:
-                    if (newvalue.Value == null) newvalue.Value = "0";
+                    if (newAttributeValue.Value == null) newAttributeValue.Value = "0";
                     break;
                 case FirmAttributeDataTypeDto.Date:
-                    if (newvalue.Value == null) newvalue.Value = DateTime.UtcNow.ToString();
+                    if (newAttributeValue.Value == null) newAttributeValue.Value = DateTime.UtcNow.ToString();
                     break;
             }
 
-            SelectedFirmVM.AttributesToRemove.RemoveAll(x => x.Name == fa.Name);
-            SelectedFirmVM.Attributes.Add(newvalue);
+            SelectedFirmVM.AttributesToRemove.RemoveAll(x => x.Name == availableAttribute.Name);
+            SelectedFirmVM.Attributes.Add(newAttributeValue);
                       
-            SelectedFirmVM.AttributeVMs.Add(new FirmAttributeViewModel(newvalue));                      
+            SelectedFirmVM.AttributeVMs.Add(new FirmAttributeViewModel(newAttributeValue));                      
 
             // The name leaves the available list so the same attribute cannot be added twice.
             SelectedFirmVM.AvailableAttributeNames.Remove(SelectedFirmVM.NewAttributeName);
@@ -197,10 +197,9 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
         }
         public void RemoveFirmContactClicked(ListViewCommandEventArgs args)
         {            
-            var item = args.Item as FirmContactInfoViewModel;
             // The listed instance itself is kept, because the removal below matches it by
             // reference.
-            SelectedContactInfo = item;
+            SelectedContactInfo = args.Item as FirmContactInfoViewModel;
             RemoveContactMessage = $"Are you sure you want to remove the contact '{SelectedContactInfo.Name}'?";
             ShowRemoveContactDialog = true;
         }
@@ -465,11 +464,10 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
             TokenSource.Cancel();
             TokenSource.Dispose();
             TokenSource = new CancellationTokenSource();
-            var Token = TokenSource.Token;
             // Each call cancels the previous call's pending delay, so typing quickly only searches
             // once input pauses for 500 ms. A cancelled delay throws TaskCanceledException, so the
             // superseded call never reaches SearchFirms.
-            await Task.Delay(500, Token);
+            await Task.Delay(500, TokenSource.Token);
             // PageNumber is sent as a record offset, not a page index. With FirmPageSize 20 and
             // FirmPage 3 it is 20 * (3 - 1) = 40, and page 1 always sends 0.
             var result = await APIClient.SearchFirms(new FirmSearchRequest()

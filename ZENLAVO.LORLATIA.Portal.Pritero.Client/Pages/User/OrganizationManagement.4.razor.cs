@@ -18,8 +18,6 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
     {
         private async Task ShowManageFirmDialog(ListViewCommandEventArgs args)
         {
-            var item = args.Item;
-
             SelectedFirmSummary = args.Item as ChannelFirmSearchSummaryVM;
 
             SelectedFirmSummary.IsFirmSummaryClicked = true;

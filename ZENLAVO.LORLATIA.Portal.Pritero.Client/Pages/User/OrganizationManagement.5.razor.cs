@@ -25,8 +25,7 @@ public partial class OrganizationManagement : ComponentBase
     private void GetUserDetails(ListViewCommandEventArgs args)
     {
         SelectedFirmUserDetailItems.Clear();
-        var dataItem = args.Item as ChannelFirmMemberResultDto;
-        SelectedChannelFirmUser = dataItem;
+        SelectedChannelFirmUser = args.Item as ChannelFirmMemberResultDto;
         int treeItemId = 1;
 
         List<PanelBarItem> panelBarItems = new();
@@ -373,22 +372,20 @@ public partial class OrganizationManagement : ComponentBase
     {
         try
         {
-            var userOnChange = channelFirmUser;
-
-            if (userOnChange != null)
+            if (channelFirmUser != null)
             {
                 if (toAdmin)
                 {
                     // The member type is set on the passed row before the request, because the
                     // admin-change request is built from the member types in
                     // CurrentChannelFirmData.
-                    userOnChange.FirmMemberTypeDto = FirmMemberTypeDto.Administrator;
+                    channelFirmUser.FirmMemberTypeDto = FirmMemberTypeDto.Administrator;
                 }
                 else
                 {
-                    userOnChange.FirmMemberTypeDto = FirmMemberTypeDto.Member;
+                    channelFirmUser.FirmMemberTypeDto = FirmMemberTypeDto.Member;
                 }
-                SelectedChannelFirmUser = userOnChange;
+                SelectedChannelFirmUser = channelFirmUser;
             }
 
             var response = await New_ModifyFirmUserStatus(_changeAdminStatus, null);

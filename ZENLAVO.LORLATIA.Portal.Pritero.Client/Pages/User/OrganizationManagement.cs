@@ -126,7 +126,7 @@ public partial class OrganizationManagement
     /// one request is visible at a time. An unknown id collapses them all and leaves the previous
     /// selection in place.
     /// </summary>
-    private void IsOpen(string id)
+    private void OpenFirmRequest(string id)
     {
         FirmRegistrationRequestViewModel? currentFirmRequest = FirmRequestVMs.FirstOrDefault(x => x.Id == id);
 

@@ -43,7 +43,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                 {
                     // When this step is built, ProcessStepVMs holds only steps with a lower
                     // execution order.
-                    if (processStep as SelectApplicationStepDto is SelectApplicationStepDto selectAppStep)
+                    if (processStep is SelectApplicationStepDto selectAppStep)
                     {
                         var selectAppVM = new SelectApplicationStepViewModel(selectAppStep)
                         {
@@ -79,12 +79,12 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                         {
                             // IsFirst means program selection comes before the account check. In
                             // that case the program list is not filtered by account type.
-                            selectAppVM.IsFirst = selectAppStep.ExecutionOrder < ((CustomerEligibilityStepViewModel)customerStepVM).ExecutionOrder;
+                            selectAppVM.IsFirst = selectAppStep.ExecutionOrder < customerStepVM.ExecutionOrder;
                         }
                         else if (CurrentWorkflowProcess.ProcessSteps.FirstOrDefault(x => x is CustomerEligibilityStepDto) != null)
                         {
                             var customerEligibilityStepDto = CurrentWorkflowProcess.ProcessSteps.FirstOrDefault(x => x is CustomerEligibilityStepDto);
-                            selectAppVM.IsFirst = selectAppStep.ExecutionOrder < ((CustomerEligibilityStepDto)customerEligibilityStepDto).ExecutionOrder;
+                            selectAppVM.IsFirst = selectAppStep.ExecutionOrder < customerEligibilityStepDto.ExecutionOrder;
                         }
                         else
                         {
@@ -205,9 +205,9 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                         // form step. The measure steps read QualifiedOpportunities.
                         if (selectAppVM.AreVisibleApplicationQualifiersComplete || (!selectAppVM.AreVisibleApplicationQualifiersComplete && displayNonLogicApplicationInputsForm))
                         {
-                            var yip = await APIClient.WorkflowGetQualifiedOpportunities(SubmittalDto.Id);
+                            var opportunities = await APIClient.WorkflowGetQualifiedOpportunities(SubmittalDto.Id);
                             QualifiedOpportunities = new();
-                            yip.ForEach(x => QualifiedOpportunities.Add(new OpportunityViewModel(x)));
+                            opportunities.ForEach(x => QualifiedOpportunities.Add(new OpportunityViewModel(x)));
                         }
                         else
                         {
@@ -241,7 +241,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                         SelectApplicationStepHash = selectAppVM.ApplicationStepHash;
                         ProcessStepVMs.Add(selectAppVM);
                     }
-                    else if (processStep as CustomerEligibilityStepDto is CustomerEligibilityStepDto customer)
+                    else if (processStep is CustomerEligibilityStepDto customer)
                     {
                         // When no application uses account validation, the step is still added,
                         // but hidden and disabled. Keeping it in the list preserves
@@ -365,7 +365,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                         }
                         ProcessStepVMs.Add(customerEligibilityVM);
                     }
-                    else if (processStep as MeasureBuilderStepDto is MeasureBuilderStepDto builderStep)
+                    else if (processStep is MeasureBuilderStepDto builderStep)
                     {
                         var measureBuilderVM = new MeasureBuilderStepViewModel(builderStep)
                         {
@@ -377,11 +377,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                         var measures = new List<MeasureViewModel>();
                         // Program selection may not exist among the earlier steps. If it doesn't,
                         // measure completion is not evaluated and IsComplete keeps its default.
-                        SelectApplicationStepViewModel? appStepVM = null;
-                        if (ProcessStepVMs.FirstOrDefault(x => x is SelectApplicationStepViewModel) is SelectApplicationStepViewModel stepVM)
-                        {
-                            appStepVM = stepVM;
-                        }
+                        var appStepVM = ProcessStepVMs.FirstOrDefault(x => x is SelectApplicationStepViewModel) as SelectApplicationStepViewModel;
                         // With no qualified opportunities there is nothing to match measures
                         // against, so the step is marked as not validated.
                         if (QualifiedOpportunities != null && QualifiedOpportunities.Count > 0)
@@ -432,7 +428,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                         }
                         ProcessStepVMs.Add(measureBuilderVM);
                     }
-                    else if (processStep as FormStepDto is FormStepDto formStep)
+                    else if (processStep is FormStepDto formStep)
                     {
                         // A null result means the form step is left out of the wizard entirely, so
                         // it gets no position in ProcessStepVMs.
@@ -558,7 +554,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                         formStepVM.IsStepDisabled = false;
                         ProcessStepVMs.Add(formStepVM);
                     }
-                    else if (processStep as DocumentChecklistStepDto is DocumentChecklistStepDto docChecklist)
+                    else if (processStep is DocumentChecklistStepDto docChecklist)
                     {
                         var checkListStepVM = new DocumentChecklistStepViewModel(docChecklist)
                         {
@@ -585,7 +581,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                 // restored values. Only the account check may still call the server.
                 foreach (var processStep in CurrentWorkflowProcess.ProcessSteps.Where(x => x.ExecutionOrder > WizardIndex).OrderBy(x => x.ExecutionOrder).ToList())
                 {
-                    if (processStep as CustomerEligibilityStepDto is CustomerEligibilityStepDto customer)
+                    if (processStep is CustomerEligibilityStepDto customer)
                     {
                         if (Channel.Applications.All(x => !x.AccountValidationEnabled))
                         {
@@ -604,7 +600,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                             var customerEligibilityVM = new CustomerEligibilityStepViewModel(customer)
                             {
                                 ChannelId = Channel.Id,
-                                IsFirst = customer.ExecutionOrder < ((SelectApplicationStepDto)CurrentWorkflowProcess.ProcessSteps.First(x => x is SelectApplicationStepDto)).ExecutionOrder
+                                IsFirst = customer.ExecutionOrder < CurrentWorkflowProcess.ProcessSteps.First(x => x is SelectApplicationStepDto).ExecutionOrder
                             };
                             if (selectApplicationVM != null && applicationStepValidated)
                             {
@@ -672,7 +668,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                             ProcessStepVMs.Add(customerEligibilityVM);
                         }
                     }
-                    else if (processStep as SelectApplicationStepDto is SelectApplicationStepDto applicationStep)
+                    else if (processStep is SelectApplicationStepDto applicationStep)
                     {
                         var selectApplicationStepVM = new SelectApplicationStepViewModel(applicationStep)
                         {
@@ -686,7 +682,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                         else if (CurrentWorkflowProcess.ProcessSteps.FirstOrDefault(x => x is CustomerEligibilityStepDto) != null)
                         {
                             var customerEligibilityStepDto = CurrentWorkflowProcess.ProcessSteps.FirstOrDefault(x => x is CustomerEligibilityStepDto);
-                            selectApplicationStepVM.IsFirst = applicationStep.ExecutionOrder < ((CustomerEligibilityStepDto)customerEligibilityStepDto).ExecutionOrder;
+                            selectApplicationStepVM.IsFirst = applicationStep.ExecutionOrder < customerEligibilityStepDto.ExecutionOrder;
                         }
                         else
                         {
@@ -723,17 +719,13 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                         }
                         ProcessStepVMs.Add(selectApplicationStepVM);
                     }
-                    else if (processStep as MeasureBuilderStepDto is MeasureBuilderStepDto builderStep)
+                    else if (processStep is MeasureBuilderStepDto builderStep)
                     {
                         var measureBuilderVM = new MeasureBuilderStepViewModel(builderStep)
                         {
                             ChannelId = Channel.Id
                         };
-                        SelectApplicationStepViewModel? appStepVM = null;
-                        if (ProcessStepVMs.FirstOrDefault(x => x is SelectApplicationStepViewModel) is SelectApplicationStepViewModel stepVM)
-                        {
-                            appStepVM = stepVM;
-                        }
+                        var appStepVM = ProcessStepVMs.FirstOrDefault(x => x is SelectApplicationStepViewModel) as SelectApplicationStepViewModel;
                         // QualifiedOpportunities may be null or empty if the first pass did not
                         // fetch them.
                         measureBuilderVM.QualifiedOpportunities = QualifiedOpportunities;
@@ -777,7 +769,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                         }
                         ProcessStepVMs.Add(measureBuilderVM);
                     }
-                    else if (processStep as DocumentChecklistStepDto is DocumentChecklistStepDto docChecklist)
+                    else if (processStep is DocumentChecklistStepDto docChecklist)
                     {
                         // A checklist the user has not reached starts invalid, but it gets no
                         // message, so it never becomes the focus target.
@@ -789,7 +781,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                         LoadDocumentCheckListStepData(checkListStepVM);
                         ProcessStepVMs.Add(checkListStepVM);
                     }
-                    else if (processStep as FormStepDto is FormStepDto formStep)
+                    else if (processStep is FormStepDto formStep)
                     {
                         var formStepVM = CheckFormPermissions(formStep);
                         if (formStepVM != null)
@@ -875,7 +867,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                             ProcessStepVMs.Add(formStepVM);
                         }
                     }
-                    else if (processStep as ReviewAndSubmitStepDto is ReviewAndSubmitStepDto reviewStep)
+                    else if (processStep is ReviewAndSubmitStepDto reviewStep)
                     {
                         var reviewStepVM = new ReviewAndSubmitStepViewModel(reviewStep)
                         {

@@ -251,13 +251,9 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
             else if (process is FormStepViewModel formStep)
             {
                 // Unlike the two steps above, a form step works without a select-application step
-                // and receives null in that case. The pattern match also accepts subclasses,
-                // unlike the GetType checks.
-                SelectApplicationStepViewModel? selectApplication = null;
-                if (ProcessStepVMs.FirstOrDefault(x => x is SelectApplicationStepViewModel) is SelectApplicationStepViewModel found)
-                {
-                    selectApplication = found;
-                }
+                // and receives null in that case. The lookup also accepts subclasses, unlike the
+                // GetType checks.
+                var selectApplication = ProcessStepVMs.FirstOrDefault(x => x is SelectApplicationStepViewModel) as SelectApplicationStepViewModel;
                 builder.OpenComponent<FormStepComponent>(70);
                 builder.AddAttribute(71, "Process", formStep);
                 builder.AddAttribute(72, "SelectApplicationStep", selectApplication);

@@ -655,14 +655,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
             }
             else if (currentStep is DocumentChecklistStepViewModel documentStep)
             {
-                MeasureBuilderStepViewModel measureBuilderVM = null;
-
-                var measureBuilder = ProcessStepVMs.FirstOrDefault(x => x is MeasureBuilderStepViewModel) as MeasureBuilderStepViewModel;
-
-                if (measureBuilder != null)
-                {
-                    measureBuilderVM = measureBuilder;
-                }
+                var measureBuilderVM = ProcessStepVMs.FirstOrDefault(x => x is MeasureBuilderStepViewModel) as MeasureBuilderStepViewModel;
 
                 if (DocumentChecklistHash != documentStep.Hash)
                 {

@@ -468,9 +468,9 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
             // submittal's application. Single throws if the application is missing or listed
             // twice, or if a visible qualifier has no input of that name or has several. The
             // repeated sequence number is allowed because each row opens its own region.
-            foreach (QualifierDto opp in Submittal.ApplicationQualifiers.Where(x => x.IsVisible).OrderBy(x => Channel.Applications.Single(y => y.ApplicationId == Submittal.ApplicationId).ApplicationInputs.Single(y => y.Name == x.Name).Index).ToList())
+            foreach (QualifierDto qualifier in Submittal.ApplicationQualifiers.Where(x => x.IsVisible).OrderBy(x => Channel.Applications.Single(y => y.ApplicationId == Submittal.ApplicationId).ApplicationInputs.Single(y => y.Name == x.Name).Index).ToList())
             {
-              RenderQualifierRow(builder, 69, "row l-projectsummary-data-content-row", opp, false);
+              RenderQualifierRow(builder, 69, "row l-projectsummary-data-content-row", qualifier, false);
             }
           }
         }
@@ -530,14 +530,14 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                 // the page still renders.
                 try
                 {
-                  var valueTest = measure?.IncentiveEvaluationResult is not null ? measure.ProcessedTotalIncentiveValue : default(decimal?);
+                  var processedTotal = measure?.IncentiveEvaluationResult is not null ? measure.ProcessedTotalIncentiveValue : default(decimal?);
                   var result = measure?.IncentiveEvaluationResult;
                   var newValue = "0.00";
-                  if (valueTest.HasValue)
+                  if (processedTotal.HasValue)
                   {
                     // "C" formats with the current culture. Under en-US, 1234.5 becomes
                     // "$1,234.50".
-                    newValue = valueTest.Value.ToString("C");
+                    newValue = processedTotal.Value.ToString("C");
                   }
                   if (result is not null && result.Errors is not null && result.Errors.Any())
                   {
@@ -547,7 +547,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                     builder.AddContent(96, newValue);
                     builder.CloseElement();
                   }
-                  else if (valueTest.HasValue && valueTest.Value == 0.00m)
+                  else if (processedTotal.HasValue && processedTotal.Value == 0.00m)
                   {
                     builder.OpenElement(97, "div");
                     builder.AddContent(98, newValue);
@@ -842,7 +842,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
             // Channel inputs come first (group 0), then the application's additional inputs (1),
             // then unmatched qualifiers (2). Within a group, DisplayOrder applies. For example, a
             // channel input with order 3 precedes an additional input with order 1.
-            foreach (QualifierDto opp in Submittal.ChannelQualifiers
+            foreach (QualifierDto qualifier in Submittal.ChannelQualifiers
             .Where(x => x.IsVisible)
             .OrderBy(x => Channel.ChannelInputs.FirstOrDefault(y => y.Name == x.Name) == null
             ? (application.AdditionalApplicationInputs.FirstOrDefault(y => y.Name == x.Name) == null ? 2 : 1)
@@ -850,7 +850,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
             .ThenBy(x => Channel.ChannelInputs.FirstOrDefault(y => y.Name == x.Name)?.DisplayOrder ?? application.AdditionalApplicationInputs.FirstOrDefault(y => y.Name == x.Name)?.DisplayOrder)
             .ToList())
             {
-              RenderQualifierRow(builder, 184, "row l-projectsummary-qualifier-row", opp, true);
+              RenderQualifierRow(builder, 184, "row l-projectsummary-qualifier-row", qualifier, true);
             }
           }
         }

@@ -124,7 +124,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
             builder.OpenComponent<TelerikButton>(1841);
             builder.AddAttribute(1842, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, ClosePropertyHistoryModal));
             builder.AddAttribute(1843, "Class", "align-self-start");
-            builder.AddAttribute(1844, "ChildContent", PropertyHistorySearchButtonContent);
+            builder.AddAttribute(1844, "ChildContent", PropertyHistoryCloseButtonContent);
             builder.CloseComponent();
             builder.CloseElement();
             builder.AddMarkupContent(1846, "\r\n\r\n          ");

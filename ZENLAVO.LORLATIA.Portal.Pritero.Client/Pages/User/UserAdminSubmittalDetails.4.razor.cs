@@ -75,7 +75,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
         private List<SubmittalPropertyValueHistoryDto> SearchedPropertyHistories { get; set; } = new List<SubmittalPropertyValueHistoryDto>();
         private int PropertyHistoryPage { get; set; } = 1;
         private int PropertyHistoryPageSize { get; set; } = 10;
-        private RenderFragment PropertyHistorySearchButtonContent => builder => builder.AddContent(1845, "Close");
+        private RenderFragment PropertyHistoryCloseButtonContent => builder => builder.AddContent(1845, "Close");
 
         private bool IsPostEquipmentWindowVisible { get; set; }
         private bool IsAddSearchCriterionWindowVisible { get; set; }

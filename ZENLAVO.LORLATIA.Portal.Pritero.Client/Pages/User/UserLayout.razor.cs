@@ -187,7 +187,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
                 }
               }
               __builder3.OpenComponent<TelerikButton>(83);
-              __builder3.AddAttribute(84, "Icon", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Telerik.FontIcons.FontIcon>((FontIcon)(Telerik.FontIcons.FontIcon.Menu)));
+              __builder3.AddAttribute(84, "Icon", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Telerik.FontIcons.FontIcon>(Telerik.FontIcons.FontIcon.Menu));
               // Toggling goes through MenuDrawerRef, which is captured at sequence 122. It is null
               // before the first render completes, so this handler depends on the drawer having
               // rendered once.
