@@ -50,8 +50,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs
 						bool valid = true;
 						if (this._model is StringQualifierDto)
 						{
-								StringQualifierDto temp = (StringQualifierDto)this._model;
-								if (string.IsNullOrEmpty(temp.Value))
+								StringQualifierDto stringQualifier = (StringQualifierDto)this._model;
+								if (string.IsNullOrEmpty(stringQualifier.Value))
 								{
 										valid = false;
 								}
@@ -60,17 +60,17 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs
 								// expression is attached; a null EvaluationInput skips it.
 								if (valid && this.EvaluationInput != null && this.EvaluationInput.Validator != null && !string.IsNullOrEmpty(this.EvaluationInput.Validator.RegularExpression))
 								{
-										if (!new Regex(this.EvaluationInput.Validator.RegularExpression).IsMatch(temp.Value))
+										if (!new Regex(this.EvaluationInput.Validator.RegularExpression).IsMatch(stringQualifier.Value))
 										{
 												valid = false;
-												this.ErrorMessage = "'" + temp.Value + "' is an invalid " + this.EvaluationInput.Validator.Name;
+												this.ErrorMessage = "'" + stringQualifier.Value + "' is an invalid " + this.EvaluationInput.Validator.Name;
 										}
 								}
 						}
 						else if (this._model is NumberQualifierDto)
 						{
-								NumberQualifierDto temp = (NumberQualifierDto)this._model;
-								if (temp.Value == null)
+								NumberQualifierDto numberQualifier = (NumberQualifierDto)this._model;
+								if (numberQualifier.Value == null)
 								{
 										valid = false;
 								}
@@ -79,23 +79,23 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs
 								{
 										// Min and max are checked separately and both messages can
 										// accumulate; bounds themselves are inclusive.
-										if (this.EvaluationInput.HasMin && (this.EvaluationInput.NumberInputMin > temp.Value))
+										if (this.EvaluationInput.HasMin && (this.EvaluationInput.NumberInputMin > numberQualifier.Value))
 										{
 												valid = false;
-												this.ErrorMessage += $"'{temp.Value}' is less than the minimum value of '{this.EvaluationInput.NumberInputMin}'. ";
+												this.ErrorMessage += $"'{numberQualifier.Value}' is less than the minimum value of '{this.EvaluationInput.NumberInputMin}'. ";
 										}
 
-										if (this.EvaluationInput.HasMax && (this.EvaluationInput.NumberInputMax < temp.Value))
+										if (this.EvaluationInput.HasMax && (this.EvaluationInput.NumberInputMax < numberQualifier.Value))
 										{
 												valid = false;
-												this.ErrorMessage += $"'{temp.Value}' is greater than the maximum value of '{this.EvaluationInput.NumberInputMax}'. ";
+												this.ErrorMessage += $"'{numberQualifier.Value}' is greater than the maximum value of '{this.EvaluationInput.NumberInputMax}'. ";
 										}
 								}
 						}
 						else if (this._model is DateQualifierDto)
 						{
-								DateQualifierDto temp = (DateQualifierDto)this._model;
-								if (temp.Value == null)
+								DateQualifierDto dateQualifier = (DateQualifierDto)this._model;
+								if (dateQualifier.Value == null)
 								{
 										valid = false;
 								}
@@ -109,10 +109,10 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs
 												DateTime minDate = this.EvaluationInput.DateInputMinIsCurrentDate ? DateTime.Today : this.EvaluationInput.DateInputMin;
 												// The stored value is converted to local time before
 												// comparing against local bounds.
-												if (DateTime.Compare(Convert.ToDateTime(temp.Value).ToLocalTime(), minDate) < 0)
+												if (DateTime.Compare(Convert.ToDateTime(dateQualifier.Value).ToLocalTime(), minDate) < 0)
 												{
 														valid = false;
-														this.ErrorMessage += $"'{Convert.ToDateTime(temp.Value).ToLocalTime().ToShortDateString()}' is before the minimum value of '{minDate.ToShortDateString()}'. ";
+														this.ErrorMessage += $"'{Convert.ToDateTime(dateQualifier.Value).ToLocalTime().ToShortDateString()}' is before the minimum value of '{minDate.ToShortDateString()}'. ";
 												}
 										}
 
@@ -121,43 +121,43 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs
 												// With the current-date option the maximum is the
 												// end of today, so a date later today still passes.
 												DateTime maxDate = this.EvaluationInput.DateInputMaxIsCurrentDate ? DateTime.Today.EndOfDay() : this.EvaluationInput.DateInputMax;
-												if (DateTime.Compare(Convert.ToDateTime(temp.Value).ToLocalTime(), maxDate) > 0)
+												if (DateTime.Compare(Convert.ToDateTime(dateQualifier.Value).ToLocalTime(), maxDate) > 0)
 												{
 														valid = false;
-														this.ErrorMessage += $"'{Convert.ToDateTime(temp.Value).ToLocalTime().ToShortDateString()}' is after the maximum value of '{maxDate.ToShortDateString()}'. ";
+														this.ErrorMessage += $"'{Convert.ToDateTime(dateQualifier.Value).ToLocalTime().ToShortDateString()}' is after the maximum value of '{maxDate.ToShortDateString()}'. ";
 												}
 										}
 								}
 						}
 						else if (this._model is BooleanQualifierDto)
 						{
-								BooleanQualifierDto temp = (BooleanQualifierDto)this._model;
-								if (temp.Value == null)
+								BooleanQualifierDto booleanQualifier = (BooleanQualifierDto)this._model;
+								if (booleanQualifier.Value == null)
 								{
 										valid = false;
 								}
 						}
 						else if (this._model is EnumerationQualifierDto)
 						{
-								EnumerationQualifierDto temp = (EnumerationQualifierDto)this._model;
-								if (string.IsNullOrEmpty(temp.Value))
+								EnumerationQualifierDto enumerationQualifier = (EnumerationQualifierDto)this._model;
+								if (string.IsNullOrEmpty(enumerationQualifier.Value))
 								{
 										valid = false;
 								}
 						}
 						else if (this._model is DocumentQualifierDto)
 						{
-								DocumentQualifierDto temp = (DocumentQualifierDto)this._model;
-								if (string.IsNullOrEmpty(temp.Value))
+								DocumentQualifierDto documentQualifier = (DocumentQualifierDto)this._model;
+								if (string.IsNullOrEmpty(documentQualifier.Value))
 								{
 										valid = false;
 								}
 						}
 						else if (this._model is MultiDocumentQualifierDto)
 						{
-								MultiDocumentQualifierDto temp = (MultiDocumentQualifierDto)this._model;
+								MultiDocumentQualifierDto multiDocumentQualifier = (MultiDocumentQualifierDto)this._model;
 								// Needs at least one attached document; an empty list fails.
-								if (!temp.Documents.Any())
+								if (!multiDocumentQualifier.Documents.Any())
 								{
 										valid = false;
 								}

@@ -141,28 +141,28 @@ public class SubmittalDetailsMeasureViewModel
             }
         }
 
-        EquipmentRecordPropertyDto? headers = null;
+        EquipmentRecordPropertyDto? headerProperty = null;
 
         if (measure.PostEquipment != null)
         {
-            // An unmatched or missing scope leaves headers null, so no header is shown.
+            // An unmatched or missing scope leaves headerProperty null, so no header is shown.
             switch (systemTypeScope?.Scope)
             {
                 case ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project.ProductTypePropertyScopeType.Datatable:
                     // Unlike the listing above, these name matches are case-sensitive.
-                    headers = measure.PostEquipment.Properties.FirstOrDefault(x => x.Name == "AHRI Certified Reference Number");
+                    headerProperty = measure.PostEquipment.Properties.FirstOrDefault(x => x.Name == "AHRI Certified Reference Number");
                     break;
                 case ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project.ProductTypePropertyScopeType.Product:
-                    headers = measure.PostEquipment.Properties.FirstOrDefault(x => x.Name == "Product ID");
+                    headerProperty = measure.PostEquipment.Properties.FirstOrDefault(x => x.Name == "Product ID");
                     break;
                 case ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Project.ProductTypePropertyScopeType.Equipment:
-                    headers = measure.PostEquipment.Properties.FirstOrDefault(x => x.Name == "ENERGY STAR Unique ID");
+                    headerProperty = measure.PostEquipment.Properties.FirstOrDefault(x => x.Name == "ENERGY STAR Unique ID");
                     break;
             }
 
-            if (headers != null)
+            if (headerProperty != null)
             {
-                QPLHeader.Add(headers.Name, headers.Value.ToString());
+                QPLHeader.Add(headerProperty.Name, headerProperty.Value.ToString());
             }
         }
     }

@@ -348,22 +348,22 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
 
         /// <summary>
         /// Recomputes visibility, ordering, option subsets, cleared values and completeness flags
-        /// for one measure. isVisible ends up as IsAllNecessaryInputsSupplied, and
+        /// for one measure. allNecessaryInputsSupplied ends up as IsAllNecessaryInputsSupplied, and
         /// isCoreIncentiveInputsComplete as IsAllIncentiveInputsComplete.
         /// </summary>
         public void OpportunityQualifierOnBlurHandler(MeasureViewModel measure, SelectApplicationStepViewModel selectApplicationProcess, SubmittalDto submittal, UserChannelDto channel, Dictionary<string, List<string>> selectedInputOptionSubsets)
         {
-            bool isVisible = true;
+            bool allNecessaryInputsSupplied = true;
             bool isCoreIncentiveInputsComplete = true;
             // Captures every bracketed token, e.g. "[Incentive.Inputs.Size] > 5" yields
             // "[Incentive.Inputs.Size]".
             var regex = new Regex(Regex.Escape("[") + "([^]]*)" + Regex.Escape("]")); // Regex for finding matches of forumla inputs like [Job.Project]
             var opportunity = QualifiedOpportunities.FirstOrDefault(x => x.Guid == measure.ProductOpportunityGuid);
 
-            var opQuals = new List<QualifierViewModel>();
+            var requiredOpportunityQualifiers = new List<QualifierViewModel>();
             // Keeps only qualifiers whose opportunity input is Required. First throws if a
             // qualifier has no input of the same Name.
-            opQuals.AddRange(measure.Qualifiers.Where(x =>
+            requiredOpportunityQualifiers.AddRange(measure.Qualifiers.Where(x =>
                 opportunity == null ? false :
                 opportunity.ProjectOpportunityInputs.First(y => y.Name == x.Name).Required
                 ).ToList());
@@ -536,7 +536,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
                     {
                         if (requiredInput != null && requiredInput.IsRequired)
                         {
-                            isVisible = false;
+                            allNecessaryInputsSupplied = false;
                             isCoreIncentiveInputsComplete = false;
                         }
                         return;
@@ -546,7 +546,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
                         && (multiDocumentQualifier.Documents == null || multiDocumentQualifier.Documents.Count == 0)
                         && requiredInput != null && requiredInput.IsRequired)
                     {
-                        isVisible = false;
+                        allNecessaryInputsSupplied = false;
                         isCoreIncentiveInputsComplete = false;
                     }
                 });
@@ -556,10 +556,10 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
             // core incentive inputs incomplete. opportunity must not be null here.
             foreach (var qualifier in measure.IncentiveQualifier?.Qualifiers ?? Enumerable.Empty<QualifierDto>())
             {
-                var opporttuinityInput = opportunity.DisplayInputs.FirstOrDefault(x => x.Guid == qualifier.InputMappingId);
+                var opportunityInput = opportunity.DisplayInputs.FirstOrDefault(x => x.Guid == qualifier.InputMappingId);
                 if (qualifier is EnumerationQualifierDto enumQualifier)
                 {
-                    if(opporttuinityInput != null && !opporttuinityInput.ManagedOptions.Contains(enumQualifier.Value))
+                    if(opportunityInput != null && !opportunityInput.ManagedOptions.Contains(enumQualifier.Value))
                     {
                         isCoreIncentiveInputsComplete = false;
                     }
@@ -722,7 +722,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
                         // inputs as not supplied.
                         if (string.IsNullOrEmpty(qualifierVM._model.GetValueObject()?.ToString()))
                         {
-                            isVisible = false;
+                            allNecessaryInputsSupplied = false;
                         }
                     }
                 });
@@ -843,16 +843,16 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
                 // Every constraint qualifier must hold a value.
                 if (string.IsNullOrEmpty(x.Qualifier.GetValueObject()?.ToString()))
                 {
-                    isVisible = false;
+                    allNecessaryInputsSupplied = false;
                 }
             });
 
             // Check to see if the opp page qualifier is visible, and has a value - we can only use select equipment window if we have had a complete opp page.
-            foreach (var oppQualifier in opQuals.Where(x => x.EvaluationInput.HideEditFromUser == false && x._model.IsVisible == true).ToList())
+            foreach (var oppQualifier in requiredOpportunityQualifiers.Where(x => x.EvaluationInput.HideEditFromUser == false && x._model.IsVisible == true).ToList())
             {
                 if (oppQualifier.HasValidValue() == false)
                 {
-                    isVisible = false;
+                    allNecessaryInputsSupplied = false;
                 }
             }
 
@@ -861,27 +861,27 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
             if (incentive is not null && incentive.PreEquipmentRequiredStatus == RequiredStatusDto.Required &&
                 string.IsNullOrEmpty(measure.IncentiveQualifier.PreEquipment))
             {
-                isVisible = false;
+                allNecessaryInputsSupplied = false;
             }
             else if (SelectedMeasureUsesEquipment(channel, submittal, selectApplicationProcess, measure))
             {
                 if (string.IsNullOrEmpty(measure.IncentiveQualifier?.PostEquipment))
                 {
-                    isVisible = false;
+                    allNecessaryInputsSupplied = false;
                 }
             }
 
             // The quantity must lie between 0 and 1000 inclusive.
             if (measure.Quantity < 0 || measure.Quantity > 1000)
             {
-                isVisible = false;
+                allNecessaryInputsSupplied = false;
             }
 
             // Short circuits are checked in order, and the first true one sets the description and
             // stops. A false one resets the description to null before the next is tried.
-            foreach (var msc in opportunity?.MeasureQualificationShortCircuits)
+            foreach (var shortCircuit in opportunity?.MeasureQualificationShortCircuits)
             {
-                var expression = msc.Expression.Trim();
+                var expression = shortCircuit.Expression.Trim();
                 var matches = regex.Matches(expression).ToList();
                 matches.ForEach(match =>
                 {
@@ -898,11 +898,11 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
                         // the same friendly name. Matching ignores case and accepts a bare
                         // "[Name]" token.
                         var qualifier = submittal.ApplicationQualifiers.FirstOrDefault(x => $"[{x.FriendlyName}]".ToLower() == match.Value.ToLower() || $"[Application.Inputs.{x.FriendlyName}]".ToLower() == match.Value.ToLower());
-                        var matchingIncentiveInput = measure.IncentiveQualifier.Qualifiers.FirstOrDefault(x => $"[{x.FriendlyName}]".ToLower() == match.Value.ToLower() || $"[Incentive.Inputs.{x.FriendlyName}]".ToLower() == match.Value.ToLower());
+                        var matchingIncentiveQualifier = measure.IncentiveQualifier.Qualifiers.FirstOrDefault(x => $"[{x.FriendlyName}]".ToLower() == match.Value.ToLower() || $"[Incentive.Inputs.{x.FriendlyName}]".ToLower() == match.Value.ToLower());
 
                         if (qualifier == null)
                         {
-                            qualifier = matchingIncentiveInput;
+                            qualifier = matchingIncentiveQualifier;
                         }
 
                         if (qualifier is not null)
@@ -928,7 +928,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
                 var shortCircuitResult = Expression.Evaluate(expression, new Dictionary<string, object>());
                 if (shortCircuitResult.IsValid && shortCircuitResult.Value != null && (bool)shortCircuitResult.Value == true)
                 {
-                    measure.ShortCircuitDescription = msc.Description;
+                    measure.ShortCircuitDescription = shortCircuit.Description;
                     break;
                 }
                 else
@@ -942,7 +942,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
             measure.OpportunityQualifiersOrderedByVisibility = new List<QualifierViewModel>(measure.OpportunityQualifiersOrderedByVisibility);
             measure.AreAllIncentiveLogicInputsComplete = areLogicInputsComplete;
             measure.IsAllIncentiveInputsComplete = isCoreIncentiveInputsComplete;
-            measure.IsAllNecessaryInputsSupplied = isVisible;
+            measure.IsAllNecessaryInputsSupplied = allNecessaryInputsSupplied;
             // This only unlocks equipment selection; locking it again is done in StageValidSteps.
             if (measure.AreAllIncentiveLogicInputsComplete)
             {

@@ -49,12 +49,12 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
             // list order.
             matchGroup.OrderBy(x => x.Index).ToList().ForEach(match =>
             {
-                var matchc = matchGroup.IndexOf(match);
+                var matchIndex = matchGroup.IndexOf(match);
                 // Spreads the length change from the replace over the remaining matches, plus the
                 // caller's offset. Example: a 30 character shrink over 3 matches gives 10, then
                 // 15, then 30 before the offset. If matchGroup is empty, First() has already
                 // thrown.
-                int lenDiff = matchLengthDiff / (totalMatchCount - matchc) + lengthDiff;
+                int lenDiff = matchLengthDiff / (totalMatchCount - matchIndex) + lengthDiff;
                 expression = Expression.FormatExpressionValue(parentType, expression, parentQualifier.GetValueObject()?.ToString(), match, lenDiff);
             });
 

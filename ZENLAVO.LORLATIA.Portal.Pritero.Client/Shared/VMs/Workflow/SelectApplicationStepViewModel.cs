@@ -306,7 +306,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
 
             // Compare the qualifier mappings and limit projects available to user.
             IsLoadingApplicationInputs = true;
-            List<ApplicationSummaryDto> qualifayingApplications = await apiClient.ValidateApplicationsByServiceArea(new ValidateApplicationRequestDto
+            List<ApplicationSummaryDto> qualifyingApplications = await apiClient.ValidateApplicationsByServiceArea(new ValidateApplicationRequestDto
             {
                 ChannelId = ChannelId,
                 UtilityTypes = UtilityTypes != null && UtilityTypes.Count > 0 ? UtilityTypes : new List<UtilityTypeDto> { UtilityTypeDto.Electric, UtilityTypeDto.Gas, UtilityTypeDto.Water, UtilityTypeDto.NonUtility },
@@ -321,7 +321,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
             });
 
             // If not application data is returned - end with error.
-            if (qualifayingApplications == null || qualifayingApplications.Any() == false)
+            if (qualifyingApplications == null || qualifyingApplications.Any() == false)
             {
                 ApplicationFormErrorMessage = "You do not qualify for any applications.";
                 return false;
@@ -342,7 +342,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
             }
 
             // Extract the ids of the qualifying applications
-            var filteredApplications = qualifayingApplications.Select(x => x.Id)
+            var filteredApplications = qualifyingApplications.Select(x => x.Id)
                 .Intersect(QualifiedApplicationRecords.Select(y => y.ApplicationId)).ToList();
 
             // Filter down the applications
@@ -714,7 +714,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
 
             bool requiredFormsAreComplete = true;
 
-            var argCollection = new Regex(Regex.Escape("[") + "([^]]*)" + Regex.Escape("]"));
+            var placeholderRegex = new Regex(Regex.Escape("[") + "([^]]*)" + Regex.Escape("]"));
 
             if (ApplicationQualifiersOrderedByVisibility.Any() == false)
             {
@@ -764,39 +764,39 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
                             var okToEvaluate = true;
                             var expression = applicationInput.VisibilityExpression;
                             var parentInputs = ApplicationDetails.ApplicationInputs.Where(x => applicationInput.ParentInputs.Contains(x.Name));
-                            var matches = argCollection.Matches(expression).ToList();
-                            var count2 = 0;
+                            var matches = placeholderRegex.Matches(expression).ToList();
+                            var globalOffset = 0;
 
                             // Each distinct placeholder is substituted once, with all its
-                            // occurrences passed together in countMatches. A parent named twice in
+                            // occurrences passed together in matchesForCurrentValue. A parent named twice in
                             // the expression is therefore not handled twice.
                             foreach (var match in matches.DistinctBy(x => x.Value).ToList())
                             {
-                                var countMatches = matches.Where(x => x.Value == match.Value).ToList();
+                                var matchesForCurrentValue = matches.Where(x => x.Value == match.Value).ToList();
 
                                 var parentInput = parentInputs.SingleOrDefault(x => match.Value == $"[Application.Inputs.{x.Name}]");
                                 // Single throws when a placeholder names an input that has no
                                 // qualifier in the list. This lookup runs before the null check on
                                 // parentInput below.
-                                var fc = ApplicationQualifiersOrderedByVisibility.Single(x => match.Value == $"[Application.Inputs.{x.Name}]");
+                                var parentQualifier = ApplicationQualifiersOrderedByVisibility.Single(x => match.Value == $"[Application.Inputs.{x.Name}]");
 
                                 // The expression is not evaluated, and the child is treated as
                                 // hidden, when a referenced parent is not a declared parent, is
                                 // hidden, or has no value yet. Hiding a parent therefore hides its
                                 // whole chain.
-                                if (parentInput == null || fc.IsVisible == false || string.IsNullOrEmpty(fc.GetValueObject()?.ToString()))
+                                if (parentInput == null || parentQualifier.IsVisible == false || string.IsNullOrEmpty(parentQualifier.GetValueObject()?.ToString()))
                                 {
                                     okToEvaluate = false;
                                     break;
                                 }
 
-                                var newexpression = ReformatExpression(expression, countMatches, parentInput.Type.ToString(), fc, count2);
-                                // count2 is the running number of characters the expression has
+                                var newexpression = ReformatExpression(expression, matchesForCurrentValue, parentInput.Type.ToString(), parentQualifier, globalOffset);
+                                // globalOffset is the running number of characters the expression has
                                 // shrunk by. It is handed to ReformatExpression together with
                                 // matches whose indexes come from the unedited expression. For
                                 // example, replacing "[Application.Inputs.Age]" (24 characters)
                                 // with "42" adds 22. A longer replacement makes it negative.
-                                count2 += expression.Length - newexpression.Length;
+                                globalOffset += expression.Length - newexpression.Length;
                                 expression = newexpression;
                             }
 
@@ -856,7 +856,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
                             // The default is the full option list. Subsets are tried in Index
                             // order, and a match does not stop the loop, so the last matching
                             // subset wins.
-                            var optionsignfnsubsets = enumQualifier.Options;
+                            var options = enumQualifier.Options;
                             if (applicationInput.ParentInputs.Any())
                             {
                                 foreach (var expressionOptionSubset in applicationInput.ExpressionOptionSubsets.OrderBy(x => x.Index).ToList())
@@ -865,24 +865,24 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
                                     var okToEvaluate = true;
                                     var expression = expressionOptionSubset.Expression;
                                     var parentInputs = ApplicationDetails.ApplicationInputs.Where(x => applicationInput.ParentInputs.Contains(x.Name));
-                                    var matches = argCollection.Matches(expression).ToList();
-                                    var count2 = 0;
+                                    var matches = placeholderRegex.Matches(expression).ToList();
+                                    var globalOffset = 0;
 
                                     foreach (var match in matches.DistinctBy(x => x.Value).ToList())
                                     {
-                                        var countMatches = matches.Where(x => x.Value == match.Value).ToList();
+                                        var matchesForCurrentValue = matches.Where(x => x.Value == match.Value).ToList();
 
                                         var parentInput = parentInputs.SingleOrDefault(x => match.Value == $"[Application.Inputs.{x.Name}]");
-                                        var fc = ApplicationQualifiersOrderedByVisibility.Single(x => match.Value == $"[Application.Inputs.{x.Name}]");
+                                        var parentQualifier = ApplicationQualifiersOrderedByVisibility.Single(x => match.Value == $"[Application.Inputs.{x.Name}]");
 
-                                        if (parentInput == null || fc.IsVisible == false || string.IsNullOrEmpty(fc.GetValueObject()?.ToString()))
+                                        if (parentInput == null || parentQualifier.IsVisible == false || string.IsNullOrEmpty(parentQualifier.GetValueObject()?.ToString()))
                                         {
                                             okToEvaluate = false;
                                             break;
                                         }
 
-                                        var newexpression = ReformatExpression(expression, countMatches, parentInput.Type.ToString(), fc, count2);
-                                        count2 += expression.Length - newexpression.Length;
+                                        var newexpression = ReformatExpression(expression, matchesForCurrentValue, parentInput.Type.ToString(), parentQualifier, globalOffset);
+                                        globalOffset += expression.Length - newexpression.Length;
                                         expression = newexpression;
 
                                     }
@@ -900,7 +900,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
                                     var result = Expression.Evaluate(expression, new Dictionary<string, object>());
                                     if (result.IsValid && (bool)result.Value)
                                     {
-                                        optionsignfnsubsets = expressionOptionSubset.OptionSubset;
+                                        options = expressionOptionSubset.OptionSubset;
                                     }
                                 }
                             }
@@ -908,7 +908,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
                             // The key uses the same "[Application.Inputs.Name]" form as the
                             // placeholders. It is written only for visible enumeration qualifiers,
                             // so keys for hidden ones keep their last value.
-                            selectedInputOptionSubsets[$"[Application.Inputs.{enumQualifier.Name}]"] = optionsignfnsubsets;
+                            selectedInputOptionSubsets[$"[Application.Inputs.{enumQualifier.Name}]"] = options;
                         }
                     }
 
@@ -1065,7 +1065,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
 
             bool nonLogicRequiredFormsAreComplete = true;
 
-            var argCollection = new Regex(Regex.Escape("[") + "([^]]*)" + Regex.Escape("]"));
+            var placeholderRegex = new Regex(Regex.Escape("[") + "([^]]*)" + Regex.Escape("]"));
 
   
             // Just the non logic ones we need to check qualifiers that are in the core application and are either not logic inputs, but are required.  
@@ -1097,26 +1097,26 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
                                 var okToEvaluate = true;
                                 var expression = applicationInput.VisibilityExpression;
                                 var parentInputs = ApplicationDetails.ApplicationInputs.Where(x => applicationInput.ParentInputs.Contains(x.Name));
-                                var matches = argCollection.Matches(expression).ToList();
-                                var count2 = 0;
+                                var matches = placeholderRegex.Matches(expression).ToList();
+                                var globalOffset = 0;
 
                                 foreach (var match in matches.DistinctBy(x => x.Value).ToList())
                                 {
-                                    var countMatches = matches.Where(x => x.Value == match.Value).ToList();
+                                    var matchesForCurrentValue = matches.Where(x => x.Value == match.Value).ToList();
 
                                     var parentInput = parentInputs.SingleOrDefault(x => match.Value == $"[Application.Inputs.{x.Name}]");
                                     // Parents are looked up in the full qualifier list, so a
                                     // non-logic input can depend on a logic input.
-                                    var fc = ApplicationQualifiersOrderedByVisibility.Single(x => match.Value == $"[Application.Inputs.{x.Name}]");
+                                    var parentQualifier = ApplicationQualifiersOrderedByVisibility.Single(x => match.Value == $"[Application.Inputs.{x.Name}]");
 
-                                    if (parentInput == null || fc.IsVisible == false || string.IsNullOrEmpty(fc.GetValueObject()?.ToString()))
+                                    if (parentInput == null || parentQualifier.IsVisible == false || string.IsNullOrEmpty(parentQualifier.GetValueObject()?.ToString()))
                                     {
                                         okToEvaluate = false;
                                         break;
                                     }
 
-                                    var newexpression = ReformatExpression(expression, countMatches, parentInput.Type.ToString(), fc, count2);
-                                    count2 += expression.Length - newexpression.Length;
+                                    var newexpression = ReformatExpression(expression, matchesForCurrentValue, parentInput.Type.ToString(), parentQualifier, globalOffset);
+                                    globalOffset += expression.Length - newexpression.Length;
                                     expression = newexpression;
                                 }
 
@@ -1163,7 +1163,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
                         {
                             if (qualifier is EnumerationQualifierDto enumQualifier)
                             {
-                                var optionsignfnsubsets = enumQualifier.Options;
+                                var options = enumQualifier.Options;
                                 if (applicationInput.ParentInputs.Any())
                                 {
                                     foreach (var expressionOptionSubset in applicationInput.ExpressionOptionSubsets.OrderBy(x => x.Index).ToList())
@@ -1172,29 +1172,29 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
                                         var okToEvaluate = true;
                                         var expression = expressionOptionSubset.Expression;
                                         var parentInputs = ApplicationDetails.ApplicationInputs.Where(x => applicationInput.ParentInputs.Contains(x.Name));
-                                        var matches = argCollection.Matches(expression).ToList();
-                                        var count2 = 0;
+                                        var matches = placeholderRegex.Matches(expression).ToList();
+                                        var globalOffset = 0;
 
                                         foreach (var match in matches.DistinctBy(x => x.Value).ToList())
                                         {
-                                            var countMatches = matches.Where(x => x.Value == match.Value).ToList();
+                                            var matchesForCurrentValue = matches.Where(x => x.Value == match.Value).ToList();
 
                                             var parentInput = parentInputs.SingleOrDefault(x => match.Value == $"[Application.Inputs.{x.Name}]");
-                                            var fc = ApplicationQualifiersOrderedByVisibility.Single(x => match.Value == $"[Application.Inputs.{x.Name}]");
+                                            var parentQualifier = ApplicationQualifiersOrderedByVisibility.Single(x => match.Value == $"[Application.Inputs.{x.Name}]");
 
-                                            if (parentInput == null || fc.IsVisible == false || string.IsNullOrEmpty(fc.GetValueObject()?.ToString()))
+                                            if (parentInput == null || parentQualifier.IsVisible == false || string.IsNullOrEmpty(parentQualifier.GetValueObject()?.ToString()))
                                             {
                                                 okToEvaluate = false;
                                                 break;
                                             }
 
-                                            var newexpression = ReformatExpression(expression, countMatches, parentInput.Type.ToString(), fc, count2);
-                                            count2 += expression.Length - newexpression.Length;
+                                            var newexpression = ReformatExpression(expression, matchesForCurrentValue, parentInput.Type.ToString(), parentQualifier, globalOffset);
+                                            globalOffset += expression.Length - newexpression.Length;
                                             expression = newexpression;
 
                                         }
 
-                                        // sometimes the fc prop does not exist for the subset, and thus
+                                        // sometimes the parentQualifier prop does not exist for the subset, and thus
                                         // skip the entire subset
                                         if (!okToEvaluate)
                                         {
@@ -1204,7 +1204,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
                                         var result = Expression.Evaluate(expression, new Dictionary<string, object>());
                                         if (result.IsValid && (bool)result.Value)
                                         {
-                                            optionsignfnsubsets = expressionOptionSubset.OptionSubset;
+                                            options = expressionOptionSubset.OptionSubset;
                                             // Unlike the logic handler, the first matching subset
                                             // wins here.
                                             break;
@@ -1212,7 +1212,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.VMs.Workflow
                                     }
                                 }
 
-                                selectedInputOptionSubsets[$"[Application.Inputs.{enumQualifier.Name}]"] = optionsignfnsubsets;
+                                selectedInputOptionSubsets[$"[Application.Inputs.{enumQualifier.Name}]"] = options;
                             }
                         }
 
