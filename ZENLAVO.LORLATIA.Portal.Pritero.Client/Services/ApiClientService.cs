@@ -52,8 +52,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Services
         public async Task<UserChannelDto> GetUserChannel(string id)
         {
             await TryRefreshToken();
-            var channel = await ApiClient.GetUserChannel(id);
-            return channel;
+            return await ApiClient.GetUserChannel(id);
         }
         public async Task<ChannelStyleDto> GetChannelBaseStyle(string id)
         {

@@ -124,8 +124,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
             if (CurrentNote != null)
             {
                 var request = new UpdateSubmittalNotesRequest { Guid = CurrentNote.Guid, Note = EditNote, SubmittalId = SubmittalId };
-                var result = await ApiClient.EditSubmittalNote(request);
-                var updatedNote = result;
+                var updatedNote = await ApiClient.EditSubmittalNote(request);
 
                 if (updatedNote != null)
                 {

@@ -113,22 +113,22 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
 
             // Every value of each style enum is listed under its description; two values with the
             // same description would make Add throw.
-            Enum.GetValues<NumberControlStyleDto>().Cast<NumberControlStyleDto>().ToList().ForEach(x =>
+            Enum.GetValues<NumberControlStyleDto>().ToList().ForEach(x =>
             {
                 AvailableNumberControlStyles.Add(Helpers.GetEnumDescription(x), x);
             });
 
-            Enum.GetValues<DateTimeControlStyleDto>().Cast<DateTimeControlStyleDto>().ToList().ForEach(x =>
+            Enum.GetValues<DateTimeControlStyleDto>().ToList().ForEach(x =>
             {
                 AvailableDateTimeControlStyles.Add(Helpers.GetEnumDescription(x), x);
             });
 
-            Enum.GetValues<MultiSelectControlStyleDto>().Cast<MultiSelectControlStyleDto>().ToList().ForEach(x =>
+            Enum.GetValues<MultiSelectControlStyleDto>().ToList().ForEach(x =>
             {
                 AvailableMultiSelectControlStyles.Add(Helpers.GetEnumDescription(x), x);
             });
 
-            Enum.GetValues<ComponentPurposeDto>().Cast<ComponentPurposeDto>().ToList().ForEach(x =>
+            Enum.GetValues<ComponentPurposeDto>().ToList().ForEach(x =>
             {
                 AvailableComponentPurposes.Add(Helpers.GetEnumDescription(x), x);
             });

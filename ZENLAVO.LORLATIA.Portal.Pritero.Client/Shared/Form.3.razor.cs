@@ -186,14 +186,14 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
                 // Every non-group, non-message element is treated as an input. If the component is
                 // an input type not matched above, SelectedFormComponent still holds the previous
                 // selection, and these casts copy onto that object.
-                InputFormComponentDto component2 = component as InputFormComponentDto;
+                InputFormComponentDto inputComponent = component as InputFormComponentDto;
                 InputFormComponentDto formComponent = SelectedFormComponent as InputFormComponentDto;
-                formComponent.ComponentPurpose = component2.ComponentPurpose;
-                formComponent.Description = component2.Description;
-                formComponent.UseDefaultValue = component2.UseDefaultValue;
-                formComponent.Required = component2.Required;
-                formComponent.ShowHelpContent = component2.ShowHelpContent;
-                formComponent.HelpContentHTML = component2.HelpContentHTML;
+                formComponent.ComponentPurpose = inputComponent.ComponentPurpose;
+                formComponent.Description = inputComponent.Description;
+                formComponent.UseDefaultValue = inputComponent.UseDefaultValue;
+                formComponent.Required = inputComponent.Required;
+                formComponent.ShowHelpContent = inputComponent.ShowHelpContent;
+                formComponent.HelpContentHTML = inputComponent.HelpContentHTML;
             }
 
             // Common component properties copied from loaded component
@@ -298,7 +298,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
                         // 03/04/2024 17:00 count as equal and are rejected. The third branch can
                         // only be reached when the second is false, which makes it the same test
                         // in reverse.
-                        if (datetimeInputFC.DateInputMin.ToString("MM/dd/yyyy") == datetimeInputFC.DateInputMax.ToString("MM/dd/yyyy"))
+                        if (datetimeInputFC.DateInputMin.ToString(DateFormat) == datetimeInputFC.DateInputMax.ToString(DateFormat))
                         {
                             ComponentEditorErrorMessage = $"{prefix} min and max dates must be different";
                             return;

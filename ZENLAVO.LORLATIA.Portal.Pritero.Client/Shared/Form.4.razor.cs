@@ -275,7 +275,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
             {
                 // The last subset cannot move down. This relies on the Index values running from 0
                 // to Count-1 with no gaps.
-                if (expressionOptionSubset.Index == (SelectedFormComponent as EnumInputFormComponentDto).ExpressionOptionSubsets.Count - 1) return;
+                if (expressionOptionSubset.Index == enumInputFC.ExpressionOptionSubsets.Count - 1) return;
 
                 // Same swap order as the move up: the neighbour moves first, then the item, found
                 // by Expression.
@@ -284,7 +284,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
             }
             else if (SelectedFormComponent is MultiSelectInputFormComponentDto multiSelectInputFC)
             {
-                if (expressionOptionSubset.Index == (SelectedFormComponent as MultiSelectInputFormComponentDto).ExpressionOptionSubsets.Count - 1) return;
+                if (expressionOptionSubset.Index == multiSelectInputFC.ExpressionOptionSubsets.Count - 1) return;
 
                 multiSelectInputFC.ExpressionOptionSubsets.First(x => x.Index == newIndex).Index--;
                 multiSelectInputFC.ExpressionOptionSubsets.First(x => x.Expression == expressionOptionSubset.Expression).Index++;

@@ -60,14 +60,14 @@ public partial class Form : ComponentBase
     private void OnEditExpressionOptionSubsetClick(GridCommandEventArgs args)
     {
         EditExpressionOptionSubsetErrorMessage = null;
-        var cmpt = args.Item as ExpressionOptionSubsetDto;
+        var itemToEdit = args.Item as ExpressionOptionSubsetDto;
         // Edits a copy so cancelling the dialog leaves the stored entry unchanged until save
         // replaces it.
         ExpressionOptionSubsetToEdit = new ExpressionOptionSubsetDto
         {
-            Index = cmpt.Index,
-            Expression = cmpt.Expression,
-            OptionSubset = cmpt.OptionSubset
+            Index = itemToEdit.Index,
+            Expression = itemToEdit.Expression,
+            OptionSubset = itemToEdit.OptionSubset
         };
         LoadIntellisenseItems();
         

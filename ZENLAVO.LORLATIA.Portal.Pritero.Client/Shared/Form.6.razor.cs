@@ -140,10 +140,10 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
                 // expression equals the expression being edited. For example, editing "^a$" into
                 // "^b$" under a new name still drops the old "^a$" validator. If two different
                 // validators match, FirstOrDefault removes only the first one.
-                var validatorExists = component.Validators.FirstOrDefault(x => x.Name == validator.Name || x.RegularExpression == SelectedStringInputRegEx);
+                var existingValidator = component.Validators.FirstOrDefault(x => x.Name == validator.Name || x.RegularExpression == SelectedStringInputRegEx);
 
-                if (validatorExists is not null)
-                    component.Validators.Remove(validatorExists);
+                if (existingValidator is not null)
+                    component.Validators.Remove(existingValidator);
 
                 component.Validators.Add(validator);
                 // Replacing the list with a new instance gives it a new reference, so components
@@ -186,10 +186,10 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
                 component.StringInputRegularExpressions.Remove(selectedStringInputRegEx!);
                 component.StringInputRegularExpressions = new List<string>(component.StringInputRegularExpressions);
 
-                var validatorExists = component.Validators.FirstOrDefault(x => x.RegularExpression == selectedStringInputRegEx);
+                var existingValidator = component.Validators.FirstOrDefault(x => x.RegularExpression == selectedStringInputRegEx);
 
-                if (validatorExists is not null)
-                    component.Validators.Remove(validatorExists);
+                if (existingValidator is not null)
+                    component.Validators.Remove(existingValidator);
 
                 // The list is reassigned even when nothing was removed, which triggers a re-render
                 // of bound components either way.

@@ -1181,12 +1181,12 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
         if (model.Validators != null && model.Validators.Count > 0)
         {
           // loop to report the first developer provided message based on failure of regular expression
-          foreach (EvaluationInputValidatorDto input in model.Validators!)
+          foreach (EvaluationInputValidatorDto validator in model.Validators!)
           {
-            if (!Regex.IsMatch(((StringQualifierDto)currentComponent.Qualifier).Value, input.RegularExpression))
+            if (!Regex.IsMatch(((StringQualifierDto)currentComponent.Qualifier).Value, validator.RegularExpression))
             {
               string message = string.Empty;
-              switch (input.Name)
+              switch (validator.Name)
               {
                 case "Phone Number":
                   message = "Phone number is not properly formatted: (ex. 123-456-7890)";
@@ -1204,7 +1204,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
                   message = "Valid Tax ID number must contain exactly 9 numbers. (ex. 923-45-6781)";
                   break;
                 default:
-                  message = input.Name + " is not properly formatted.";
+                  message = validator.Name + " is not properly formatted.";
                   break;
               }
 
@@ -1239,7 +1239,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
     public async Task OnDocumentUploadHandler(IFileListEntry[] files, FormComponentViewModel component)
     {
       IsUpdatingDocument = true;
-      string newSubmittal = string.Empty;
+      string newSubmittalId = string.Empty;
       DocumentInputFormComponentDto documentComponent = (DocumentInputFormComponentDto)component._model;
       MultiDocumentQualifierDto multiDocumentQualifier = (MultiDocumentQualifierDto)component.Qualifier;
       // Counts existing plus incoming. Example: with 2 stored, a maximum of 3 and 2 selected, the
@@ -1309,7 +1309,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
           request.TestMode = UseTestMode;
           
           Submittal = await ApiClient.CreateNew(request);
-          newSubmittal = Submittal.Id;
+          newSubmittalId = Submittal.Id;
         }
 
         // Every listed scope gets read, modify and delete access to the uploaded documents.
@@ -1386,9 +1386,9 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared
       // Only a newly created submission triggers navigation. The Id is appended to the current
       // address with exactly one slash. Example: ".../apply" and ".../apply/" both become
       // ".../apply/<id>".
-      if (!string.IsNullOrEmpty(newSubmittal))
+      if (!string.IsNullOrEmpty(newSubmittalId))
       {
-        Submittal.Id = newSubmittal;
+        Submittal.Id = newSubmittalId;
         if (NavigationManager.Uri.EndsWith("/"))
         {
           NavigationManager.NavigateTo(NavigationManager.Uri + Submittal.Id, false, false);

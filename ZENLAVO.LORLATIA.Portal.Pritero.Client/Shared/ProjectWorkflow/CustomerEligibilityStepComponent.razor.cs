@@ -792,18 +792,18 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
             // autoCompleteResult. Parts are taken by comma position. Example: "12 Oak St,
             // Springfield, IL 62701, USA" gives street "12 Oak St", city "Springfield", region
             // "IL", postal "62701", country "USA".
-            var zipCodeFields = AccountAddressSearchString.Split(',');
+            var addressParts = AccountAddressSearchString.Split(',');
             SearchAddressRequest = new UtilityAccountAddressSearchRequest()
             {
                 ChannelId = this.Channel.Id,
                 SubmittalId = SubmittalDto?.Id,
                 ApplicationId = Process.SelectedApplication.ApplicationId,
                 UtilityAccountTypeId = Process.UtilityAccountTypeId,
-                StreetAddress = zipCodeFields.Length > 0 ? zipCodeFields[0].Trim() : string.Empty,
-                City = zipCodeFields.Length > 1 ? zipCodeFields[1].Trim() : string.Empty,
-                Region = zipCodeFields.Length > 2 ? zipCodeFields[2].Trim().Split(' ').Length > 0 ? zipCodeFields[2].Trim().Split(' ')[0].Trim() : string.Empty : string.Empty,
-                PostalCode = zipCodeFields.Length > 2 ? zipCodeFields[2].Trim().Split(' ').Length > 1 ? zipCodeFields[2].Trim().Split(' ')[1].Trim() : string.Empty : string.Empty,
-                IsoCountryCode = zipCodeFields.Length > 3 ? zipCodeFields[3].Trim() : string.Empty
+                StreetAddress = addressParts.Length > 0 ? addressParts[0].Trim() : string.Empty,
+                City = addressParts.Length > 1 ? addressParts[1].Trim() : string.Empty,
+                Region = addressParts.Length > 2 ? addressParts[2].Trim().Split(' ').Length > 0 ? addressParts[2].Trim().Split(' ')[0].Trim() : string.Empty : string.Empty,
+                PostalCode = addressParts.Length > 2 ? addressParts[2].Trim().Split(' ').Length > 1 ? addressParts[2].Trim().Split(' ')[1].Trim() : string.Empty : string.Empty,
+                IsoCountryCode = addressParts.Length > 3 ? addressParts[3].Trim() : string.Empty
             };
 
             await UpdateAccountAddressSearch();
@@ -858,8 +858,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                         // On the first step, the fallback is the first application that turns on
                         // address validation for this type. That applies only when no channel
                         // account type has address validation off.
-                        var isFirst = !this.Channel.Applications.SelectMany(x => x.UtilityAccountTypes).GroupBy(x => x.UtilityAccountType).Select(y => y.First()).ToList().Any(x => x.UseAddressValidation == false);
-                        if (isFirst)
+                        var allAccountTypesUseAddressValidation = !this.Channel.Applications.SelectMany(x => x.UtilityAccountTypes).GroupBy(x => x.UtilityAccountType).Select(y => y.First()).ToList().Any(x => x.UseAddressValidation == false);
+                        if (allAccountTypesUseAddressValidation)
                         {
                             application = this.Channel.Applications.FirstOrDefault(x => x.UtilityAccountTypes.FirstOrDefault(y => y.UtilityAccountType == Process.UtilityAccountTypeId && y.UseAddressValidation == true) != null);
                         }

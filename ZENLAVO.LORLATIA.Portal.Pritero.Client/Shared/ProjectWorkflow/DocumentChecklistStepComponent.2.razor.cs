@@ -254,9 +254,9 @@ public partial class DocumentChecklistStepComponent : ComponentBase
         var multiDocumentQualifier = (MultiDocumentQualifierDto)component.Qualifier;
         // The server call is made only when the record is still attached locally; otherwise result
         // stays false and nothing is removed.
-        var documentAdded = multiDocumentQualifier.Documents.FirstOrDefault(x => x.Id == record.Id);
+        var documentToRemove = multiDocumentQualifier.Documents.FirstOrDefault(x => x.Id == record.Id);
         var result = false;
-        if (documentAdded is not null)
+        if (documentToRemove is not null)
         {
             result = await ApiClient.RemoveFormDocument(new DocumentUpdateRequest()
             {

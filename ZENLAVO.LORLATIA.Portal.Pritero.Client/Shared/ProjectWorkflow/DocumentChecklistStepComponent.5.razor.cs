@@ -27,14 +27,14 @@ public partial class DocumentChecklistStepComponent : ComponentBase
         DocumentErrorMessage = string.Empty;
         
         var step = ProcessSteps.FirstOrDefault(x => x is SelectApplicationStepViewModel) as SelectApplicationStepViewModel;
-        var applicationDetails = step?.ApplicationDetails.ApplicationInputs.FirstOrDefault(x => x.Name == SelectedQualifierVM!.Name);
+        var applicationInput = step?.ApplicationDetails.ApplicationInputs.FirstOrDefault(x => x.Name == SelectedQualifierVM!.Name);
         // Without multi-document upload enabled the limit is one file, whatever
         // MaxNumberOfDocuments says.
-        var uploadMax = applicationDetails is { AllowMultidocUpload: true } ? applicationDetails.MaxNumberOfDocuments : 1;
+        var uploadMax = applicationInput is { AllowMultidocUpload: true } ? applicationInput.MaxNumberOfDocuments : 1;
         // Size limit is in decimal megabytes: a MaxFileSizeMB of 5 gives 5,000,000 bytes, and a
         // missing setting gives 100 MB.
-        var uploadSize = (applicationDetails?.MaxFileSizeMB ?? 100) * 1000000;
-        var restrictedExtensions = applicationDetails?.RestrictedFileExtensions ?? new List<string>();
+        var uploadSize = (applicationInput?.MaxFileSizeMB ?? 100) * 1000000;
+        var restrictedExtensions = applicationInput?.RestrictedFileExtensions ?? new List<string>();
         var fileNames = new List<string>();
 
         if (files.Count() > uploadMax)

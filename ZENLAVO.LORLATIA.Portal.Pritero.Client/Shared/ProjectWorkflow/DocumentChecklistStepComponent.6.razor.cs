@@ -35,7 +35,7 @@ public partial class DocumentChecklistStepComponent : ComponentBase
         int maxFileSizeMb = appInput?.MaxFileSizeMB ?? 100;
         // Decimal megabytes, not MiB: 5 MB gives 5,000,000 bytes, so a 5,100,000-byte file is
         // rejected. The product is an int and overflows once the limit passes about 2147 MB.
-        int final_maxFileSize = maxFileSizeMb * 1000000;
+        int maxFileSizeBytes = maxFileSizeMb * 1000000;
         List<string>? restrictedFileExtensions = appInput != null ? appInput.RestrictedFileExtensions : new List<string>();
 
         // Every early return below must reset this flag, or the upload indicator stays on.
@@ -68,9 +68,9 @@ public partial class DocumentChecklistStepComponent : ComponentBase
                 {
                     qualifierVM.ErrorMessage = $"File must have one of the following extensions: {string.Join(", ", restrictedFileExtensions.Select(x => $"'{x}'"))}";
                 }
-                else if (file!.Size > final_maxFileSize)
+                else if (file!.Size > maxFileSizeBytes)
                 {
-                    qualifierVM.ErrorMessage = $"File cannot be larger than the {final_maxFileSize} maximum file size.";
+                    qualifierVM.ErrorMessage = $"File cannot be larger than the {maxFileSizeBytes} maximum file size.";
                 }
                 else if (documentQualifierDto.FileName.ToLower() == file.Name.ToLower())
                 {
@@ -118,9 +118,9 @@ public partial class DocumentChecklistStepComponent : ComponentBase
                 {
                     qualifierVM.ErrorMessage = $"File must have one of the following extensions: {string.Join(", ", restrictedFileExtensions.Select(x => $"'{x}'"))}";
                 }
-                else if (file!.Size > final_maxFileSize)
+                else if (file!.Size > maxFileSizeBytes)
                 {
-                    qualifierVM.ErrorMessage = $"File cannot be larger than the {final_maxFileSize} maximum file size.";
+                    qualifierVM.ErrorMessage = $"File cannot be larger than the {maxFileSizeBytes} maximum file size.";
                 }
                 else if (multiDocumentQualifierDto.Documents.FirstOrDefault(x => x.FileName.ToLower() == file.Name.ToLower()) is not null)
                 {
@@ -184,15 +184,15 @@ public partial class DocumentChecklistStepComponent : ComponentBase
             // set the document in the qualifier
             if (documentResponse is { Count: > 0 })
             {
-                if (qualifierVM._model is DocumentQualifierDto dqvm)
+                if (qualifierVM._model is DocumentQualifierDto documentQualifier)
                 {
                     // A single-document qualifier keeps only the first returned document, even if
                     // more than one was uploaded.
-                    dqvm.Value = documentResponse.First().Id;
-                    dqvm.FileName = documentResponse.First().Name;
-                    qualifierDto = dqvm;
+                    documentQualifier.Value = documentResponse.First().Id;
+                    documentQualifier.FileName = documentResponse.First().Name;
+                    qualifierDto = documentQualifier;
                 }
-                else if (qualifierVM._model is MultiDocumentQualifierDto mdqdto)
+                else if (qualifierVM._model is MultiDocumentQualifierDto multiDocumentQualifier)
                 {
                     var documentRecords = new List<MultiDocumentRecordDto>();
 
@@ -201,8 +201,8 @@ public partial class DocumentChecklistStepComponent : ComponentBase
                         documentRecords.Add(new MultiDocumentRecordDto { Id = x.Id, FileName = x.Name });
                     });
 
-                    mdqdto.Documents.AddRange(documentRecords);
-                    qualifierDto = mdqdto;
+                    multiDocumentQualifier.Documents.AddRange(documentRecords);
+                    qualifierDto = multiDocumentQualifier;
                 }
 
                 // A false result is reported as an error and leaves the upload panel open.

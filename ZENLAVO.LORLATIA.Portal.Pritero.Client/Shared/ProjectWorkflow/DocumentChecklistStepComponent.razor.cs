@@ -186,14 +186,14 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
 
             // Application-level qualifiers are listed after the component rows. Only
             // multi-document qualifiers that pass IsChecklistQualifier produce rows.
-            foreach (var input in applicationProcess.ApplicationQualifiersOrderedByVisibility.Where(q => IsChecklistQualifier(q)))
+            foreach (var qualifier in applicationProcess.ApplicationQualifiersOrderedByVisibility.Where(q => IsChecklistQualifier(q)))
             {
-                if (input is not MultiDocumentQualifierDto multiDocument)
+                if (qualifier is not MultiDocumentQualifierDto multiDocument)
                     continue;
 
                 var documents = multiDocument.Documents;
                 var applicationInput = applicationProcess.ApplicationDetails.ApplicationInputs
-                    .FirstOrDefault(i => IsApplicationInputForQualifier(i, input));
+                    .FirstOrDefault(i => IsApplicationInputForQualifier(i, qualifier));
                 // When no application input matches the qualifier, the row is treated as optional
                 // and is never highlighted as missing.
                 bool required = applicationInput?.IsRequired ?? false;
@@ -206,14 +206,14 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                         // When applicationInput is null, the numbered text ends in an empty
                         // maximum, e.g. "Permit 2 of ".
                         string description = documents.Count == 1
-                            ? input.FriendlyName ?? ""
-                            : $"{input.FriendlyName} {++index} of {applicationInput?.MaxNumberOfDocuments}";
+                            ? qualifier.FriendlyName ?? ""
+                            : $"{qualifier.FriendlyName} {++index} of {applicationInput?.MaxNumberOfDocuments}";
 
                         RenderDocumentRow(builder, 13, "row form-group", UploadedRowStyle,
                             required, true, "xxl",
                             applicationProcess.DisplayTitle, description, record.FileName,
-                            _ => ShowApplicationDocumentUploadDialog(input),
-                            _ => ShowApplicationDocumentRemovalDialog(input, record), true);
+                            _ => ShowApplicationDocumentUploadDialog(qualifier),
+                            _ => ShowApplicationDocumentRemovalDialog(qualifier, record), true);
                     }
                 }
                 else
@@ -224,8 +224,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
 
                     RenderDocumentRow(builder, 14, GetRowClass(showError), MissingRowStyle,
                         required, false, "xxl",
-                        applicationProcess.DisplayTitle, input.FriendlyName ?? "", null,
-                        _ => ShowApplicationDocumentUploadDialog(input), null, false);
+                        applicationProcess.DisplayTitle, qualifier.FriendlyName ?? "", null,
+                        _ => ShowApplicationDocumentUploadDialog(qualifier), null, false);
                 }
             }
         }

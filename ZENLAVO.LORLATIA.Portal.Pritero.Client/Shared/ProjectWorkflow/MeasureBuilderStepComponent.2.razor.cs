@@ -281,13 +281,13 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                         if (SelectedMeasure.HideAdditionalInfo && SelectedMeasure.HideSelectEquipment && currentOpportunity.UserCanModifyQuantity && SelectedMeasure.ChangeSelectedMeasureDisplay && SelectedMeasure.IsQualifiersVisible && IsConfirmMeasureChangeDialogVisible == false)
                         {
                             // Quantity
-                            int measureQuantity = 100;
+                            int maxQuantity = 100;
                             // A MaxQuantity of 0 or less falls back to 100. For example,
                             // MaxQuantity 25 gives a max of 25, and 0 gives 100. This value is
                             // both the label text and the editor's upper bound.
                             if (currentOpportunity.MaxQuantity > 0)
                             {
-                                measureQuantity = currentOpportunity.MaxQuantity;
+                                maxQuantity = currentOpportunity.MaxQuantity;
                             }
 
                             __directive_builder.OpenElement(203, "div");
@@ -298,7 +298,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                                 __directive_builder.OpenElement(207, "label");
                                 __directive_builder.OpenElement(208, "strong");
                                 __directive_builder.AddContent(209, "Quantity (max: ");
-                                __directive_builder.AddContent(210, measureQuantity);
+                                __directive_builder.AddContent(210, maxQuantity);
                                 __directive_builder.AddContent(211, ")");
                                 __directive_builder.CloseElement();
                                 __directive_builder.AddMarkupContent(212, "&nbsp;\r\n                  ");
@@ -308,9 +308,9 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                                 __directive_builder.AddMarkupContent(214, "\r\n              ");
                                 __directive_builder.OpenElement(215, "div");
                                 __directive_builder.AddAttribute(216, "class", ScaleToMobile ? "col-12" : "col-8");
-                                // The editor bound range is 1 to measureQuantity, and quantity
+                                // The editor bound range is 1 to maxQuantity, and quantity
                                 // blur re-runs qualifier evaluation synchronously through Process.
-                                __Blazor.ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow.MeasureBuilderStepComponent.TypeInference.CreateTelerikNumericTextBox_6<int>(__directive_builder, 217, 218, false, 219, "100%", 220, 1, 221, measureQuantity, 222, Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, (object? _) =>
+                                __Blazor.ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow.MeasureBuilderStepComponent.TypeInference.CreateTelerikNumericTextBox_6<int>(__directive_builder, 217, 218, false, 219, "100%", 220, 1, 221, maxQuantity, 222, Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, (object? _) =>
                                 {
                                     Process.OpportunityQualifierOnBlurHandler(SelectedMeasure, SelectApplicationProcess, SubmittalDto, Channel, SelectedInputOptionSubsets);
                                 }), 223, SelectedMeasure.Quantity, 224, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<int>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<int>(this, (__value) => SelectedMeasure.Quantity = __value, SelectedMeasure.Quantity)), 225, (System.Linq.Expressions.Expression<System.Func<System.Int32>>)(() => SelectedMeasure.Quantity));
@@ -421,7 +421,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                         {
                             __builder2.OpenComponent<Telerik.Blazor.Components.WizardStep>(258);
                             __builder2.AddAttribute(259, "Label", "Select Measure");
-                            __builder2.AddAttribute(260, "Content", new Microsoft.AspNetCore.Components.RenderFragment(daf));
+                            __builder2.AddAttribute(260, "Content", new Microsoft.AspNetCore.Components.RenderFragment(RenderSelectMeasureStep));
                             __builder2.CloseComponent();
                             // Step indexes shift with whichever steps are hidden. Index 1 is the
                             // product step only when HideSelectEquipment is false.
@@ -505,10 +505,10 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                                     if (selectedOpportunity.UserCanModifyQuantity)
                                     {
                                         // Quantity
-                                        int measureQuantity = 100;
+                                        int maxQuantity = 100;
                                         if (selectedOpportunity.MaxQuantity > 0)
                                         {
-                                            measureQuantity = selectedOpportunity.MaxQuantity;
+                                            maxQuantity = selectedOpportunity.MaxQuantity;
                                         }
 
                                         __builder3.OpenElement(388, "div");
@@ -519,7 +519,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                                             __builder3.OpenElement(392, "label");
                                             __builder3.OpenElement(393, "strong");
                                             __builder3.AddContent(394, "Quantity (max: ");
-                                            __builder3.AddContent(395, measureQuantity);
+                                            __builder3.AddContent(395, maxQuantity);
                                             __builder3.AddContent(396, ")");
                                             __builder3.CloseElement();
                                             __builder3.AddMarkupContent(397, "&nbsp;\r\n                        ");
@@ -529,7 +529,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                                             __builder3.AddMarkupContent(399, "\r\n                    ");
                                             __builder3.OpenElement(400, "div");
                                             __builder3.AddAttribute(401, "class", "col-8");
-                                            __Blazor.ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow.MeasureBuilderStepComponent.TypeInference.CreateTelerikNumericTextBox_11<int>(__builder3, 402, 403, false, 404, "100%", 405, 1, 406, measureQuantity, 407, Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, (object? _) =>
+                                            __Blazor.ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow.MeasureBuilderStepComponent.TypeInference.CreateTelerikNumericTextBox_11<int>(__builder3, 402, 403, false, 404, "100%", 405, 1, 406, maxQuantity, 407, Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, (object? _) =>
                                             {
                                                 Process.OpportunityQualifierOnBlurHandler(SelectedMeasure, SelectApplicationProcess, SubmittalDto, Channel, SelectedInputOptionSubsets);
                                             }), 408, SelectedMeasure.Quantity, 409, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<int>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<int>(this, (__value) => SelectedMeasure.Quantity = __value, SelectedMeasure.Quantity)), 410, (System.Linq.Expressions.Expression<System.Func<System.Int32>>)(() => SelectedMeasure.Quantity));
@@ -547,7 +547,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                                 __builder2.OpenComponent<Telerik.Blazor.Components.WizardStep>(411);
                                 __builder2.AddAttribute(412, "Label", "Additional Information");
                                 __builder2.AddAttribute(413, "Disabled", SelectedMeasure.DisableAdditionalInfo);
-                                __builder2.AddAttribute(414, "Content", new Microsoft.AspNetCore.Components.RenderFragment(dau));
+                                __builder2.AddAttribute(414, "Content", new Microsoft.AspNetCore.Components.RenderFragment(RenderAdditionalInformationStep));
                                 __builder2.CloseComponent();
                             }
                         }

@@ -427,7 +427,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
         /// The "Select Measure" step of the measure wizard: the chosen measure and the incentive
         /// inputs its evaluation uses.
         /// </summary>
-        private void daf(RenderTreeBuilder builder)
+        private void RenderSelectMeasureStep(RenderTreeBuilder builder)
         {
             builder.OpenElement(261, "label");
             builder.OpenElement(262, "strong");
@@ -444,7 +444,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
         /// The "Additional Information" step: the shown inputs of the opportunity and the incentive
         /// inputs that do not enter its evaluation.
         /// </summary>
-        private void dau(RenderTreeBuilder builder)
+        private void RenderAdditionalInformationStep(RenderTreeBuilder builder)
         {
             foreach (var qualifierVM in SelectedMeasure.OpportunityQualifiersOrderedByVisibility.Where(x => x._model.IsVisible))
             {

@@ -352,10 +352,10 @@ public partial class ProjectWorkflow : ComponentBase
 
                 // The existing instance is kept when it already has this type, so the property and
                 // value chosen earlier survive. A new object starts with no property.
-                var successModelField = SelectedEventAction as SetSubmittalPropertyStepActionDto;
+                var setPropertyAction = SelectedEventAction as SetSubmittalPropertyStepActionDto;
 
-                if (successModelField == null)
-                    successModelField = new SetSubmittalPropertyStepActionDto
+                if (setPropertyAction == null)
+                    setPropertyAction = new SetSubmittalPropertyStepActionDto
                     {
                         Id = SelectedEventAction.Id,
                         Name = SelectedEventAction.Name,
@@ -366,7 +366,7 @@ public partial class ProjectWorkflow : ComponentBase
 
                 Title = "Set Submittal Property";
                 CleanActionParts();
-                SelectedEventAction = successModelField;
+                SelectedEventAction = setPropertyAction;
                 break;
 
             case "SetSubmittalFirmOwner":
@@ -520,7 +520,7 @@ public partial class ProjectWorkflow : ComponentBase
             {
                 // The error fires only when the selected action really is a firm-owner action with
                 // an empty selector.
-                if (SelectedEventAction is SetSubmittalFirmOwnerStepActionDto notificationAction && string.IsNullOrEmpty(notificationAction.FirmInputSelector))
+                if (SelectedEventAction is SetSubmittalFirmOwnerStepActionDto firmOwnerAction && string.IsNullOrEmpty(firmOwnerAction.FirmInputSelector))
                 {
                     ActionEditorErrorMessage = "Firm Owner Selector is required";
                     return;

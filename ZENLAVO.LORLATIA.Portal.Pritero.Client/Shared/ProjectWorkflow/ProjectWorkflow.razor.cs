@@ -90,7 +90,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                 ), 338, (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
                     __builder3.OpenComponent<global::Telerik.Blazor.Components.GridColumn>(339);
                     __builder3.AddAttribute(340, "Title", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>("Expression"));
-                    __builder3.AddAttribute(341, "Width", (string)("70%"));
+                    __builder3.AddAttribute(341, "Width", "70%");
                     __builder3.AddAttribute(342, "Template", (global::Microsoft.AspNetCore.Components.RenderFragment<Object>)((context) => (__builder4) => {
                         // Long expressions are cut to fit the column. A 100-character expression
                         // shows its first 80 characters plus "...". An expression of exactly 80
@@ -103,7 +103,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                     __builder3.AddMarkupContent(344, "\r\n            ");
                     __builder3.OpenComponent<global::Telerik.Blazor.Components.GridColumn>(345);
                     __builder3.AddAttribute(346, "Title", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>("Applications"));
-                    __builder3.AddAttribute(347, "Width", (string)("30%"));
+                    __builder3.AddAttribute(347, "Width", "30%");
                     __builder3.AddAttribute(348, "Template", (global::Microsoft.AspNetCore.Components.RenderFragment<Object>)((context) => (__builder4) => {
                         // Each application id is turned into a name with Single against
                         // Channel.Applications. An id with no match, or with more than one match,
@@ -115,8 +115,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                     __builder3.CloseComponent();
                     __builder3.AddMarkupContent(350, "\r\n            ");
                     __builder3.OpenComponent<global::Telerik.Blazor.Components.GridCommandColumn>(351);
-                    __builder3.AddAttribute(352, "Title", (string)(""));
-                    __builder3.AddAttribute(353, "Width", (string)("55px"));
+                    __builder3.AddAttribute(352, "Title", "");
+                    __builder3.AddAttribute(353, "Width", "55px");
                     __builder3.AddAttribute(354, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment<Object>)((context) => (__builder4) => {
                         __builder4.OpenComponent<global::Telerik.Blazor.Components.GridCommandButton>(355);
                         // The command names only label the buttons. Each button's own OnClick
@@ -126,22 +126,22 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                         __builder4.AddAttribute(357, "Icon", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<object>(FontIcon.Edit));
                         __builder4.AddAttribute(358, "ShowInEdit", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(false));
                         __builder4.AddAttribute(359, "OnClick", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::Microsoft.AspNetCore.Components.EventCallback<Telerik.Blazor.Components.GridCommandEventArgs>>(global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Telerik.Blazor.Components.GridCommandEventArgs>(this, OnEditQualifierMappingClick)));
-                        __builder4.AddAttribute(360, "Title", (string)("Edit Mapping"));
+                        __builder4.AddAttribute(360, "Title", "Edit Mapping");
                         __builder4.CloseComponent();
                     }
                     ));
                     __builder3.CloseComponent();
                     __builder3.AddMarkupContent(361, "\r\n            ");
                     __builder3.OpenComponent<global::Telerik.Blazor.Components.GridCommandColumn>(362);
-                    __builder3.AddAttribute(363, "Title", (string)(""));
-                    __builder3.AddAttribute(364, "Width", (string)("55px"));
+                    __builder3.AddAttribute(363, "Title", "");
+                    __builder3.AddAttribute(364, "Width", "55px");
                     __builder3.AddAttribute(365, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment<Object>)((context) => (__builder4) => {
                         __builder4.OpenComponent<global::Telerik.Blazor.Components.GridCommandButton>(366);
                         __builder4.AddAttribute(367, "Command", "RemoveQualifierMapping");
                         __builder4.AddAttribute(368, "Icon", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<object>(FontIcon.Delete));
                         __builder4.AddAttribute(369, "ShowInEdit", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(false));
                         __builder4.AddAttribute(370, "OnClick", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::Microsoft.AspNetCore.Components.EventCallback<Telerik.Blazor.Components.GridCommandEventArgs>>(global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Telerik.Blazor.Components.GridCommandEventArgs>(this, OnRemoveQualifierMappingClick)));
-                        __builder4.AddAttribute(371, "Title", (string)("Remove Mapping"));
+                        __builder4.AddAttribute(371, "Title", "Remove Mapping");
                         __builder4.CloseComponent();
                     }
                     ));
@@ -178,8 +178,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                     __builder3.CloseComponent();
                     __builder3.AddMarkupContent(393, "\r\n            ");
                     __builder3.OpenComponent<global::Telerik.Blazor.Components.GridCommandColumn>(394);
-                    __builder3.AddAttribute(395, "Title", (string)(""));
-                    __builder3.AddAttribute(396, "Width", (string)("55px"));
+                    __builder3.AddAttribute(395, "Title", "");
+                    __builder3.AddAttribute(396, "Width", "55px");
                     __builder3.AddAttribute(397, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment<Object>)((context) => (__builder4) => {
                         // While no edit is loading, every row offers an enabled edit button.
                         if (IsEditManagedInputModalLoading == false)
@@ -189,7 +189,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                             __builder4.AddAttribute(400, "Icon", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<object>(FontIcon.Edit));
                             __builder4.AddAttribute(401, "ShowInEdit", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(false));
                             __builder4.AddAttribute(402, "OnClick", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::Microsoft.AspNetCore.Components.EventCallback<Telerik.Blazor.Components.GridCommandEventArgs>>(global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Telerik.Blazor.Components.GridCommandEventArgs>(this, OnEditManagedInputClick)));
-                            __builder4.AddAttribute(403, "Title", (string)("Edit Managed Input"));
+                            __builder4.AddAttribute(403, "Title", "Edit Managed Input");
                             __builder4.CloseComponent();
                         }
                         else if (SelectedManagedInput.ApplicationId == (context as ManagedInputDto).ApplicationId &&
@@ -201,7 +201,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                             // The loading row's button is disabled too, so clicking the spinner
                             // does nothing.
                             __builder4.AddAttribute(407, "Enabled", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(false));
-                            __builder4.AddAttribute(408, "Title", (string)("Edit Managed Input"));
+                            __builder4.AddAttribute(408, "Title", "Edit Managed Input");
                             __builder4.AddAttribute(409, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder5) => {
                                 __builder5.AddMarkupContent(410, "<div class=\"spinner-border\" role=\"status\" style=\"height: 1rem; width: 1rem; vertical-align:middle\"></div>");
                             }
@@ -217,7 +217,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                             __builder4.AddAttribute(413, "Icon", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<object>(FontIcon.Edit));
                             __builder4.AddAttribute(414, "ShowInEdit", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(false));
                             __builder4.AddAttribute(415, "Enabled", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(false));
-                            __builder4.AddAttribute(416, "Title", (string)("Edit Managed Input"));
+                            __builder4.AddAttribute(416, "Title", "Edit Managed Input");
                             __builder4.CloseComponent();
                         }
                     }
@@ -225,15 +225,15 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                     __builder3.CloseComponent();
                     __builder3.AddMarkupContent(417, "\r\n            ");
                     __builder3.OpenComponent<global::Telerik.Blazor.Components.GridCommandColumn>(418);
-                    __builder3.AddAttribute(419, "Title", (string)(""));
-                    __builder3.AddAttribute(420, "Width", (string)("55px"));
+                    __builder3.AddAttribute(419, "Title", "");
+                    __builder3.AddAttribute(420, "Width", "55px");
                     __builder3.AddAttribute(421, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment<Object>)((context) => (__builder4) => {
                         __builder4.OpenComponent<global::Telerik.Blazor.Components.GridCommandButton>(422);
                         __builder4.AddAttribute(423, "Command", "RemoveManagedInput");
                         __builder4.AddAttribute(424, "Icon", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<object>(FontIcon.Delete));
                         __builder4.AddAttribute(425, "ShowInEdit", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(false));
                         __builder4.AddAttribute(426, "OnClick", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::Microsoft.AspNetCore.Components.EventCallback<Telerik.Blazor.Components.GridCommandEventArgs>>(global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Telerik.Blazor.Components.GridCommandEventArgs>(this, OnRemoveManagedInputClick)));
-                        __builder4.AddAttribute(427, "Title", (string)("Remove Managed Input"));
+                        __builder4.AddAttribute(427, "Title", "Remove Managed Input");
                         __builder4.CloseComponent();
                     }
                     ));
@@ -257,7 +257,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                 __Blazor.ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow.ProjectWorkflow.TypeInference.CreateTelerikDropDownList_11<KeyValuePair<string, InputAccessDto>, InputAccessDto>(__builder2, 433, 434, InputAccessScopes, 435, "Key", 436, "Value", 437, (SelectedProcessStep as FormStepDto).GuestAccessScope, 438, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Workflow.InputAccessDto>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => (SelectedProcessStep as FormStepDto).GuestAccessScope = __value, (SelectedProcessStep as FormStepDto).GuestAccessScope)), 439, () => (SelectedProcessStep as FormStepDto).GuestAccessScope, 440, (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
                     __builder3.OpenComponent<global::Telerik.Blazor.Components.DropDownListPopupSettings>(441);
                     // An auto height lets the short list of scopes open without a scroll bar.
-                    __builder3.AddAttribute(442, "Height", (string)("auto"));
+                    __builder3.AddAttribute(442, "Height", "auto");
                     __builder3.CloseComponent();
                 }
                 ));
@@ -273,7 +273,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                 // two scopes can differ.
                 __Blazor.ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow.ProjectWorkflow.TypeInference.CreateTelerikDropDownList_12<KeyValuePair<string, InputAccessDto>, InputAccessDto>(__builder2, 449, 450, InputAccessScopes, 451, "Key", 452, "Value", 453, (SelectedProcessStep as FormStepDto).FirmAccessScope, 454, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<ZENLAVO.LORLATIA.Portal.Pritero.Shared.Model.Workflow.InputAccessDto>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => (SelectedProcessStep as FormStepDto).FirmAccessScope = __value, (SelectedProcessStep as FormStepDto).FirmAccessScope)), 455, () => (SelectedProcessStep as FormStepDto).FirmAccessScope, 456, (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
                     __builder3.OpenComponent<global::Telerik.Blazor.Components.DropDownListPopupSettings>(457);
-                    __builder3.AddAttribute(458, "Height", (string)("auto"));
+                    __builder3.AddAttribute(458, "Height", "auto");
                     __builder3.CloseComponent();
                 }
                 ));
@@ -290,8 +290,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                 // The change is also reported to SelectedFormApplicationsChanged.
                 __Blazor.ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow.ProjectWorkflow.TypeInference.CreateTelerikMultiSelect_13<ApplicationVersionDto, string>(__builder2, 465, 466, Channel.Applications, 467, "Name", 468, "ApplicationId", 469, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<object>(this, SelectedFormApplicationsChanged), 470, (SelectedProcessStep as FormStepDto).Applications, 471, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Collections.Generic.List<System.String>>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => (SelectedProcessStep as FormStepDto).Applications = __value, (SelectedProcessStep as FormStepDto).Applications)), 472, () => (SelectedProcessStep as FormStepDto).Applications, 473, (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
                     __builder3.OpenComponent<global::Telerik.Blazor.Components.MultiSelectPopupSettings>(474);
-                    __builder3.AddAttribute(475, "Height", (string)("auto"));
-                    __builder3.AddAttribute(476, "MaxHeight", (string)("200px"));
+                    __builder3.AddAttribute(475, "Height", "auto");
+                    __builder3.AddAttribute(476, "MaxHeight", "200px");
                     __builder3.CloseComponent();
                 }
                 ));
@@ -323,8 +323,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                 // application under the channel.
                 __Blazor.ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow.ProjectWorkflow.TypeInference.CreateTelerikMultiSelect_15<ApplicationVersionDto, string>(__builder2, 495, 496, Channel.Applications, 497, "Name", 498, "ApplicationId", 499, (SelectedProcessStep as FormStepDto).CollectOnlyInputCoreApplicationList, 500, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Collections.Generic.List<System.String>>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => (SelectedProcessStep as FormStepDto).CollectOnlyInputCoreApplicationList = __value, (SelectedProcessStep as FormStepDto).CollectOnlyInputCoreApplicationList)), 501, () => (SelectedProcessStep as FormStepDto).CollectOnlyInputCoreApplicationList, 502, (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
                     __builder3.OpenComponent<global::Telerik.Blazor.Components.MultiSelectPopupSettings>(503);
-                    __builder3.AddAttribute(504, "Height", (string)("auto"));
-                    __builder3.AddAttribute(505, "MaxHeight", (string)("200px"));
+                    __builder3.AddAttribute(504, "Height", "auto");
+                    __builder3.AddAttribute(505, "MaxHeight", "200px");
                     __builder3.CloseComponent();
                 }
                 ));
@@ -374,8 +374,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                         __builder2.AddAttribute(527, "AutoClose", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(false));
                         __builder2.AddAttribute(528, "MultiSelectSettings", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
                             __builder3.OpenComponent<global::Telerik.Blazor.Components.MultiSelectPopupSettings>(529);
-                            __builder3.AddAttribute(530, "Height", (string)("auto"));
-                            __builder3.AddAttribute(531, "MaxHeight", (string)("250px;"));
+                            __builder3.AddAttribute(530, "Height", "auto");
+                            __builder3.AddAttribute(531, "MaxHeight", "250px;");
                             __builder3.CloseComponent();
                         }
                         ));

@@ -57,10 +57,10 @@ public class EquationBuilder : ComponentBase
     /// <summary>
     /// Delays the script call by the interval so it runs after the current render.
     /// </summary>
-    private System.Timers.Timer LoadEquationControlTimer = new System.Timers.Timer(_loadEquationControllTimerTime);
+    private System.Timers.Timer LoadEquationControlTimer = new System.Timers.Timer(_loadEquationControlTimerTime);
     private bool LoadEquationControlTimerStarted { get; set; }
     private bool InitialLoadComplete { get; set; }
-    private const int _loadEquationControllTimerTime = 100;
+    private const int _loadEquationControlTimerTime = 100;
     private List<string> EnumerationItems { get; set; } = new List<string>();
     private string Options { get; set; }
     private string _lastIntellisenseItem = string.Empty;
@@ -79,23 +79,23 @@ public class EquationBuilder : ComponentBase
                 var enumOptions = new List<string>();
                 // An item that matches no IntellisenceName leaves enumOptions empty, so the
                 // suggestions fall back to the input names.
-                var intellisenseValue = IntellisenseItems?.FirstOrDefault(x => x.IntellisenceName == value);
-                if (intellisenseValue is { ObjectReference: { } })
+                var intellisenseItem = IntellisenseItems?.FirstOrDefault(x => x.IntellisenceName == value);
+                if (intellisenseItem is { ObjectReference: { } })
                 {
-                    if (intellisenseValue.ObjectReference is EvaluationInputDto evaluationInput && evaluationInput.Type == EvaluationInputTypeDto.Enum)
+                    if (intellisenseItem.ObjectReference is EvaluationInputDto evaluationInput && evaluationInput.Type == EvaluationInputTypeDto.Enum)
                     {
                         evaluationInput.Options.ForEach(x => enumOptions.Add("\"" + x + "\""));
                     }
                     else
                     {
-                        var applicationInput = intellisenseValue.ObjectReference as ApplicationInputDto;
+                        var applicationInput = intellisenseItem.ObjectReference as ApplicationInputDto;
                         if (applicationInput is { Type: InputValueType.Enum })
                         {
                             applicationInput.Options.ForEach(x => enumOptions.Add("\"" + x + "\""));
                         }
                         else
                         {
-                            var virtualIncentiveInput = intellisenseValue.ObjectReference as VirtualIncentiveInputDto;
+                            var virtualIncentiveInput = intellisenseItem.ObjectReference as VirtualIncentiveInputDto;
                             // DataType is a string here, so it is compared case-insensitively with
                             // the enum member name.
                             if (virtualIncentiveInput != null
@@ -107,14 +107,14 @@ public class EquationBuilder : ComponentBase
                             else
                             {
                                 var accountPropertyDefinition =
-                                    intellisenseValue.ObjectReference as AccountPropertyDefinitionDto;
+                                    intellisenseItem.ObjectReference as AccountPropertyDefinitionDto;
                                 if (accountPropertyDefinition is { DataType: PropertyDataType.Enum })
                                 {
                                     accountPropertyDefinition.Options.ForEach(x => enumOptions.Add("\"" + x + "\""));
                                 }
                                 else
                                 {
-                                    var enumInput = intellisenseValue.ObjectReference as EnumInputFormComponentDto;
+                                    var enumInput = intellisenseItem.ObjectReference as EnumInputFormComponentDto;
                                     enumInput?.Options.ForEach(x => enumOptions.Add("\"" + x + "\""));
                                 }
                             }
@@ -254,16 +254,16 @@ public class EquationBuilder : ComponentBase
             return;
         }
 
-        var item1 = string.Empty;
-        var item2 = string.Empty;
+        var lastBracketedItem = string.Empty;
+        var lastQuotedItem = string.Empty;
         if (!string.IsNullOrEmpty(Equation) && Equation.Contains('[') && Equation.Contains(']'))
         {
             try
             {
                 // Takes the span from the last '[' through the last ']', e.g. "a[x] + [y]" gives
                 // "[y]". If the last ']' comes before the last '[', as in "[x] + [y", the length
-                // is negative, Substring throws and item1 stays empty.
-                item1 = Equation.Substring(Equation.LastIndexOf("["), Equation.LastIndexOf("]") - Equation.LastIndexOf("[") + 1);
+                // is negative, Substring throws and lastBracketedItem stays empty.
+                lastBracketedItem = Equation.Substring(Equation.LastIndexOf("["), Equation.LastIndexOf("]") - Equation.LastIndexOf("[") + 1);
             }
             catch
             {
@@ -277,8 +277,8 @@ public class EquationBuilder : ComponentBase
                 // Needs at least two quote characters. Cuts just before the last quote, then keeps
                 // from the quote before it and re-adds the closing one, so `x == "Red" + 1` gives
                 // "Red" with its quotes.
-                item2 = Equation.Substring(0, Equation.LastIndexOf('\"'));
-                item2 = item2.Substring(item2.LastIndexOf("\"")) + "\"";
+                lastQuotedItem = Equation.Substring(0, Equation.LastIndexOf('\"'));
+                lastQuotedItem = lastQuotedItem.Substring(lastQuotedItem.LastIndexOf("\"")) + "\"";
             }
             catch
             {
@@ -287,29 +287,29 @@ public class EquationBuilder : ComponentBase
 
         // When the equation is non-empty but neither a bracketed nor a quoted item is found, no
         // branch runs and the previous last item is kept.
-        if (!string.IsNullOrEmpty(item1) && !string.IsNullOrEmpty(item2))
+        if (!string.IsNullOrEmpty(lastBracketedItem) && !string.IsNullOrEmpty(lastQuotedItem))
         {
             // compare to see which is closer to the end of the equation
-            var indexItem1 = Equation.LastIndexOf(item1);
-            var indexItem2 = Equation.LastIndexOf(item2);
+            var bracketedItemIndex = Equation.LastIndexOf(lastBracketedItem);
+            var quotedItemIndex = Equation.LastIndexOf(lastQuotedItem);
 
             // If both items start at the same index, the quoted item wins.
-            if (indexItem1 > indexItem2)
+            if (bracketedItemIndex > quotedItemIndex)
             {
-                LastIntellisenseItem = item1;
+                LastIntellisenseItem = lastBracketedItem;
             }
             else
             {
-                LastIntellisenseItem = item2;
+                LastIntellisenseItem = lastQuotedItem;
             }
         }
-        else if (!string.IsNullOrEmpty(item1))
+        else if (!string.IsNullOrEmpty(lastBracketedItem))
         {
-            LastIntellisenseItem = item1;
+            LastIntellisenseItem = lastBracketedItem;
         }
-        else if (!string.IsNullOrEmpty(item2))
+        else if (!string.IsNullOrEmpty(lastQuotedItem))
         {
-            LastIntellisenseItem = item2;
+            LastIntellisenseItem = lastQuotedItem;
         }
     }
     #endregion
