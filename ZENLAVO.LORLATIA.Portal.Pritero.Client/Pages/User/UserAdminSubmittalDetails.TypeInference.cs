@@ -2,7 +2,7 @@ namespace __Blazor.ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User.UserAdminSu
 {
     #line hidden
     /// <summary>
-    /// The Razor helpers that UserAdminSubmittalDetails.3.razor.cs calls with positional arguments
+    /// The Razor helpers that UserAdminSubmittalDetails.PostEquipment.cs calls with positional arguments
     /// in the post-equipment search window. The same window in MeasureBuilderStepComponent.razor.cs
     /// names each argument: width, data, value and change for the manufacturer box, and value,
     /// off label, on label and change for the qualified-only switch.

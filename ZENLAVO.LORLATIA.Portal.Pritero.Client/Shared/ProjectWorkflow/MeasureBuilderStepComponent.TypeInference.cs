@@ -2,7 +2,7 @@ namespace __Blazor.ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
 {
     #line hidden
     /// <summary>
-    /// The Razor helpers that MeasureBuilderStepComponent.2.razor.cs calls with positional arguments
+    /// The Razor helpers that MeasureBuilderStepComponent.AddMeasureWindow.cs calls with positional arguments
     /// (the markup they were generated from is not here). Each argument goes to the parameter that
     /// the same component takes at that place elsewhere: the sequence number before it keeps its
     /// frame stable between renders.
