@@ -806,7 +806,6 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.Admin
             EULARequest.EULAContent = EULATextAreaContent;
             if (CryptoHelper.GenerateSHA256Hash(EULATextAreaContent) != CryptoHelper.GenerateSHA256Hash(SiteSettingsVM.DefaultChannelSettings.EULAContent))
             {
-                EULARequest.EULAContent = EULATextAreaContent;
                 SiteSettingsVM.DefaultChannelSettings.EULAContent = EULARequest.EULAContent;
             }
             await APIClient.Admin_UpdateEULASettings(EULARequest);
