@@ -121,6 +121,35 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
         }
 
         [Fact]
+        public async Task NumberAttributeWithAFractionIsSavedAndShownAgain()
+        {
+            var app = OpenAsOwner();
+            var employees = await OpenFirmAttributes(app);
+            employees.Change("24.5");
+            await app.InvokeAsync(() => app.FindAll(".k-window button").Last(b => b.TextContent.Trim() == "Save").Click());
+            app.WaitForAssertion(() => Assert.Contains("Successfully saved the firm:", app.Markup));
+            lock (Store)
+            {
+                Assert.Equal("24.5", Store.Firms.Single(f => f.Name == "Bright Lighting Co.").Attributes.Single(a => a.Name == "EmployeeCount").Value);
+            }
+
+            app = await Reopen();
+            Assert.Equal("24.5", (await OpenFirmAttributes(app)).GetAttribute("value"));
+        }
+
+        /// <summary>
+        /// Opens Bright Lighting Co.'s Manage Firm window at its attributes; gives the Number of Employees box.
+        /// </summary>
+        private static async Task<IElement> OpenFirmAttributes(IRenderedComponent<App> app)
+        {
+            await app.InvokeAsync(() => app.FindAll(".firm-row").Single(r => r.TextContent.Contains("Bright Lighting Co.")).QuerySelector("button").Click());
+            app.WaitForAssertion(() => app.FindAll(".k-window button").Single(b => b.TextContent.Trim() == "Attributes").Click());
+            IElement employees = null;
+            app.WaitForAssertion(() => employees = app.FindAll(".k-window .user-row").Single(r => r.TextContent.Contains("Number of Employees")).QuerySelector("input"));
+            return employees;
+        }
+
+        [Fact]
         public async Task MemberRoleChangeIsKept()
         {
             var app = OpenAsOwner();

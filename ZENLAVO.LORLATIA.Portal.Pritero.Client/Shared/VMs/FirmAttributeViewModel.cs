@@ -72,12 +72,12 @@ public class FirmAttributeViewModel
         }
         else if (DataType == FirmAttributeDataTypeDto.Number)
         {
-            // Blank becomes null. Anything else must parse as an int, so a value like "2.5" or
-            // "1e3" throws.
+            // Blank becomes null. Anything else must parse as a decimal, so a value like "1e3"
+            // throws.
             Qualifier = new NumberQualifierDto()
             {
                 Name = Name,
-                Value = string.IsNullOrEmpty(Value) ? null : int.Parse(Value)
+                Value = string.IsNullOrEmpty(Value) ? null : decimal.Parse(Value)
             };
         }
         else if (DataType == FirmAttributeDataTypeDto.Date)
