@@ -16,22 +16,22 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Api
         public IList<Type> KnownTypes { get; set; }
 
         /// <summary>
-        /// Looks up a type only by its short Name, the name without namespace or assembly. The
-        /// assembly name is ignored, so a type recorded from any assembly matches as long as its
-        /// short name appears in KnownTypes. A name missing from the list gives null, so no type
-        /// outside the list can be chosen from the data.
+        /// Looks up a type only by its short name (ShortName), the name without namespace or
+        /// assembly. The assembly name is ignored, so a type recorded from any assembly matches as
+        /// long as its short name appears in KnownTypes. A name missing from the list gives null,
+        /// so no type outside the list can be chosen from the data.
         /// </summary>
         public Type BindToType(string assemblyName, string typeName)
         {
             try
             {
-                // SingleOrDefault throws InvalidOperationException when two entries share a Name.
-                // Every short name in KnownTypes must be unique, or reading any object recorded
-                // under that name fails. Generic types count here too: List<ColumnDto> has the
-                // Name "List`1", the same as every other List<T>. The comparison is ordinal and
-                // case-sensitive. A null KnownTypes also throws here, so the list must be set
+                // SingleOrDefault throws InvalidOperationException when two entries share a short
+                // name. Every short name in KnownTypes must be unique, or reading any object
+                // recorded under that name fails. A generic type's short name holds its arguments,
+                // so List<ColumnDto> and List<DisplayInputDto> stay apart. The comparison is ordinal
+                // and case-sensitive. A null KnownTypes also throws here, so the list must be set
                 // before the first read.
-                return KnownTypes.SingleOrDefault(t => t.Name == typeName);
+                return KnownTypes.SingleOrDefault(t => ShortName(t) == typeName);
             }
             catch(Exception ex)
             {
@@ -44,17 +44,26 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Shared.Api
 
         /// <summary>
         /// Must mirror BindToType. The name written here is the only key the reader has for finding
-        /// the type again, so both sides must use the same short Name.
+        /// the type again, so both sides must use the same short name.
         /// </summary>
         public void BindToName(Type serializedType, out string? assemblyName, out string? typeName)
         {
             // Leaving the assembly out keeps payloads free of assembly identities. BindToType
             // never reads this value anyway.
             assemblyName = null;
-            // Only the short Name is written, with no namespace and no generic arguments.
-            // List<ColumnDto> is written as "List`1". A type that is written but not in KnownTypes
-            // can still be serialized, but it cannot be read back.
-            typeName = serializedType.Name;
+            // Only the short name is written, with no namespace. List<ColumnDto> is written as
+            // "List`1[ColumnDto]". A type that is written but not in KnownTypes can still be
+            // serialized, but it cannot be read back.
+            typeName = ShortName(serializedType);
+        }
+
+        /// <summary>
+        /// A type's Name, followed for a generic type by the short names of its arguments in
+        /// brackets.
+        /// </summary>
+        private static string ShortName(Type type)
+        {
+            return type.IsGenericType ? $"{type.Name}[{string.Join(",", type.GetGenericArguments().Select(ShortName))}]" : type.Name;
         }
 
         /// <summary>

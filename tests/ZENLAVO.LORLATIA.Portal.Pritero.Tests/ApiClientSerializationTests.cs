@@ -56,5 +56,16 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Tests
             Assert.Equal("Main St", street.DefaultValue);
             Assert.IsType<BooleanInputFormComponentDto>(form.Form.Components[1]);
         }
+
+        [Fact]
+        public void AllowedListInAnObjectValueIsReadBackAsThatList()
+        {
+            var mapping = new ManagedValueMappingDto { Value = new List<KeyValuePair<string, object>> { new("Watts", 40L) } };
+
+            var json = JsonConvert.SerializeObject(new { mapping }, ApiClient.JsonSettings);
+            var back = Newtonsoft.Json.Linq.JObject.Parse(json)["mapping"].ToObject<ManagedValueMappingDto>(JsonSerializer.Create(ApiClient.JsonSettings));
+
+            Assert.Equal(new("Watts", 40L), Assert.Single(Assert.IsType<List<KeyValuePair<string, object>>>(back.Value)));
+        }
     }
 }
