@@ -240,6 +240,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
 
             }
                
+            request.ProcessQualifiers = qualifierMappings;
 
             return request;
         }
