@@ -877,10 +877,10 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
 
 
         /// <summary>
-        /// Records the chosen value for every AppUser input of the measure that owns
-        /// displayInputOriginalGuid, not just for that input. A string value applies only to
-        /// single- and multiple-choice inputs. Any other value is cast to List&lt;string&gt;, so a
-        /// non-string, non-list value throws and is reported through NotificationService.
+        /// Records the chosen value for the AppUser input displayInputOriginalGuid of the measure
+        /// that owns it. A string value applies only to single- and multiple-choice inputs. Any
+        /// other value is cast to List&lt;string&gt;, so a non-string, non-list value throws and
+        /// is reported through NotificationService.
         /// </summary>
         protected async Task IncentiveSelectionChange(object value, string displayInputOriginalGuid)
         {
@@ -910,7 +910,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                             {
                                 foreach (var displayInput in matchingMeasure.Incentive.IncentiveDisplayInputs)
                                 {
-                                    if (displayInput.DisplayInputSource == DisplayInputSource.AppUser)
+                                    if (displayInput.DisplayInputSource == DisplayInputSource.AppUser && displayInput.Guid == displayInputOriginalGuid)
                                     {
                                         // Existing keys are overwritten and new keys are added.
                                         // This way Dictionary.Add never sees a duplicate key.
@@ -1000,7 +1000,7 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                             {
                                 foreach (var displayInput in matchingMeasure.EquipmentSearch.EquipmentSearchInputs)
                                 {
-                                    if (displayInput.DisplayInputSource == DisplayInputSource.AppUser)
+                                    if (displayInput.DisplayInputSource == DisplayInputSource.AppUser && displayInput.Guid == displayInputOriginalGuid)
                                     {
                                         if (StepVm.AppUserSelectionDto.Selections.ContainsKey(displayInput.Guid))
                                         {
