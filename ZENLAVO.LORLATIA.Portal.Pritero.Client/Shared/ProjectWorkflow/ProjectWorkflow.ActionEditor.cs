@@ -228,8 +228,8 @@ public partial class ProjectWorkflow : ComponentBase
                 {
                     var submittalProperty = Channel.SubmittalProperties.FirstOrDefault(x => x.Name == (SelectedEventAction as SetSubmittalPropertyStepActionDto).SubmittalProperty);
 
-                    // Only multi-select properties show the options picker. Its choices come from
-                    // that property's Options.
+                    // Multi-select properties show the options picker, with the choices of that
+                    // property's Options; any other property shows a box for its value.
                     if (submittalProperty?.Type == EvaluationInputTypeDto.MultiSelect)
                     {
                         builder.OpenElement(150, "div");
@@ -250,6 +250,22 @@ public partial class ProjectWorkflow : ComponentBase
                             settings.AddAttribute(164, "Height", "auto");
                             settings.CloseComponent();
                         }));
+                        builder.CloseComponent();
+                        builder.CloseElement();
+                        builder.CloseElement();
+                    }
+                    else
+                    {
+                        builder.OpenElement(150, "div");
+                        builder.AddAttribute(151, "class", "form-group row");
+                        builder.AddMarkupContent(152, "<div class=\"col-3\"></div>");
+                        builder.AddMarkupContent(153, "<div class=\"col-2\">Value</div>");
+                        builder.OpenElement(154, "div");
+                        builder.AddAttribute(155, "class", "col-7");
+                        builder.OpenComponent<TelerikTextBox>(165);
+                        builder.AddAttribute(166, "Value", (SelectedEventAction as SetSubmittalPropertyStepActionDto).SubmittalValue);
+                        builder.AddAttribute(167, "ValueChanged", EventCallback.Factory.Create<string>(this, value => (SelectedEventAction as SetSubmittalPropertyStepActionDto).SubmittalValue = value));
+                        builder.AddAttribute(168, "ValueExpression", (Expression<Func<string>>)(() => (SelectedEventAction as SetSubmittalPropertyStepActionDto).SubmittalValue));
                         builder.CloseComponent();
                         builder.CloseElement();
                         builder.CloseElement();
