@@ -251,10 +251,11 @@ public partial class DocumentChecklistStepComponent : ComponentBase
     {
         IsUpdatingDocument = true;
 
-        var multiDocumentQualifier = (MultiDocumentQualifierDto)component.Qualifier;
-        // The server call is made only when the record is still attached locally; otherwise result
-        // stays false and nothing is removed.
-        var documentToRemove = multiDocumentQualifier.Documents.FirstOrDefault(x => x.Id == record.Id);
+        var multiDocumentQualifier = component.Qualifier as MultiDocumentQualifierDto;
+        // The server call is made only when the record is still attached locally (a single
+        // document's is its value); otherwise result stays false and nothing is removed.
+        var documentToRemove = multiDocumentQualifier?.Documents.FirstOrDefault(x => x.Id == record.Id)
+            ?? (component.Qualifier is DocumentQualifierDto single && single.Value == record.Id ? record : null);
         var result = false;
         if (documentToRemove is not null)
         {
@@ -272,13 +273,18 @@ public partial class DocumentChecklistStepComponent : ComponentBase
 
         // The local list changes only after the server confirms the removal, keeping client and
         // server in step.
-        if (result)
+        if (result && component.Qualifier is DocumentQualifierDto document)
+        {
+            document.Value = string.Empty;
+            document.FileName = string.Empty;
+        }
+        else if (result)
         {
             // Removal is by reference, so record must be the same instance held in Documents.
             multiDocumentQualifier.Documents.Remove(record);
         }
 
-        component.HasValue = ((MultiDocumentQualifierDto)component.Qualifier).Documents.Any();
+        component.HasValue = multiDocumentQualifier?.Documents.Any() ?? ((DocumentQualifierDto)component.Qualifier).HasValidValue(null);
         IsUpdatingDocument = false;
         IsRemoveFormDocumentDialogVisible = false;
         StateHasChanged();

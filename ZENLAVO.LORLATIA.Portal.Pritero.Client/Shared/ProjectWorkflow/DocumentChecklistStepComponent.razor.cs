@@ -175,11 +175,12 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                     // For a single-document qualifier, the context column shows the selected
                     // application's name rather than the step title. The uploaded state comes from
                     // HasValidValue, while Remove is enabled by a non-empty FileName. These two
-                    // can disagree.
+                    // can disagree. The document to remove is the qualifier's value.
                     RenderDocumentRow(builder, 12, GetRowClass(showError), MissingRowStyle,
                         documentInput.Required, document.HasValidValue(null), "xxl",
                         applicationProcess.SelectedQualifiedApplication.Name, component.Description, document.FileName,
-                        _ => ShowApplicationDocumentUploadDialog(component), null,
+                        _ => ShowApplicationDocumentUploadDialog(component),
+                        _ => ShowApplicationDocumentRemovalDialog(component, new MultiDocumentRecordDto { Id = document.Value, FileName = document.FileName }),
                         !string.IsNullOrEmpty(document.FileName));
                 }
             }
@@ -283,7 +284,8 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Shared.ProjectWorkflow
                     RenderDocumentRow(builder, 22, GetRowClass(showError), SingleDocumentRowStyle,
                         uploaded ? documentInput.Required : component.Required, uploaded, uploaded ? "xxl" : "xl",
                         formProcess.DisplayTitle, component.Description, document.FileName,
-                        _ => ShowDocumentUploadDialog(component), null,
+                        _ => ShowDocumentUploadDialog(component),
+                        _ => ShowRemoveFormDocumentDialog(component, new MultiDocumentRecordDto { Id = document.Value, FileName = document.FileName }),
                         !string.IsNullOrEmpty(document.FileName));
                 }
             }
