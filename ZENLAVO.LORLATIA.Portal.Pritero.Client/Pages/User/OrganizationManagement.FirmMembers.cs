@@ -320,11 +320,11 @@ public partial class OrganizationManagement : ComponentBase
 
             channelFirms.ForEach(firm =>
             {
-                // Every firm the user belongs to is recorded as a member firm, whatever the user's
-                // role there, so firmsAsAdministrator starts empty for add and remove.
+                // Every firm the user belongs to is recorded by the user's role there, as
+                // _channelFirms (by the firm's CoreId) holds it.
                 if (firm.Members.Any(x => x.Id == user.ChannelUserId))
                 {
-                    firmsAsMember.Add(firm.Id);
+                    (IsFirmAdministrator(firm.Id, user.ChannelUserId) ? firmsAsAdministrator : firmsAsMember).Add(firm.Id);
                 }
             });
 
@@ -367,6 +367,13 @@ public partial class OrganizationManagement : ComponentBase
             FirmsAsAdministrator = firmsAsAdministrator
         });
     }
+
+    /// <summary>
+    /// Whether the channel user is an administrator of the firm of that id (a channel firm's
+    /// CoreId) in _channelFirms.
+    /// </summary>
+    private bool IsFirmAdministrator(string firmId, string channelUserId) =>
+        _channelFirms?.Any(x => x.CoreId == firmId && x.Members.Any(m => m.ChannelUserId == channelUserId && m.MembershipType == FirmMemberTypeDto.Administrator)) == true;
 
     private async Task AdminSwitchOnChangeHandler(ChannelFirmMemberResultDto channelFirmUser, bool toAdmin)
     {

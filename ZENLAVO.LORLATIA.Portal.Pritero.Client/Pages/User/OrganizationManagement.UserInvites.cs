@@ -528,14 +528,14 @@ namespace ZENLAVO.LORLATIA.Portal.Pritero.Client.Pages.User
 
                 var firmDtosInChannel = await APIClient.GetFirms(Channel.Id);
 
-                // For add and remove, firmsAsMember holds firm ids where the user is already a
-                // member; firmsAsAdministrator starts empty, so removing an administrator firm
-                // removes nothing.
+                // For add and remove, the lists hold the firm ids where the user is already a
+                // member, by the user's role there; _channelFirms' members are channel user ids.
+                var channelUserId = _channelUsers?.FirstOrDefault(x => x.CoreId == user.Id)?.Id;
                 firmDtosInChannel.ForEach(firm =>
                 {
                     if (firm.Members.Any(x => x.Id == user.Id))
                     {
-                        firmsAsMember.Add(firm.Id);
+                        (IsFirmAdministrator(firm.Id, channelUserId) ? firmsAsAdministrator : firmsAsMember).Add(firm.Id);
                     }
                 });
 
