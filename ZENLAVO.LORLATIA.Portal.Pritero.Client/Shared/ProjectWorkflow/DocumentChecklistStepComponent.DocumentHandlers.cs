@@ -252,10 +252,11 @@ public partial class DocumentChecklistStepComponent : ComponentBase
         IsUpdatingDocument = true;
 
         var multiDocumentQualifier = component.Qualifier as MultiDocumentQualifierDto;
+        var singleDocumentQualifier = component.Qualifier as DocumentQualifierDto;
         // The server call is made only when the record is still attached locally (a single
         // document's is its value); otherwise result stays false and nothing is removed.
         var documentToRemove = multiDocumentQualifier?.Documents.FirstOrDefault(x => x.Id == record.Id)
-            ?? (component.Qualifier is DocumentQualifierDto single && single.Value == record.Id ? record : null);
+            ?? (singleDocumentQualifier is not null && singleDocumentQualifier.Value == record.Id ? record : null);
         var result = false;
         if (documentToRemove is not null)
         {
@@ -273,10 +274,10 @@ public partial class DocumentChecklistStepComponent : ComponentBase
 
         // The local list changes only after the server confirms the removal, keeping client and
         // server in step.
-        if (result && component.Qualifier is DocumentQualifierDto document)
+        if (result && singleDocumentQualifier is not null)
         {
-            document.Value = string.Empty;
-            document.FileName = string.Empty;
+            singleDocumentQualifier.Value = string.Empty;
+            singleDocumentQualifier.FileName = string.Empty;
         }
         else if (result)
         {
@@ -284,7 +285,7 @@ public partial class DocumentChecklistStepComponent : ComponentBase
             multiDocumentQualifier.Documents.Remove(record);
         }
 
-        component.HasValue = multiDocumentQualifier?.Documents.Any() ?? ((DocumentQualifierDto)component.Qualifier).HasValidValue(null);
+        component.HasValue = multiDocumentQualifier?.Documents.Any() ?? singleDocumentQualifier.HasValidValue(null);
         IsUpdatingDocument = false;
         IsRemoveFormDocumentDialogVisible = false;
         StateHasChanged();
